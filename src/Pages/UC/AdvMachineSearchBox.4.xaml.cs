@@ -1,0 +1,30 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using CyvoBex.Models;
+using CyvoBex.BackEnd;
+using CyvoBex.ViewModels;
+using SkiaSharp.Views.Forms;
+using SkiaSharp;
+
+using Zenvilix.Libs.FormFx;
+using Zenvilix.Libs.Controllers;
+using Zenvilix.Models.Form.Request;
+using Zenvilix.Models.Form.Response;
+
+namespace CyvoBex.Pages.UC
+{
+	public partial class AdvMachineSearchBox : UCBase
+	{
+		/// <summary>
+		/// Chooses the centre point that limits machine search results to a range: the user, a
+		/// place, or a machine.
+		/// </summary>
+		public enum SearchRangeOption
+		{
+			FromMyLocation,
+			FromSelectPlace,
+			FromSelectMachine
+		}
+	}
+}

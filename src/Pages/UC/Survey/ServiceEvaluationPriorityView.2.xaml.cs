@@ -1,0 +1,6 @@
+namespace CyvoBex.Pages.UC.Survey
+{
+    public partial class ServiceEvaluationPriorityView : UCBase
+    {
+    }
+}
