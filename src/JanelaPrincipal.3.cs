@@ -172,8 +172,8 @@ public sealed partial class JanelaPrincipal : Window
         if (pagina is null) return;
         // The address is not overwritten while the user is typing in it, unless forcar is set.
         if (forcar || !endereco.IsKeyboardFocusWithin) endereco.Text = pagina.Navegador.Source?.AbsoluteUri ?? "";
-        voltar.IsEnabled = pagina.Navegador.CanGoBack;
-        avancar.IsEnabled = pagina.Navegador.CanGoForward;
+        voltarBotao.IsEnabled = pagina.Navegador.CanGoBack;
+        avancarBotao.IsEnabled = pagina.Navegador.CanGoForward;
         Title = $"{pagina.Titulo.Text} — CyvoBex {Versao} • {perfilAtual}";
     }
 

@@ -104,7 +104,7 @@ public sealed partial class JanelaPrincipal : Window
     private static bool PainelIaConfiavel(string? enderecoPainel) =>
         Uri.TryCreate(enderecoPainel, UriKind.Absolute, out var destino) &&
         destino.Scheme == Uri.UriSchemeHttps &&
-        destino.Host.Equals("www.ixnora.com.br", StringComparison.OrdinalIgnoreCase) &&
+        destino.Host.Equals(new Uri(UrlPainelIa).Host, StringComparison.OrdinalIgnoreCase) &&
         destino.IsDefaultPort &&
         destino.AbsolutePath == "/V2_cyvobex_ia.php";
 

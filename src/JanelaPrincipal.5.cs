@@ -231,7 +231,4 @@ public sealed partial class JanelaPrincipal : Window
         public JanelaPrincipal? Dona { get; set; }
     }
     private sealed record AbaFechada(string Url, int Posicao);
-
-    private sealed partial record JanelaSalva(List<string> Urls, int Selecionada,
-        double Esquerda, double Topo, double Largura, double Altura, bool Maximizada);
 }

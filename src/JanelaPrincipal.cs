@@ -25,7 +25,7 @@ public sealed partial class JanelaPrincipal : Window
     private readonly TabControl abas;
     private readonly TextBox endereco;
     private readonly TextBlock situacao;
-    private readonly Button voltar, avancar;
+    private readonly Button voltarBotao, avancarBotao, recarregarBotao, iaBotao, velocidadeBotao;
     private readonly string pasta;
     private readonly List<Registro> favoritos = [];
     private readonly List<Registro> historico = [];
