@@ -8,10 +8,8 @@ using Xamarin.Forms.Xaml;
 
 using Newtonsoft.Json;
 
-using GlobalData = CyvoBex.Services.GlobalData;
-using DataServer = CyvoBex.Services.DataServer;
+using GlobalData = CyvoBex.GlobalData;
 using CyvoBex.Resources;
-using CyvoBex.Resources.Controls;
 
 using CyvoBex.Services;
 
@@ -22,6 +20,9 @@ namespace CyvoBex
 {
     public partial class App : Application
     {
+        // The app's own page; inside App the name MainPage then also reaches MainPage.Shared
+        private new MainPage MainPage { get { return (MainPage)base.MainPage; } set { base.MainPage = value; } }
+
         /// <summary>
         /// Re-checks the stored login with the server and routes the user by the result code; any
         /// earlier request still running is cancelled first, so only the latest result drives

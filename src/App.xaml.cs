@@ -182,6 +182,7 @@ namespace CyvoBex
             // the new token.
             CrossPushNotification.Current.OnTokenRefresh += (s, p) =>
             {
+                GlobalData.DeviceToken = p.Token;
                 if (GlobalData.IsLogined)
                 {
                     LoadDataFromServer(GlobalData.Mode.Login);

@@ -1,7 +1,5 @@
 using FFImageLoading.Forms;
-using CyvoBex.AppCode;
 using CyvoBex.Commons;
-using CyvoBex.Controllers;
 using CyvoBex.Models;
 using CyvoBex.Pages;
 using CyvoBex.Pages.UC;
@@ -343,7 +341,7 @@ namespace CyvoBex {
                 SetEnableInteraction(true);
             });
         }
-        public void ShowModal(UCBase content, Rectangle bounds, AnimationType animation, bool closedTouchOutside, Action callback = null, Action finished = null) {
+        public void ShowModal(UCBase content, Rectangle bounds = default(Rectangle), AnimationType animation = AnimationType.FaceInFaceOut, bool closedTouchOutside = false, Action callback = null, Action finished = null) {
             SetEnableInteraction(false);
             Layout childHolder;
             // A non-zero bounds is in screen coordinates, so the content is placed in an
@@ -386,7 +384,7 @@ namespace CyvoBex {
             });
         }
 
-        public void CloseModal(AnimationType animation, Action callback = null) {   
+        public void CloseModal(AnimationType animation = AnimationType.FaceInFaceOut, Action callback = null) {   
             SetEnableInteraction(false);
             // This removes whatever child is last in the container, which is assumed to be the
             // most recent modal; a call with no modal open removes the current page's view

@@ -11,7 +11,9 @@ namespace CyvoBex.Commons
         Small = 1,
         Medium = 2,
         Large = 3,
-        XLarge = 4
+        XLarge = 4,
+        SpecialDevice = 5,
+        MediumTablet = 6
     }
 
     public interface IUIUtils

@@ -4,13 +4,11 @@ using SkiaSharp;
 using System.Web;
 using Xamarin.Forms;
 using System.IO;
-using CyvoBex.Models.Users;
 using CyvoBex.Commons;
 using VideoTrimmer;
 using VideoTrimmer.Services;
 using Xamarin.Forms.GoogleMaps;
 using System.Linq;
-using CyvoBex.Pages.FORM;
 
 namespace CyvoBex.Commons
 {

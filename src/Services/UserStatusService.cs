@@ -40,6 +40,16 @@ namespace CyvoBex.Services
         public List<ImageModel> AlertLevelMIconList = new List<ImageModel>();
 
 
+        /// <summary>
+        ///     Request modes; the numbers are those of GlobalData.Mode.
+        /// </summary>
+        public enum GetInfoType
+        {
+            Login = (int)GlobalData.Mode.Login,
+            CheckAppVersion = (int)GlobalData.Mode.Start,
+            GetInfoForLogin = (int)GlobalData.Mode.SSO
+        }
+
         private const string CON_PATH_USERSTATUS = "userStatus";
         public int routeGuidanceLockSpeed;
         public override void OnPostSendRequest(bool showIfError = true)

@@ -1,10 +1,8 @@
-using CyvoBex.Libs;
 using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CyvoBex.Pages;
-using CyvoBex.Libs.Controllers;
 using static CyvoBex.GlobalData;
 
 namespace CyvoBex.Pages.UC

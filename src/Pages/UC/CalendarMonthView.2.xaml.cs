@@ -6,7 +6,6 @@ namespace CyvoBex.Pages.UC
     public partial class CalendarMonthView : UCBase
     {
         //Delegates
-        public delegate void CalendarCallback(CalendarMonthView instance, DateTime result);
         /// <summary>
         /// Event-style signature; sender is untyped, unlike CalendarCallback's typed instance.
         /// </summary>

@@ -22,7 +22,7 @@ namespace CyvoBex.Pages.UC
         {
             // Runs before InitializeComponent so the XAML bindings read the smaller height on
             // their first pass; there is no change notification for it.
-            if (UIUtils.DetectScreenSizeType() <= UIUtils.ScreenType.SmallScreen) ScreenHeight = "300";
+            if (UIUtils.DetectScreenSizeType() <= ScreenSizeType.Small) ScreenHeight = "300";
             InitializeComponent();
             BindingContext = this;
             CurrentDate = DateTime.Today;

@@ -90,8 +90,8 @@ namespace CyvoBex.Pages.UC
 
             Resources = resources;
             BackgroundColor = Color.Transparent;
-            SetBinding(VisualElement.WidthRequestProperty, "ScreenWidth");
-            SetBinding(VisualElement.HeightRequestProperty, "ScreenHeight");
+            this.SetBinding(VisualElement.WidthRequestProperty, "ScreenWidth");
+            this.SetBinding(VisualElement.HeightRequestProperty, "ScreenHeight");
 
             // Main layout
             var mainGrid = new Grid

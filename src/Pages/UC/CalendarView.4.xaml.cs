@@ -1,27 +1,14 @@
 using CyvoBex.Commons;
 using Zenvilix.Libs.Controllers;
 using Zenvilix.Libs.Converters;
-using MD.Reports;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace CyvoBex.Pages.UC
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CalendarView : UCBase
     {
-        public CalendarView()
-        {
-            InitializeComponent();
-            this.Row0.BindingContext = this.Col0;
-            this.Row1.BindingContext = this.Col1;
-            this.Row2.BindingContext = this.Col2;
-            this.Row3.BindingContext = this.Col3;
-            this.Row4.BindingContext = this.Col4;
-            this.Row5.BindingContext = this.Col5;
-        }
-
         private const int DaysPerWeek = 7;
 
         /// <summary>

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using CyvoBex.Commons;
-using Zenvilix.Libs.Components.Services;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Processes;
-using Zenvilix.Libs.Utils;
-using Zenvilix.Libs.Utils.StaticFiles;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -29,11 +25,6 @@ namespace CyvoBex.Pages.UC
         public static CalendarView msg;
 
 
-        public enum CalendarType
-        {
-            DATE = 0,
-            WEEK = 1,
-        }
 
         CalendarType _typeCalendar = CalendarType.DATE;
 
@@ -87,7 +78,7 @@ namespace CyvoBex.Pages.UC
             this.minDateSelection = _minDateSelection;
             // Smaller screens get shorter rows and a shorter popup; these are set before
             // InitializeComponent so the bindings pick up the reduced sizes.
-            if (UIUtils.DetectScreenSizeType() <= UIUtils.ScreenSizeType.Andriod4_7)
+            if (UIUtils.DetectScreenSizeType() <= ScreenSizeType.Small)
             {
                 RowHeight = 30.ToString();
                 ScreenHeight = 300.ToString();
@@ -380,7 +371,7 @@ namespace CyvoBex.Pages.UC
             // `finished` runs only after it is displayed.
             Device.BeginInvokeOnMainThread(() =>
             {
-                MainPage.Shared.ShowModal(this, Rectangle.Zero, MainPage.AnimationType.FaceInFaceOut, true, completition: () =>
+                MainPage.Shared.ShowModal(this, Rectangle.Zero, MainPage.AnimationType.FaceInFaceOut, true, finished: () =>
                 {
                     finished?.Invoke();
                 });

@@ -1,5 +1,4 @@
 using System;
-using CyvoBex.Pages.PopupPages;
 using CyvoBex.Resources;
 using Zenvilix.Libs.Controllers;
 using Xamarin.Essentials;

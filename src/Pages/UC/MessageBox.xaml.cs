@@ -11,7 +11,8 @@ namespace CyvoBex.Pages.UC
     {
         public enum MessageResult
         {
-            Ok, Yes, No, Cancel
+            Ok, Yes, No, Cancel,
+            OK = Ok
         }
 
         public enum ButtonType

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Zenvilix.Libs;
 using Zenvilix.Libs.Controllers;
 using CyvoBex.Commons;
-using Zenvilix.Libs.Services;
 
 namespace CyvoBex.Pages.UC
 {

@@ -1,4 +1,3 @@
-using Zenvilix.Libs.Commons;
 using System.Net.Http;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using Lan = Zenvilix.Libs.Commons.Resources;
+using Lan = CyvoBex.Resources;
 
 namespace Zenvilix.Libs.Converters
 {

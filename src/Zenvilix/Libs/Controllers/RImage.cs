@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Zenvilix.Libs.Controllers
+{
+    public class RImage : Image
+    {
+    }
+}

@@ -1,0 +1,146 @@
+// Stand-in for the app's server: the data it holds, loaded from the shipped JSON files in data/.
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace CyvoBex.Server;
+
+/// <summary>
+/// What the server holds. Loaded once from the shipped files in DataDir, which are never written:
+/// changes stay in these objects (in memory), and files received at run time go to WorkDir,
+/// a fresh temporary folder that is removed when the server stops.
+/// Handlers run one at a time (the server locks the store around each call).
+/// </summary>
+public sealed class DataStore : IDisposable
+{
+    public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web)
+    {
+        ReadCommentHandling = JsonCommentHandling.Skip,
+        AllowTrailingCommas = true,
+    };
+
+    public DataStore(string dataDir)
+    {
+        DataDir = Path.GetFullPath(dataDir);
+        if (!File.Exists(Path.Combine(DataDir, "users.json")))
+            throw new DirectoryNotFoundException("No server data (users.json) in " + DataDir);
+        WorkDir = Path.Combine(Path.GetTempPath(), "cyvobex-server-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(WorkDir);
+
+        Settings = Load<ServerSettings>("settings.json");
+        Users = Load<List<User>>("users.json");
+        foreach (var u in Users)
+            u.PasswordExpires = u.PasswordDaysLeft == null ? null : DateTime.Today.AddDays(u.PasswordDaysLeft.Value);
+    }
+
+    /// <summary>The shipped data files (read only).</summary>
+    public string DataDir { get; }
+
+    /// <summary>A working folder for files written at run time.</summary>
+    public string WorkDir { get; }
+
+    public ServerSettings Settings { get; }
+    public List<User> Users { get; }
+
+    /// <summary>Login IDs that a checked app link may log in without a password (added by ssoParameterCheck).</summary>
+    public HashSet<string> SsoGranted { get; } = new();
+
+    public User FindUser(string loginId) =>
+        loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);
+
+    public User FindUserByNumber(string userNumber) =>
+        userNumber == null ? null : Users.FirstOrDefault(u => u.CyvobexUserNumber == userNumber || u.Sw2UserNumber == userNumber);
+
+    /// <summary>Reads data/{file} (JSON, // comments allowed).</summary>
+    public T Load<T>(string file) =>
+        JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(DataDir, file)), Json);
+
+    /// <summary>The bytes of data/{file}.</summary>
+    public byte[] ReadBytes(string file) => File.ReadAllBytes(Path.Combine(DataDir, file));
+
+    /// <summary>data/ next to the program (copied there by the build), else the project's data/ from the current folder.</summary>
+    public static string DefaultDataDir()
+    {
+        var candidates = new[]
+        {
+            Path.Combine(AppContext.BaseDirectory, "data"),
+            Path.Combine(Directory.GetCurrentDirectory(), "data"),
+            Path.Combine(Directory.GetCurrentDirectory(), "stubs", "server", "data"),
+        };
+        return candidates.FirstOrDefault(d => File.Exists(Path.Combine(d, "users.json"))) ?? candidates[0];
+    }
+
+    public void Dispose()
+    {
+        try
+        {
+            if (Directory.Exists(WorkDir))
+                Directory.Delete(WorkDir, true);
+        }
+        catch (IOException)
+        {
+        }
+    }
+}
+
+/// <summary>data/settings.json: server-wide values.</summary>
+public sealed class ServerSettings
+{
+    /// <summary>The lowest app version the server accepts (userStatus answers 1301 below it).</summary>
+    public string MinAppVersion { get; set; }
+}
+
+/// <summary>
+/// One account in data/users.json. The numeric flags carry the values the server sends as they are
+/// (sw2UserAuthority, sw2AppLogFlg and sw2ReportHistorySearchFlg mean "on" when 0, as the app reads them).
+/// </summary>
+public sealed class User
+{
+    public string LoginId { get; set; }
+    public string Password { get; set; }
+
+    /// <summary>Days until the password expires, counted from the server's start; null: never expires.</summary>
+    public int? PasswordDaysLeft { get; set; }
+
+    /// <summary>Set at load from PasswordDaysLeft; a password change moves it.</summary>
+    [JsonIgnore] public DateTime? PasswordExpires { get; set; }
+
+    /// <summary>This user needs at least this app version (1301 below it).</summary>
+    public string MinAppVersion { get; set; }
+
+    /// <summary>The login ID names two separate accounts, one per system: 1701 until systemFlg says which.</summary>
+    public bool AskSystem { get; set; }
+
+    /// <summary>The CyvoBex app is disabled for this user (9001).</summary>
+    public bool CyvobexAppDisabled { get; set; }
+
+    /// <summary>Sw2 is stopped for this user: sw2StopFlg "1", and 9011 for a login into Sw2 alone.</summary>
+    public bool Sw2AppDisabled { get; set; }
+
+    // Accounts: null when the user has none in that system.
+    public string CyvobexUserNumber { get; set; }
+    public string CyvobexUserId { get; set; }
+    public string Sw2UserNumber { get; set; }
+    public string Sw2UserId { get; set; }
+
+    // Settings sent by userStatus.
+    public int KibanSelect { get; set; }
+    public int CustomerNamePriority { get; set; }
+    public int PdfFlg { get; set; }
+    public double SearchRangeDistance { get; set; }
+    public int AppLogFlg { get; set; }
+    public int ReturnMachineFlg { get; set; }
+    public int SurveyFlg { get; set; }
+    public int ConstructionFlg { get; set; }
+    public int RouteGuidanceLockSpeed { get; set; }
+    public int AutoSearchFlg { get; set; }
+    public int Sw2ReportHistorySearchFlg { get; set; }
+    public int Sw2UserAuthority { get; set; }
+    public int Sw2AppLogFlg { get; set; }
+    public string Sw2ReportFlg { get; set; } = "0";
+    public string Sw2SurveyStatisticsFlg { get; set; } = "0";
+
+    // Held in memory only.
+    [JsonIgnore] public string DeviceToken { get; set; }
+    [JsonIgnore] public string CyvobexToken { get; set; }
+    [JsonIgnore] public string Sw2Token { get; set; }
+}
