@@ -182,10 +182,10 @@ namespace CyvoBex.Pages
                             switch (Device.RuntimePlatform)
                             {
                                 case Device.iOS:
-                                    Launcher.OpenAsync(new System.Uri("https://itunes.apple.com/us/app/g@nav-app/idAPP_STORE_ID_PLACEHOLDER?mt=8"));
+                                    Launcher.OpenAsync(new System.Uri("https://itunes.apple.com/us/app/g@nav-app/id1438592702?mt=8"));
                                     break;
                                 case Device.Android:
-                                    Launcher.OpenAsync(new System.Uri("https://play.google.com/store/apps/details?id=ANDROID_PACKAGE_PLACEHOLDER"));
+                                    Launcher.OpenAsync(new System.Uri("https://play.google.com/store/apps/details?id=jp.co.seldenix.CyvoBexApp"));
                                     break;
                             }
                         }
@@ -309,10 +309,10 @@ namespace CyvoBex.Pages
                                 switch (Device.RuntimePlatform)
                                 {
                                     case Device.iOS:
-                                        Launcher.OpenAsync(new System.Uri("https://itunes.apple.com/us/app/g@nav-app/idAPP_STORE_ID_PLACEHOLDER?mt=8"));
+                                        Launcher.OpenAsync(new System.Uri("https://itunes.apple.com/us/app/g@nav-app/id1438592702?mt=8"));
                                         break;
                                     case Device.Android:
-                                        Launcher.OpenAsync(new System.Uri("https://play.google.com/store/apps/details?id=ANDROID_PACKAGE_PLACEHOLDER"));
+                                        Launcher.OpenAsync(new System.Uri("https://play.google.com/store/apps/details?id=jp.co.seldenix.CyvoBexApp"));
                                         break;
                                 }
                             }

@@ -5,21 +5,22 @@ namespace CyvoBex.Server.Handlers;
 
 /// <summary>
 /// Fields: loginId, password, deviceToken, appVersion, mode, sw2Token, systemFlg, deviceType, deviceLanguage.
-/// Modes as GlobalData.Mode numbers them: Login 0, Start 1, Active 2, SSO 3, CheckAppVersion 4.
+/// Modes as GlobalData.Mode numbers them: Login 0, Start 1, Active 2, SSO 3; Start without a login ID
+/// is the app version check (UserStatusService.GetInfoType.CheckAppVersion).
 /// </summary>
 public static class UserStatus
 {
-    public const int Login = 0, Start = 1, Active = 2, SSO = 3, CheckAppVersion = 4;
+    public const int Login = 0, Start = 1, Active = 2, SSO = 3;
 
     public static object Handle(Req r)
     {
         var store = r.Store;
         var mode = r.Int("mode");
-        if (mode is null or < Login or > CheckAppVersion)
+        if (mode is null or < Login or > SSO)
             return Codes.Reply(Codes.ServerError);
 
         var appVersion = r.Get("appVersion");
-        if (mode == CheckAppVersion)
+        if (mode == Start && r.Get("loginId") == null)
             return Codes.Reply(IsAtLeast(appVersion, store.Settings.MinAppVersion) ? Codes.OK : Codes.AppVersionError);
 
         // Who: the password must match; without one, only an SSO login of a checked app link is let in.
@@ -38,6 +39,9 @@ public static class UserStatus
         var cyvobex = user.CyvobexUserId != null;
         var sw2 = user.Sw2UserId != null;
         var systemFlg = r.Int("systemFlg");
+        // SSO_To_CyvoBex (2) and SSO_To_CyvoBex2 (3) choose CyvoBex (0) and Sw2 (1) for an app link
+        if (systemFlg is 2 or 3)
+            systemFlg -= 2;
         int status;
         if (!IsAtLeast(appVersion, store.Settings.MinAppVersion) || !IsAtLeast(appVersion, user.MinAppVersion))
             status = Codes.AppVersionError;

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Resources;
+using System.Threading;
+using CyvoBex.Host;
+using CyvoBex.Pages.UC;
+using CyvoBex.Server;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CyvoBex.Tests
+{
+    /// <summary>
+    /// The server stand-in on a free loopback port and the app started through the host, as a
+    /// user would have them; one app for the whole run.
+    /// </summary>
+    public sealed class AppFixture : IDisposable
+    {
+        private static readonly ResourceManager Strings = new ResourceManager("CyvoBex.Resources.AppResources", typeof(App).Assembly);
+
+        public WebApplication Server { get; }
+        public DataStore Store { get; }
+        public AppHost Host { get; }
+
+        public AppFixture()
+        {
+            Environment.SetEnvironmentVariable("CYVOBEX_DATA_DIR", Path.Combine(Path.GetTempPath(), "cyvobex-tests-" + Guid.NewGuid().ToString("N")));
+            Server = ServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            Server.StartAsync().GetAwaiter().GetResult();
+            Store = Server.Services.GetRequiredService<DataStore>();
+            Host = AppHost.Start(Server.Urls.First());
+            WaitForPage("LoginPage");
+        }
+
+        public static string Text(string key) => Strings.GetString(key);
+
+        public T Ui<T>(Func<T> func) => Host.Main.Invoke(func);
+
+        public void Ui(Action action) => Host.Main.Invoke(action);
+
+        /// <summary>Waits until the condition, checked on the main thread, holds.</summary>
+        public void WaitUntil(Func<bool> condition, string what, int milliseconds = 15000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (!Ui(condition))
+            {
+                if (DateTime.UtcNow > end)
+                    throw new TimeoutException("Waited for " + what + "; the page on top is " + Ui(() => MainPage.Shared.CurrentPage?.GetType().Name));
+                Thread.Sleep(50);
+            }
+        }
+
+        public void WaitForPage(string name) =>
+            WaitUntil(() => MainPage.Shared?.CurrentPage?.GetType().Name == name && MainPage.Shared.CurrentPage.Opacity == 1, "page " + name);
+
+        public static IEnumerable<T> Find<T>(Element root) where T : Element
+        {
+            foreach (var child in ((IElementController)root).LogicalChildren)
+            {
+                if (child is T found)
+                    yield return found;
+                foreach (var inner in Find<T>(child))
+                    yield return inner;
+            }
+        }
+
+        /// <summary>The message box on top, once one is shown.</summary>
+        public MessageBox WaitForMessage(string message)
+        {
+            MessageBox box = null;
+            WaitUntil(() => (box = Find<MessageBox>(MainPage.Shared).LastOrDefault(b => b.Message == message)) != null, "message " + message);
+            return box;
+        }
+
+        public void Dispose()
+        {
+            Server.StopAsync().GetAwaiter().GetResult();
+        }
+    }
+
+    [CollectionDefinition("app")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+}
