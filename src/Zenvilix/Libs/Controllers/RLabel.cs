@@ -41,13 +41,6 @@ namespace Zenvilix.Libs.Controllers
             OnSingleTap?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>Raises LongClicked, as a long press on the label does.</summary>
-        public void SendLongClicked()
-        {
-            if (EnableLongPress)
-                LongClicked?.Invoke(this, EventArgs.Empty);
-        }
-
         private void UpdateGestures()
         {
             if ((EnableTap || EnableLongPress) && tap == null)
