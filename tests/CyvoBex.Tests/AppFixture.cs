@@ -78,6 +78,38 @@ namespace CyvoBex.Tests
             return box;
         }
 
+        /// <summary>Sends a button's click on the main thread.</summary>
+        public void Click(Button button) => Ui(() => ((IButtonController)button).SendClicked());
+
+        /// <summary>Sends a tap to each tap gesture of the view, as a finger would.</summary>
+        public void Tap(View view) => Ui(() =>
+        {
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                tap.SendTapped(view);
+        });
+
+        /// <summary>The button of the page on top whose text is the resource's text.</summary>
+        public T ButtonOf<T>(string resourceKey) where T : Button =>
+            Ui(() => Find<T>(MainPage.Shared.CurrentPage).First(b => b.Text == Text(resourceKey)));
+
+        /// <summary>
+        /// Logs in from a fresh LoginPage as a user would: types the ID and password and presses Login,
+        /// then waits until the app holds the login.
+        /// </summary>
+        public void LogIn(string loginId, string password = "pass01")
+        {
+            Ui(() => MainPage.Shared.ShowAsRoot("LoginPage"));
+            WaitForPage("LoginPage");
+            Ui(() =>
+            {
+                var page = MainPage.Shared.CurrentPage;
+                page.FindByName<Entry>("UserEntry").Text = loginId;
+                page.FindByName<Entry>("PasswordEntry").Text = password;
+            });
+            Click(ButtonOf<Button>("Login_Button"));
+            WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
+        }
+
         public void Dispose()
         {
             Server.StopAsync().GetAwaiter().GetResult();
