@@ -6,6 +6,11 @@ namespace CyvoBex.Services
     public enum ErrorCode
     {
         OK = 1000,          // OK: Web・App接続OK(通常や)
+        // Other names of OK that the services compare with
+        NO_ERROR = OK,
+        Success = OK,
+        TransactionComplete = OK,
+        Normal = OK,
         ServerError = 1002, // Server Error: サーバーエラー発生(システムエラー)
         CyvobexAppUseError = 9001,
         Sw2AppUseError = 9011,
