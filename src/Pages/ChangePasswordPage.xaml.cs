@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using CyvoBex.Resources;
 
 namespace CyvoBex.Pages
 {
@@ -85,7 +86,7 @@ namespace CyvoBex.Pages
         {
             if (ValidateInput())
             {
-                UC.MessageBox.Show("", Resources.AppResources.ChangePassword_ConfirmMsg, UC.MessageBox.ButtonType.OkCancel, (instance, result) =>
+                UC.MessageBox.Show("", AppResources.ChangePassword_ConfirmMsg, UC.MessageBox.ButtonType.OkCancel, (instance, result) =>
                 {
                     // Close the confirm dialog before any result dialog from the request can open.
                     MainPage.Shared.CloseModal();
@@ -122,13 +123,13 @@ namespace CyvoBex.Pages
                         // remember-login choice before going back to the login screen.
                         Commons.Settings.RememberPassword = string.Empty;
                         Commons.Settings.IsRememberLoginID = false;
-                        UC.MessageBox.Show("", Resources.AppResources.ChangePassword_Error1000, UC.MessageBox.ButtonType.OK, (instance, result) =>
+                        UC.MessageBox.Show("", AppResources.ChangePassword_Error1000, UC.MessageBox.ButtonType.OK, (instance, result) =>
                         {
                             MainPage.Shared.ShowAsRoot("LoginPage", MainPage.AnimationType.None, false);
                         });
                         break;
                     case Services.ErrorCode.UserID_Password_Wrong:
-                        UC.MessageBox.Show("", Resources.AppResources.ChangePassword_Error1201, UC.MessageBox.ButtonType.OK, (instance, result) =>
+                        UC.MessageBox.Show("", AppResources.ChangePassword_Error1201, UC.MessageBox.ButtonType.OK, (instance, result) =>
                         {
                             MainPage.Shared.CloseModal();
                         });
@@ -136,7 +137,7 @@ namespace CyvoBex.Pages
                     // The server could not be chosen automatically. The same entered values are
                     // re-sent with an explicit flag: Yes sends 0 and No sends 1.
                     case Services.ErrorCode.Selected_Server_Error:
-                        UC.MessageBox.Show(null, Resources.AppResources.Common_Error_SelectedServer, UC.MessageBox.ButtonType.YesNo, (instance, result) =>
+                        UC.MessageBox.Show(null, AppResources.Common_Error_SelectedServer, UC.MessageBox.ButtonType.YesNo, (instance, result) =>
                         {
                             MainPage.Shared.CloseModal();
                             if (result == UC.MessageBox.MessageResult.Yes)
@@ -150,7 +151,7 @@ namespace CyvoBex.Pages
                         }, "G@Nav", "SW2", null, null, UC.MessageBox.MessageTypes.OptionSelecter);
                         break;
                     case Services.ErrorCode.Password_Valid_Error:
-                        UC.MessageBox.Show("", Resources.AppResources.ChangePassword_InputPasswordPolicy, UC.MessageBox.ButtonType.OK);
+                        UC.MessageBox.Show("", AppResources.ChangePassword_InputPasswordPolicy, UC.MessageBox.ButtonType.OK);
                         break;
                 }
             }, parameter);
@@ -166,19 +167,19 @@ namespace CyvoBex.Pages
             // non-null.
             if (string.IsNullOrEmpty(LoginId) || string.IsNullOrEmpty(OldPassword) || string.IsNullOrEmpty(NewPassword) || string.IsNullOrEmpty(ConfirmPassword))
             {
-                UC.MessageBox.Show("", Resources.AppResources.ChangePassword_InputRequire, UC.MessageBox.ButtonType.OK);
+                UC.MessageBox.Show("", AppResources.ChangePassword_InputRequire, UC.MessageBox.ButtonType.OK);
                 return false;
             }
             // string.Equals compares ordinally, so a new password that differs only in letter case
             // is accepted.
             if (OldPassword.Equals(NewPassword))
             {
-                UC.MessageBox.Show("", Resources.AppResources.ChangePassword_InputRequirePassword1, UC.MessageBox.ButtonType.OK);
+                UC.MessageBox.Show("", AppResources.ChangePassword_InputRequirePassword1, UC.MessageBox.ButtonType.OK);
                 return false;
             }
             if (!NewPassword.Equals(ConfirmPassword))
             {
-                UC.MessageBox.Show("", Resources.AppResources.ChangePassword_InputRequirePassword2, UC.MessageBox.ButtonType.OK);
+                UC.MessageBox.Show("", AppResources.ChangePassword_InputRequirePassword2, UC.MessageBox.ButtonType.OK);
                 return false;
             }
 

@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoBex.Pages
 {
-    [XamlFilePath("Pages/ForgotOneTimePasswordPage.xaml")]
     public partial class ForgotOneTimePasswordPage : PageBase
     {
 

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 using CyvoBex.Pages.UC;
 using CyvoBex.Resources;
 using CyvoBex.Services;
-using CyvoBex.Themes;
 using Zenvilix.Libs.Controllers;
 
 namespace CyvoBex.Pages
@@ -73,31 +72,32 @@ namespace CyvoBex.Pages
 							// login ID, so the flow stops here.
 							if (result.Equals(String.Empty) || result.Contains("no mail address"))
 							{
-									UC.MessageBox.Show("", Resources.AppResources.ForgotPassword_Mail_Incorrect, UC.MessageBox.ButtonType.OK, (instance, answer) => MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut), null, null, null, null, UC.MessageBox.MessageTypes.QuestionDialog);
+									UC.MessageBox.Show("", AppResources.ForgotPassword_Mail_Incorrect, UC.MessageBox.ButtonType.OK, (instance, answer) => MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut), null, null, null, null, UC.MessageBox.MessageTypes.QuestionDialog);
 								return;
 							}
-							var confirmMsg = Resources.AppResources.ForgotPassword_ConfirmMsg;
+							var confirmMsg = AppResources.ForgotPassword_ConfirmMsg;
 							string pattern = @"(?<=[\w]{3})[\w-\._\+%]*(?=[\w]{0}@)";
 							if (message.Length > 0)
 							{
 								confirmMsg += System.Environment.NewLine + System.Environment.NewLine + Regex.Replace(message, pattern, m => new string('*', m.Length));
 							}
-							confirmMsg += System.Environment.NewLine + System.Environment.NewLine + Resources.AppResources.ForgotPassword_ConfirmMailMsg;
+							confirmMsg += System.Environment.NewLine + System.Environment.NewLine + AppResources.ForgotPassword_ConfirmMailMsg;
 							UC.MessageBox.Show("", confirmMsg, UC.MessageBox.ButtonType.OkCancel, (instance, answer) =>
 							{
 								MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut);
 								if (answer == MessageBox.MessageResult.OK)
 								{
 									// Mode 1 asks the server to send the one-time password. It
-									// runs only after the user confirms the masked address.
-									LoadDataFromServer(1);
+									// runs only after the user confirms the masked address, for the
+									// system chosen for it.
+									LoadDataFromServer(1, _systemFlg);
 								}
 							}, null, null, null, null, UC.MessageBox.MessageTypes.QuestionDialog);
 						}
 						// One time password
 						else
 						{
-							UC.MessageBox.Show("", Resources.AppResources.ForgotPassword_Msg1000, UC.MessageBox.ButtonType.OK, (instance, answer) =>
+							UC.MessageBox.Show("", AppResources.ForgotPassword_Msg1000, UC.MessageBox.ButtonType.OK, (instance, answer) =>
 							{
 								MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut);
 								// The login ID is passed on so the one-time password page knows
@@ -110,7 +110,7 @@ namespace CyvoBex.Pages
 					// Login ID is incorrect
 					case ErrorCode.UserID_Password_Wrong:
 					{
-							UC.MessageBox.Show("", Resources.AppResources.ForgotPassword_Msg1201, UC.MessageBox.ButtonType.OK, (instance, answer) => MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut));
+							UC.MessageBox.Show("", AppResources.ForgotPassword_Msg1201, UC.MessageBox.ButtonType.OK, (instance, answer) => MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut));
 						break;
 					}
 					// Selected server is not correct
@@ -118,7 +118,7 @@ namespace CyvoBex.Pages
 						// Ask User for fallback
 						{
 							{
-								UC.MessageBox.Show(null, Resources.AppResources.Common_Error_SelectedServer, UC.MessageBox.ButtonType.YesNo,
+								UC.MessageBox.Show(null, AppResources.Common_Error_SelectedServer, UC.MessageBox.ButtonType.YesNo,
                                     (instance, answer) =>
 									{
 										MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut);
@@ -132,7 +132,7 @@ namespace CyvoBex.Pages
 
 										if (answer == UC.MessageBox.MessageResult.No)
 										{
-											UC.MessageBox.Show("", Resources.AppResources.ForgotPassword_Sw2_User, UC.MessageBox.ButtonType.OK, null);
+											UC.MessageBox.Show("", AppResources.ForgotPassword_Sw2_User, UC.MessageBox.ButtonType.OK, null);
 										}
 
 									}, "G@Nav", "SW2", null, null, MessageBox.MessageTypes.OptionSelecter); 
@@ -151,7 +151,7 @@ namespace CyvoBex.Pages
 			// A login ID made only of spaces passes this check.
 			if (string.IsNullOrEmpty(LoginId))
 			{
-				UC.MessageBox.Show("", Resources.AppResources.ForgotPassword_LoginIDRequired, UC.MessageBox.ButtonType.OK);
+				UC.MessageBox.Show("", AppResources.ForgotPassword_LoginIDRequired, UC.MessageBox.ButtonType.OK);
 				return false;
 			}
 			return true;

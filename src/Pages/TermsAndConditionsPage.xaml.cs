@@ -4,7 +4,6 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-using Zenvilix.Libs.Commons;
 using Xamarin.Forms.Xaml;
 using Zenvilix.Libs.Controllers;
 
@@ -38,6 +37,7 @@ namespace CyvoBex.Pages
 					url = System.IO.Path.Combine(DependencyService.Get<IBaseUrl>().Get(), "en_terms_conditions.html");
 					break;
 			}
+			TermsView.Source = url;
 		}
 
 		void btnCloseClicked(object sender, EventArgs e)

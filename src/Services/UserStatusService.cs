@@ -101,8 +101,8 @@ namespace CyvoBex.Services
                     // nor changed.
                     if (_mode != GlobalData.Mode.Start)
                     {
-                        //Success or password will expire in 3 days
-                        if ((LastErrorCode == ErrorCode.OK || LastErrorCode == ErrorCode.Succeed_Expire_3))
+                        //Success or password will expire in 3 or 7 days
+                        if ((LastErrorCode == ErrorCode.OK || LastErrorCode == ErrorCode.Succeed_Expire_3 || LastErrorCode == ErrorCode.Succeed_Expire_7))
                         {
                             // The map unit is always reset to ISO; the reply holds no field for
                             // it.

@@ -87,6 +87,9 @@ public sealed class ServerSettings
 {
     /// <summary>The lowest app version the server accepts (userStatus answers 1301 below it).</summary>
     public string MinAppVersion { get; set; }
+
+    /// <summary>How many days a new password is valid (changePassword moves the expiry by this).</summary>
+    public int PasswordValidDays { get; set; } = 90;
 }
 
 /// <summary>
@@ -143,4 +146,17 @@ public sealed class User
     [JsonIgnore] public string DeviceToken { get; set; }
     [JsonIgnore] public string CyvobexToken { get; set; }
     [JsonIgnore] public string Sw2Token { get; set; }
+
+    /// <summary>Where forgotPassword sends the one-time password; null: none registered.</summary>
+    public string MailAddress { get; set; }
+
+    /// <summary>The code of an app link issued for this user (ssoParameterCheck); null: none.</summary>
+    public string SsoCode { get; set; }
+
+    // Password reset, held in memory only: forgotPassword issues the token and the one-time password,
+    // oneTimeCheck grants the reset, changePassword with mstUserId uses it up.
+    [JsonIgnore] public string OneTimeToken { get; set; }
+    [JsonIgnore] public string OneTimePassword { get; set; }
+    [JsonIgnore] public DateTime OneTimeIssued { get; set; }
+    [JsonIgnore] public bool ResetGranted { get; set; }
 }

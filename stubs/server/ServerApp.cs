@@ -21,6 +21,10 @@ public static class ServerApp
     public static readonly Dictionary<string, Func<Req, object>> Handlers = new()
     {
         ["userStatus"] = UserStatus.Handle,
+        ["forgotPassword"] = Password.Forgot,
+        ["oneTimeCheck"] = Password.OneTimeCheck,
+        ["changePassword"] = Password.Change,
+        ["ssoParameterCheck"] = SsoParameterCheck.Handle,
     };
 
     /// <summary>
@@ -172,6 +176,8 @@ public static class Codes
     public const int SelectSystem = 1701;
     public const int CyvobexAppDisabled = 9001;
     public const int Sw2AppDisabled = 9011;
+    public const int PasswordDifferentServer = 1702;
+    public const int PasswordPolicy = 1901;
 
     /// <summary>A reply holding only the status code; handlers add their fields to it.</summary>
     public static JsonObject Reply(int statusCode) => new() { ["statusCode"] = statusCode };
