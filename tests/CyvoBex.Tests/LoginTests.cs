@@ -44,12 +44,22 @@ namespace CyvoBex.Tests
         private void WaitForLogin(string loginId) =>
             app.WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
 
+        /// <summary>The app holds the session that the server opened for the user in that system.</summary>
+        private void AssertSessionOf(string loginId, GlobalData.SystemFlgs system)
+        {
+            var user = app.Store.FindUser(loginId);
+            Assert.Equal(system, GlobalData.SystemFlg);
+            if (system == GlobalData.SystemFlgs.CyvoBex)
+                Assert.Equal((user.CyvobexUserNumber, user.CyvobexToken), (GlobalData.CyvobexUserNumber, GlobalData.CyvobexToken));
+            else
+                Assert.Equal((user.Sw2UserNumber, user.Sw2Token), (GlobalData.Sw2UserNumber, GlobalData.Sw2Token));
+        }
+
         [Fact]
         public void LogIn_RightPassword_LogsIn_WrongOrEmptyIsRefused()
         {
             app.LogIn("user01");
-            Assert.Equal(GlobalData.SystemFlgs.CyvoBex, GlobalData.SystemFlg);
-            Assert.Equal(app.Store.FindUser("user01").CyvobexToken, GlobalData.CyvobexToken);
+            AssertSessionOf("user01", GlobalData.SystemFlgs.CyvoBex);
 
             OpenLogin();
             TypeLogin("user01", "wrong");
@@ -103,9 +113,7 @@ namespace CyvoBex.Tests
             TypeLogin("expire7", "pass01");
             Press(app.WaitForMessage(AppFixture.Text("Login_Change_Password_7Days_Message")), "Button2");
             WaitForLogin("expire7");
-            Assert.Equal(GlobalData.SystemFlgs.CyvoBex, GlobalData.SystemFlg);
-            Assert.Equal("1006", GlobalData.CyvobexUserNumber);
-            Assert.Equal(app.Store.FindUser("expire7").CyvobexToken, GlobalData.CyvobexToken);
+            AssertSessionOf("expire7", GlobalData.SystemFlgs.CyvoBex);
         }
 
         [Fact]
@@ -205,9 +213,7 @@ namespace CyvoBex.Tests
             var box = app.WaitForMessage(AppFixture.Text("Common_Error_SelectedServer"));
             app.Click(app.Ui(() => AppFixture.Find<Button>(box).First(b => b.Text == "SW2")));
             WaitForLogin("both");
-            Assert.Equal(GlobalData.SystemFlgs.SW2, GlobalData.SystemFlg);
-            Assert.Equal("both", GlobalData.Sw2UserId);
-            Assert.Equal(app.Store.FindUser("both").Sw2Token, GlobalData.Sw2Token);
+            AssertSessionOf("both", GlobalData.SystemFlgs.SW2);
         }
 
         [Fact]
@@ -236,7 +242,7 @@ namespace CyvoBex.Tests
                 app.Ui(() => app.Host.App.SendOnAppLinkRequestReceived(new Uri("cyvobexapp://top?code=link-user01&apname=CYVOBEX")));
                 WaitForLogin("user01");
                 Assert.Equal("user01", app.Ui(() => MainPage.Shared.CurrentPage.FindByName<Entry>("UserEntry").Text));
-                Assert.Equal(app.Store.FindUser("user01").CyvobexToken, GlobalData.CyvobexToken);
+                AssertSessionOf("user01", GlobalData.SystemFlgs.CyvoBex);
             }
             finally
             {
