@@ -1,14 +1,15 @@
 using Zenvilix.Libs.Controllers;
 using Xamarin.Forms.GoogleMaps;
-using CyvoBex.Pages.UC.MapActionBar;
+using static CyvoBex.Pages.UC.MapActionBar;
 using CyvoBex.Resources;
-using CyvoBex.Services.GoogleDirectionService;
+using static CyvoBex.Services.GoogleDirectionService;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Position = Xamarin.Forms.GoogleMaps.Position;
 
 namespace CyvoBex.Commons
 {

@@ -6,14 +6,11 @@ namespace Xamarin.Forms.GoogleMaps
 {
     public sealed class BitmapDescriptor
     {
-        internal BitmapDescriptor(BitmapDescriptorType type, string bundleName, Stream stream)
+        internal BitmapDescriptor(string bundleName, Stream stream)
         {
-            Type = type;
             BundleName = bundleName;
             Stream = stream;
         }
-
-        internal BitmapDescriptorType Type { get; }
 
         public string BundleName { get; }
 
@@ -25,12 +22,12 @@ namespace Xamarin.Forms.GoogleMaps
         /// <summary>An image of the app's bundle; width and height (the fork's) would scale it, null keeps its size.</summary>
         public static BitmapDescriptor FromBundle(string bundleName, double? width = null, double? height = null)
         {
-            return new BitmapDescriptor(BitmapDescriptorType.Bundle, bundleName, null);
+            return new BitmapDescriptor(bundleName, null);
         }
 
         public static BitmapDescriptor FromStream(Stream stream)
         {
-            return new BitmapDescriptor(BitmapDescriptorType.Stream, null, stream);
+            return new BitmapDescriptor(null, stream);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Xamarin.Forms.GoogleMaps
 {
     public sealed class Geocoder
     {
-        internal static Func<string, Task<IEnumerable<Position>>> GetPositionsForAddressAsyncFunc = GetPositionsFromServerAsync;
+        public static Func<string, Task<IEnumerable<Position>>> GetPositionsForAddressAsyncFunc = GetPositionsFromServerAsync;
 
         /// <summary>The reply has Google's geocoding form: status, results[].geometry.location.{lat, lng}.</summary>
         private static async Task<IEnumerable<Position>> GetPositionsFromServerAsync(string address)

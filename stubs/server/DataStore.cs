@@ -44,6 +44,9 @@ public sealed class DataStore : IDisposable
     /// <summary>Login IDs that a checked app link may log in without a password (added by ssoParameterCheck).</summary>
     public HashSet<string> SsoGranted { get; } = new();
 
+    /// <summary>The rows googleMapApiLog keeps: who searched a route (0) or started guidance (1), and when.</summary>
+    public List<Handlers.MapApiLogRow> MapApiLog { get; } = new();
+
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);
 

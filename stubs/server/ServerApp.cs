@@ -21,6 +21,9 @@ public static class ServerApp
     public static readonly Dictionary<string, Func<Req, object>> Handlers = new()
     {
         ["userStatus"] = UserStatus.Handle,
+        ["googleDirectionService"] = GoogleDirection.Handle,
+        ["googleMapApiLog"] = GoogleMapApiLog.Handle,
+        ["geocode"] = Geocode.Handle,
     };
 
     /// <summary>
