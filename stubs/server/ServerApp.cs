@@ -25,6 +25,9 @@ public static class ServerApp
         ["oneTimeCheck"] = Password.OneTimeCheck,
         ["changePassword"] = Password.Change,
         ["ssoParameterCheck"] = SsoParameterCheck.Handle,
+        ["googleDirectionService"] = GoogleDirection.Handle,
+        ["googleMapApiLog"] = GoogleMapApiLog.Handle,
+        ["geocode"] = Geocode.Handle,
     };
 
     /// <summary>
