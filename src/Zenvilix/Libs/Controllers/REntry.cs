@@ -15,11 +15,13 @@ namespace Zenvilix.Libs.Controllers
         public static readonly BindableProperty ReturnKeyTypeProperty = BindableProperty.Create(nameof(ReturnKeyType), typeof(ReturnType), typeof(REntry), ReturnType.Default,
             propertyChanged: (b, o, n) => ((REntry)b).ReturnType = (ReturnType)n);
         public static readonly BindableProperty InteractionHandleKeysProperty = BindableProperty.Create(nameof(InteractionHandleKeys), typeof(string), typeof(REntry));
+        public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(REntry), default(Thickness));
 
         public double BorderWidth { get { return (double)GetValue(BorderWidthProperty); } set { SetValue(BorderWidthProperty, value); } }
         public bool IntegerInputMode { get { return (bool)GetValue(IntegerInputModeProperty); } set { SetValue(IntegerInputModeProperty, value); } }
         public ReturnType ReturnKeyType { get { return (ReturnType)GetValue(ReturnKeyTypeProperty); } set { SetValue(ReturnKeyTypeProperty, value); } }
         public string InteractionHandleKeys { get { return (string)GetValue(InteractionHandleKeysProperty); } set { SetValue(InteractionHandleKeysProperty, value); } }
+        public Thickness Padding { get { return (Thickness)GetValue(PaddingProperty); } set { SetValue(PaddingProperty, value); } }
 
         public event EventHandler OnEvent;
 

@@ -19,6 +19,7 @@ namespace Zenvilix.Libs.Controllers
             propertyChanged: (b, o, n) => { if (!(bool)n) ((RLabel)b).MaxLines = 1; });
         public static readonly BindableProperty IsListViewHourMeterProperty = BindableProperty.Create(nameof(IsListViewHourMeter), typeof(bool), typeof(RLabel), false);
         public static readonly BindableProperty LineBreakByCharacterProperty = BindableProperty.Create(nameof(LineBreakByCharacter), typeof(string), typeof(RLabel));
+        public static readonly BindableProperty ManualFixFontSizeToFitProperty = BindableProperty.Create(nameof(ManualFixFontSizeToFit), typeof(bool), typeof(RLabel), false);
 
         public object Tag { get { return GetValue(TagProperty); } set { SetValue(TagProperty, value); } }
         public bool EnableTap { get { return (bool)GetValue(EnableTapProperty); } set { SetValue(EnableTapProperty, value); } }
@@ -27,6 +28,7 @@ namespace Zenvilix.Libs.Controllers
         public bool IsMultiLine { get { return (bool)GetValue(IsMultiLineProperty); } set { SetValue(IsMultiLineProperty, value); } }
         public bool IsListViewHourMeter { get { return (bool)GetValue(IsListViewHourMeterProperty); } set { SetValue(IsListViewHourMeterProperty, value); } }
         public string LineBreakByCharacter { get { return (string)GetValue(LineBreakByCharacterProperty); } set { SetValue(LineBreakByCharacterProperty, value); } }
+        public bool ManualFixFontSizeToFit { get { return (bool)GetValue(ManualFixFontSizeToFitProperty); } set { SetValue(ManualFixFontSizeToFitProperty, value); } }
 
         public event EventHandler Clicked;
         public event EventHandler OnSingleTap;
