@@ -32,5 +32,14 @@ namespace CyvoBex.Commons
         /// Sentinel string sent in place of a null value; keep it distinct from any real input.
         /// </summary>
         public const string SW2_REGISTER_NULL = "@NULL@";
+
+        /// <summary>
+        /// The server's machineModelCategory as ReportListService reads it: HM (1) reports fuel, CM (2) fuel and DEF.
+        /// </summary>
+        public enum MachineType
+        {
+            HM = 1,
+            CM = 2
+        }
     }
 }

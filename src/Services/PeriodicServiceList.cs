@@ -329,7 +329,7 @@ namespace CyvoBex.Services
 
             if (!String.IsNullOrEmpty(tokatsubuCd))
             {
-                parameters.Add("tokatsubuCd", tokatsubuCd);
+                parameters.Add("toukatsubuCd", tokatsubuCd);
             }
             if (!String.IsNullOrEmpty(kyotenCd))
             {
