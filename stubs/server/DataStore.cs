@@ -30,6 +30,7 @@ public sealed class DataStore : IDisposable
         Users = Load<List<User>>("users.json");
         foreach (var u in Users)
             u.PasswordExpires = u.PasswordDaysLeft == null ? null : DateTime.Today.AddDays(u.PasswordDaysLeft.Value);
+        Machines = Load<MachineData>("machines.json");
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -40,6 +41,9 @@ public sealed class DataStore : IDisposable
 
     public ServerSettings Settings { get; }
     public List<User> Users { get; }
+
+    /// <summary>The machines, their DTCs, parts and operation, and each user's favourites (data/machines.json).</summary>
+    public MachineData Machines { get; }
 
     /// <summary>Login IDs that a checked app link may log in without a password (added by ssoParameterCheck).</summary>
     public HashSet<string> SsoGranted { get; } = new();

@@ -21,6 +21,19 @@ public static class ServerApp
     public static readonly Dictionary<string, Func<Req, object>> Handlers = new()
     {
         ["userStatus"] = UserStatus.Handle,
+        ["machineList"] = r => MachineSearch.Answer(r),
+        ["machineSearchInfo"] = MachineSearchInfo.Handle,
+        ["machineDetail"] = MachineDetail.Handle,
+        ["machineFavoriteList"] = MachineFavorites.List,
+        ["machineFavoriteRegister"] = MachineFavorites.Register,
+        ["dtcList"] = Dtc.List,
+        ["dtcDetailList"] = Dtc.DetailList,
+        ["knavParameter"] = Dtc.KnavParameter,
+        ["periodicServiceList"] = PeriodicServices.List,
+        ["periodicServiceDetailList"] = PeriodicServices.DetailList,
+        ["reportList"] = Reports.List,
+        ["graphReport"] = Reports.Graph,
+        ["dailyReport"] = Reports.Daily,
     };
 
     /// <summary>
