@@ -57,9 +57,7 @@ public static class Dtc
         var sorted = (sortFlg % 2 == 0 ? events.OrderBy(key) : events.OrderByDescending(key))
             .ThenByDescending(e => e.Occurred).ToList();
 
-        var reply = Codes.Reply(sorted.Count > data.DtcMaxHits ? MachineSearch.DataTooBig : Codes.OK);
-        foreach (var (k, value) in MachineSearch.Header(m))
-            reply[k] = value?.DeepClone();
+        var reply = MachineSearch.Header(m, sorted.Count > data.DtcMaxHits ? MachineSearch.DataTooBig : Codes.OK);
         if (sorted.Count > data.DtcMaxHits)
             return reply;
         reply["dtcCount"] = sorted.Count;

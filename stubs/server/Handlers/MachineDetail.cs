@@ -24,9 +24,7 @@ public static class MachineDetail
             seen.UnionWith(m.Dtc.Where(e => e.Active).Select(e => e.EventNo));
         }
 
-        var reply = Codes.Reply(Codes.OK);
-        foreach (var (key, value) in MachineSearch.Header(m))
-            reply[key] = value?.DeepClone();
+        var reply = MachineSearch.Header(m, Codes.OK);
         reply.Remove("customerManagementNo");
         reply["managementNo"] = m.CustomerManagementNo;
         reply["latestUtcCommonDateTime"] = Dates.DT(m.LastReceived);

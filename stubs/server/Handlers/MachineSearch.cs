@@ -161,25 +161,24 @@ public static class MachineSearch
     /// <summary>
     /// The machine's fields that most replies start with; fuel only for categories 1 and 2, DEF for 2,
     /// latestUtcCommonDateTime as yyyy-MM-dd (machineDetail sends its own with the time).
+    /// With a status code: a whole reply that starts with it.
     /// </summary>
-    public static JsonObject Header(MachineRecord m)
+    public static JsonObject Header(MachineRecord m, int? statusCode = null)
     {
-        var o = new JsonObject
-        {
-            ["serialNumber"] = m.SerialNumber,
-            ["machineModelCategory"] = m.MachineModelCategory,
-            ["manufacturerSerialNumber"] = m.ManufacturerSerialNumber,
-            ["customerManagementNo"] = m.CustomerManagementNo,
-            ["customerManagementName"] = m.CustomerManagementName,
-            ["scmModel"] = m.ScmModel,
-            ["iconType"] = m.IconType,
-            ["alertLevelM"] = m.AlertLevelM,
-            ["latestLocation"] = m.LatestLocation,
-            ["ido"] = m.Ido,
-            ["keido"] = m.Keido,
-            ["hourMeter"] = m.HourMeter,
-            ["latestUtcCommonDateTime"] = Dates.D(m.LastReceived),
-        };
+        var o = statusCode == null ? new JsonObject() : Codes.Reply(statusCode.Value);
+        o["serialNumber"] = m.SerialNumber;
+        o["machineModelCategory"] = m.MachineModelCategory;
+        o["manufacturerSerialNumber"] = m.ManufacturerSerialNumber;
+        o["customerManagementNo"] = m.CustomerManagementNo;
+        o["customerManagementName"] = m.CustomerManagementName;
+        o["scmModel"] = m.ScmModel;
+        o["iconType"] = m.IconType;
+        o["alertLevelM"] = m.AlertLevelM;
+        o["latestLocation"] = m.LatestLocation;
+        o["ido"] = m.Ido;
+        o["keido"] = m.Keido;
+        o["hourMeter"] = m.HourMeter;
+        o["latestUtcCommonDateTime"] = Dates.D(m.LastReceived);
         if (m.MachineModelCategory is 1 or 2 && m.FuelLevel != null)
             o["fuelLevel"] = m.FuelLevel;
         if (m.MachineModelCategory == 2 && m.DefLevel != null)

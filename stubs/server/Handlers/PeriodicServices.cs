@@ -39,9 +39,7 @@ public static class PeriodicServices
         if (m == null)
             return Codes.Reply(Codes.ServerError);
 
-        var reply = Codes.Reply(Codes.OK);
-        foreach (var (key, value) in MachineSearch.Header(m))
-            reply[key] = value?.DeepClone();
+        var reply = MachineSearch.Header(m, Codes.OK);
         if (reply.Remove("defLevel"))
             reply["defLevelAdblueLevel"] = m.DefLevel;
         reply["latestLocationLatLng"] = m.LatLng;

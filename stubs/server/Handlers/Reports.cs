@@ -25,7 +25,7 @@ public static class Reports
         if (m == null || from == null || to == null || from > to)
             return Codes.Reply(Codes.ServerError);
 
-        var reply = Header(m);
+        var reply = MachineSearch.Header(m, Codes.OK);
         reply["constructionFlg"] = m.ConstructionFlg;
         var days = new List<OperationDay>();
         var dayRows = new JsonArray();
@@ -72,7 +72,7 @@ public static class Reports
         if (m == null || date == null)
             return Codes.Reply(Codes.ServerError);
 
-        var reply = Header(m);
+        var reply = MachineSearch.Header(m, Codes.OK);
         reply["patternType"] = m.PatternType;
         reply["displayItemPattern"] = m.DisplayItemPattern;
         if (m.OperationOn(date.Value) is not { } row)
@@ -92,14 +92,6 @@ public static class Reports
             reply["defLevelDaily"] = row.DefLevel;
         foreach (var (key, value) in m.Operation.More)
             reply[key] = JsonNode.Parse(value.GetRawText());
-        return reply;
-    }
-
-    private static JsonObject Header(MachineRecord m)
-    {
-        var reply = Codes.Reply(Codes.OK);
-        foreach (var (key, value) in MachineSearch.Header(m))
-            reply[key] = value?.DeepClone();
         return reply;
     }
 
