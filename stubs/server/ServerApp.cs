@@ -28,6 +28,19 @@ public static class ServerApp
         ["googleDirectionService"] = GoogleDirection.Handle,
         ["googleMapApiLog"] = GoogleMapApiLog.Handle,
         ["geocode"] = Geocode.Handle,
+        ["machineList"] = r => MachineSearch.Answer(r),
+        ["machineSearchInfo"] = MachineSearchInfo.Handle,
+        ["machineDetail"] = MachineDetail.Handle,
+        ["machineFavoriteList"] = MachineFavorites.List,
+        ["machineFavoriteRegister"] = MachineFavorites.Register,
+        ["dtcList"] = Dtc.List,
+        ["dtcDetailList"] = Dtc.DetailList,
+        ["knavParameter"] = Dtc.KnavParameter,
+        ["periodicServiceList"] = PeriodicServices.List,
+        ["periodicServiceDetailList"] = PeriodicServices.DetailList,
+        ["reportList"] = Reports.List,
+        ["graphReport"] = Reports.Graph,
+        ["dailyReport"] = Reports.Daily,
     };
 
     /// <summary>
