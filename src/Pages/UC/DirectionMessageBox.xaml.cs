@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CyvoBex.Commons;
 using CyvoBex.Pages;
-using CyvoBex.Popup;
 
 namespace CyvoBex.Pages.UC
 {
@@ -73,7 +72,7 @@ namespace CyvoBex.Pages.UC
             walk_duration = WalkDuration;
             // Rectangle.Zero with AnimationType.None shows it without animation; callback runs on
             // close.
-            MainPage.Shared.ShowModal(this,Rectangle.Zero, CyvoBex.Pages.MainPage.AnimationType.None, true, callback, null);
+            MainPage.Shared.ShowModal(this,Rectangle.Zero, CyvoBex.MainPage.AnimationType.None, true, callback, null);
         }
         public static void Show(string car_duration, string car_distance, string walk_duration,string walk_distance, System.Action callback)
         {

@@ -1,7 +1,6 @@
 using System;
 using CyvoBex.Commons;
 using CyvoBex.Resources;
-using CyvoBex.Views.Popup.Common;
 using Plugin.Geolocator;
 using Zenvilix.Libs.Controllers;
 using Xamarin.Forms;

@@ -43,29 +43,5 @@ namespace CyvoBex.Pages.UC
         /// governs the fault-diagnosis button.
         /// </summary>
         public bool ShowDTCButton { get; set; }
-
-        /// <summary>
-        /// Bindable برای نمایش دکمه رفتن به جزئیات 
-        /// صفحه و حضور در آن
-        /// </summary>
-        public static BindableProperty ShowDetailButtonProperty =
-            BindableProperty.CreateAttached("ShowDetailButton", typeof(Boolean), typeof(MapView),
-                true, BindingMode.OneWay);
-
-        /// <summary>
-        /// Bindable برای نمایش دکمه گزارش گیری 
-        /// صفحه و حضور در آن
-        /// </summary>
-        public static BindableProperty ShowReportButtonProperty=
-            BindableProperty.CreateAttached("ShowReportButton", typeof(Boolean), typeof(MapView),
-                true, BindingMode.OneWay);
-
-        /// <summary>
-        /// Bindable برای نمایش دکمه عیب یابی  
-        /// صفحه و حضور در آن
-        /// </summary>
-        public static BindableProperty ShowDTCButtonProperty =
-           BindableProperty.CreateAttached("ShowDTCButton", typeof(Boolean), typeof(MapView),
-               true, BindingMode.OneWay);
     }
 }

@@ -146,6 +146,30 @@ namespace CyvoBex.Pages.UC
             set { SetValue(ShowDTCButtonProperty, value); }
         }
 
+        /// <summary>
+        /// Bindable برای نمایش دکمه رفتن به جزئیات 
+        /// صفحه و حضور در آن
+        /// </summary>
+        public static BindableProperty ShowDetailButtonProperty =
+            BindableProperty.CreateAttached("ShowDetailButton", typeof(Boolean), typeof(MapView),
+                true, BindingMode.OneWay);
+
+        /// <summary>
+        /// Bindable برای نمایش دکمه گزارش گیری 
+        /// صفحه و حضور در آن
+        /// </summary>
+        public static BindableProperty ShowReportButtonProperty=
+            BindableProperty.CreateAttached("ShowReportButton", typeof(Boolean), typeof(MapView),
+                true, BindingMode.OneWay);
+
+        /// <summary>
+        /// Bindable برای نمایش دکمه عیب یابی  
+        /// صفحه و حضور در آن
+        /// </summary>
+        public static BindableProperty ShowDTCButtonProperty =
+           BindableProperty.CreateAttached("ShowDTCButton", typeof(Boolean), typeof(MapView),
+               true, BindingMode.OneWay);
+
         public Map GoogleMap
         {
             get
@@ -353,11 +377,11 @@ namespace CyvoBex.Pages.UC
                 {
                     grdMachineListContainer.HeightRequest = 150;
                 }
-                else if (UIUtils.DetectScreenSizeType() >= Resource.ScreenSizeType.Type5inch)
+                else if (UIUtils.DetectScreenSizeType() >= ScreenSizeType.Medium)
                 {
                     grdMachineListContainer.HeightRequest = 250;
                 }
-                else if (UIUtils.DetectScreenSizeType() == Resource.ScreenSizeType.Type4inch)
+                else if (UIUtils.DetectScreenSizeType() == ScreenSizeType.Xsmall)
                 {
                     grdMachineListContainer.HeightRequest = 200;
                 }
