@@ -113,6 +113,7 @@ namespace CyvoBex.Pages
             }
             mapMachine.SelectedPinChanged += MapMachine_SelectedPinChanged;
             mapMachine.InfoWindowLongClicked += MapMachine_InfoWindowLongClicked;
+            mapMachine.MapClicked += MapMachine_MapClicked;
         }
 
         private void arriedEvent()
@@ -603,8 +604,8 @@ namespace CyvoBex.Pages
         }
 
         /// <summary>
-        /// This handler is never attached in the constructor, so map taps do not toggle full
-        /// screen.
+        /// While a route is shown, a tap on the map hides the top and bottom bars (full screen) or
+        /// brings them back.
         /// </summary>
         private async void MapMachine_MapClicked(object sender, MapClickedEventArgs e)
         {

@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Essentials.TextToSpeech: there is no speaker here, so the text is printed and recorded.
+// Stand-in for Xamarin.Essentials.TextToSpeech: there is no speaker here, so the text is printed and recorded; the
+// speech ends as long after the call as a voice at 150 words a minute would take, and a cancel stops it.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -32,7 +33,8 @@ namespace Xamarin.Essentials
             cancelToken.ThrowIfCancellationRequested();
             lock (spoken) spoken.Add(text);
             Console.WriteLine("TextToSpeech: " + text);
-            return Task.CompletedTask;
+            var words = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
+            return Task.Delay(TimeSpan.FromMinutes(words / 150.0), cancelToken);
         }
     }
 }

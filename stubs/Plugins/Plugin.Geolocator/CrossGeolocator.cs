@@ -1,5 +1,7 @@
 // Stand-in for Plugin.Geolocator.CrossGeolocator: a GPS that stands at the position of env CYVOBEX_POSITION
-// ("lat,lon", default "35.6812,139.7671"), read at each fix; addresses are made from the coordinates, with no network.
+// ("lat,lon", default "35.6812,139.7671"), read at each fix; while listening, a fix's speed is the distance from the
+// last fix over the time between them, so a setting that moves makes a moving receiver. Addresses are made from the
+// coordinates, with no network.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,6 +29,8 @@ namespace Plugin.Geolocator
 
         private readonly object gate = new object();
         private Timer listener;
+        private Position lastFix;
+        private DateTime lastFixTime;
 
         public double DesiredAccuracy { get; set; } = 100;
 
@@ -63,6 +67,7 @@ namespace Plugin.Geolocator
             lock (gate)
             {
                 listener?.Dispose();
+                lastFix = null;
                 listener = new Timer(_ => RaisePositionChanged(), null, period, period);
             }
             return Task.FromResult(true);
@@ -90,6 +95,14 @@ namespace Plugin.Geolocator
                 Console.WriteLine("Geolocator: " + e.Message);
                 return;
             }
+            var now = DateTime.UtcNow;
+            lock (gate)
+            {
+                if (lastFix != null && now > lastFixTime)
+                    position.Speed = Meters(lastFix, position) / (now - lastFixTime).TotalSeconds;
+                lastFix = position;
+                lastFixTime = now;
+            }
             PositionChanged?.Invoke(this, new PositionEventArgs(position));
         }
 
@@ -105,6 +118,16 @@ namespace Plugin.Geolocator
                 || lat < -90 || lat > 90 || lon < -180 || lon > 180)
                 throw new FormatException("CYVOBEX_POSITION must be \"lat,lon\" in degrees, e.g. " + DefaultPosition + ": " + text);
             return new Position(lat, lon) { Accuracy = FixAccuracy, Speed = 0 };
+        }
+
+        /// <summary>The distance on the earth's surface between two fixes, in metres (haversine).</summary>
+        private static double Meters(Position a, Position b)
+        {
+            const double radius = 6371000, rad = Math.PI / 180;
+            var dLat = (b.Latitude - a.Latitude) * rad;
+            var dLon = (b.Longitude - a.Longitude) * rad;
+            var h = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(a.Latitude * rad) * Math.Cos(b.Latitude * rad) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
+            return 2 * radius * Math.Atan2(Math.Sqrt(h), Math.Sqrt(1 - h));
         }
 
         /// <summary>
