@@ -191,10 +191,9 @@ namespace CyvoBex.Services.Sw2
                                             });
                                             foreach (JToken orgLv4Data in (JArray)orgLv3Data["orgLv4List"])
                                             {
-                                                // Only entries with lv4Cd are added, yet the id and
-                                                // code are built from lv4Id; both keys plus lv4Name
-                                                // must be present or the parse fails.
-                                                if (orgLv4Data["lv4Cd"] != null)
+                                                // Only entries with lv4Id are added; the id and code
+                                                // are built from it, and lv4Name must be present.
+                                                if (orgLv4Data["lv4Id"] != null)
                                                 {
                                                     orgList.Add(new RComboboxModel
                                                     {
