@@ -30,6 +30,7 @@ public sealed class DataStore : IDisposable
         Users = Load<List<User>>("users.json");
         foreach (var u in Users)
             u.PasswordExpires = u.PasswordDaysLeft == null ? null : DateTime.Today.AddDays(u.PasswordDaysLeft.Value);
+        Sw2 = new Handlers.Sw2Data(this);
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -43,6 +44,12 @@ public sealed class DataStore : IDisposable
 
     /// <summary>Login IDs that a checked app link may log in without a password (added by ssoParameterCheck).</summary>
     public HashSet<string> SsoGranted { get; } = new();
+
+    /// <summary>The Sw2 machines, reports and choice lists (data/sw2*.json).</summary>
+    public Handlers.Sw2Data Sw2 { get; }
+
+    /// <summary>The files received by fileUploador, kept under WorkDir.</summary>
+    public List<Handlers.UploadedFile> Uploads { get; } = new();
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);

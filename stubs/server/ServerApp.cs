@@ -21,6 +21,27 @@ public static class ServerApp
     public static readonly Dictionary<string, Func<Req, object>> Handlers = new()
     {
         ["userStatus"] = UserStatus.Handle,
+        ["sw2MachineSearchInfo"] = Sw2Machines.SearchInfo,
+        ["sw2MachineDetail"] = Sw2Machines.Detail,
+        ["ｍanagementStateRegister"] = Sw2Machines.ManagementStateRegister,
+        ["sw2ReportMachineList"] = Sw2Machines.ReportMachineList,
+        ["sw2MachineFavoriteList"] = Sw2Machines.FavoriteList,
+        ["sw2MachineFavoriteRegister"] = Sw2Machines.FavoriteRegister,
+        ["reportMenuList"] = Sw2Reports.MenuList,
+        ["reportHistoryList"] = Sw2Reports.HistoryList,
+        ["reportWorkList"] = Sw2Reports.WorkList,
+        ["applyDateInformation"] = Sw2Reports.ApplyDateInformation,
+        ["reportDetail"] = Sw2Reports.Detail,
+        ["reportRegistor"] = Sw2Reports.Registor,
+        ["reportFinishRegistor"] = Sw2Reports.FinishRegistor,
+        ["reportDelete"] = Sw2Reports.Delete,
+        ["reportChoiceList"] = Sw2Choices.ChoiceList,
+        ["reportUnderChoiceList"] = Sw2Choices.UnderChoiceList,
+        ["partsNameGetter"] = Sw2Choices.PartsName,
+        ["customerInfoGetter"] = Sw2Choices.CustomerInfo,
+        ["cyvobexInfoGetter"] = Sw2Choices.CyvobexInfo,
+        ["fileUploador"] = FileUploador.Handle,
+        ["uploadedFile"] = FileUploador.Download,
     };
 
     /// <summary>
@@ -66,6 +87,8 @@ public static class ServerApp
         Dictionary<string, string> fields;
         try
         {
+            // kept so that a handler may read the body again (fileUploador reads its parts in order)
+            ctx.Request.EnableBuffering();
             fields = await ReadFields(ctx.Request);
         }
         catch (Exception e) when (e is JsonException || e is InvalidDataException)
