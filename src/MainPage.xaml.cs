@@ -324,6 +324,8 @@ namespace CyvoBex {
                 else if(Shared.CurrentPage.GetType().Name == "TopPage") { 
                     // Logout when user goes back from toppage
                     Firebase.LogEvent("logout", new Dictionary<string, string>() { { "user_id", GlobalData.UserID } });
+                    GlobalData.IsOpenViaURL = false;
+                    GlobalData.OpenUrl = null;
                     ShowAsRoot("LoginPage", AnimationType.None, false);
                 }
                 else if (Shared.CurrentPage.GetType().Name != "LoginPage")

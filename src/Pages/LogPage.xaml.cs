@@ -11,8 +11,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Zenvilix.Libs;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Data;
-using Zenvilix.Libs.Util;
 using static CyvoBex.Pages.UC.TopBar;
 using CyvoBex.Commons;
 using CyvoBex.Pages.UC;

@@ -157,7 +157,7 @@ namespace CyvoBex.Pages
                 var diameter = frameSeeNotifications.Height / 3d * 2d;
                 rFrameBadge.WidthRequest = diameter;
                 rFrameBadge.HeightRequest = diameter;
-                rFrameBadge.CornerRadius = (diameter / 2d).ToString();
+                rFrameBadge.CornerRadius = (float)(diameter / 2d);
                 lblBadge.FontSize = diameter / 1.8;
                 rFrameBadge.Margin = new Thickness(0, -(diameter * 2 / 3), -(diameter * 1 / 3), 0);
                 if (TotalBadgeCnt > 99)
@@ -192,7 +192,7 @@ namespace CyvoBex.Pages
                 var diameter = frameSeeNotifications.Height / 2d * 1d + 6d;
                 rFrameDtcBadge.WidthRequest = diameter;
                 rFrameDtcBadge.HeightRequest = diameter;
-                rFrameDtcBadge.CornerRadius = (diameter / 2d).ToString();
+                rFrameDtcBadge.CornerRadius = (float)(diameter / 2d);
                 lblDtcBadge.FontSize = diameter / 1.8;
                 rFrameDtcBadge.Margin = new Thickness(0, -(diameter * 2 / 3), diameter * 1 / 3, 0);
                 if (DTCBadgeCnt > 99)
@@ -212,7 +212,7 @@ namespace CyvoBex.Pages
                 var diameter = frameSeeNotifications.Height / 2d * 1d + 6d;
                 rFrameReturnBadge.WidthRequest = diameter;
                 rFrameReturnBadge.HeightRequest = diameter;
-                rFrameReturnBadge.CornerRadius = (diameter / 2d).ToString();
+                rFrameReturnBadge.CornerRadius = (float)(diameter / 2d);
                 lblReturnBadge.FontSize = diameter / 1.8;
                 rFrameReturnBadge.Margin = new Thickness(0, -(diameter * 2 / 3), diameter * 1 / 3, 0);
                 if (ReturnBadgeCnt > 99)

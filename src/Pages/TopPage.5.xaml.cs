@@ -8,13 +8,11 @@ namespace CyvoBex.Pages
     public partial class TopPage : PageBase
     {
         #region Constructors
-        public TopPage()
+        private void LoadDocumentTemplate()
         {
-            InitializeComponent();
-
             // The template factory runs once per realized cell, so each row gets its own controls
             // and its own Clicked subscription; the row's item becomes their BindingContext.
-            this.lvwDocuments.ItemTemplate = new DataTemplate(() =>
+            this.lvDataDocument.ItemTemplate = new DataTemplate(() =>
             {
                 // This unbound label sits under the date in column 0 and only enforces the minimum
                 // row height from the "Size40" resource, so rows keep that height even when the

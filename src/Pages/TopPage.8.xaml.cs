@@ -6,11 +6,6 @@ using SkiaSharp.Views.Forms;
 using Plugin.PushNotification;
 
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Services;
-using Zenvilix.Libs.Utilities;
-using CyvoBex.Controls;
-using CyvoBex.Controllers;
-using CyvoBex.Utilities;
 
 namespace CyvoBex.Pages {
 	public partial class TopPage : PageBase {

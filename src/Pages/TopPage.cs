@@ -1,12 +1,8 @@
-using CyvoBex.Pages.Popup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using CyvoBex.Presenters;
 using Zenvilix.Libs.Controllers;
 using Zenvilix.Libs.Converters;
 using CyvoBex.Commons;
-using Zenvilix.Plugin.Controllers;
-using Zenvilix.Libs.Commons;
 
 namespace CyvoBex.Pages
 {

@@ -2,10 +2,7 @@ using CyvoBex.Commons;
 using CyvoBex.Models;
 using CyvoBex.Resources;
 using CyvoBex.Services;
-using CyvoBex.Views;
-using Zenvilix.Libs.Commons;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Service;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,11 +13,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Plugin.PushNotification;
 using Newtonsoft.Json;
-using Zenvilix.Libs.Model;
 
 namespace CyvoBex.Pages
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("Pages/TopPage.xaml")]
     public partial class TopPage : PageBase
     {
         private ObservableCollection<Object> _Notices;
@@ -82,6 +77,9 @@ namespace CyvoBex.Pages
             this.MinWidthScreen = Math.Min(UIUtils.DeviceWidth(), UIUtils.DeviceHeight());
             this.BindingContext = this;
             InitializeComponent();
+            lvNotices.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            newList.ItemTemplate = CreateNewsItemTemplate();
+            LoadDocumentTemplate();
             // Raising this change forces the SystemSelectorShowFlg getter to run. When SW2 is
             // disabled, that getter can switch CurrentSystemType to CyvoBex.
             OnPropertyChanged("SystemSelectorShowFlg");
@@ -514,8 +512,8 @@ namespace CyvoBex.Pages
             get
             {
                 // The fixed 14 applies only when all four tabs are shown on a screen type at or
-                // below Narrow4inch. That ordering relies on the enum's numeric values.
-                if (ShowReturnMachine && UIUtils.DetectScreenSizeType() <= UIUtils.ScreenSizeTypes.Narrow4inch)
+                // below Xsmall (the narrow 4-inch screens). That ordering relies on the enum's numeric values.
+                if (ShowReturnMachine && UIUtils.DetectScreenSizeType() <= ScreenSizeType.Xsmall)
                     return 14;
                 return double.Parse(Application.Current.Resources["FontSize17"].ToString());
             }

@@ -30,6 +30,9 @@ public sealed class DataStore : IDisposable
         Users = Load<List<User>>("users.json");
         foreach (var u in Users)
             u.PasswordExpires = u.PasswordDaysLeft == null ? null : DateTime.Today.AddDays(u.PasswordDaysLeft.Value);
+        Notices = Load<Handlers.NoticeData>("notices.json");
+        News = Load<List<Handlers.NewsItem>>("news.json");
+        Documents = Load<List<Handlers.DocumentItem>>("documents.json");
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -43,6 +46,14 @@ public sealed class DataStore : IDisposable
 
     /// <summary>Login IDs that a checked app link may log in without a password (added by ssoParameterCheck).</summary>
     public HashSet<string> SsoGranted { get; } = new();
+
+    /// <summary>The top page's notices per CyvoBex user number, its news and its documents (topInfo).</summary>
+    public Handlers.NoticeData Notices { get; }
+    public List<Handlers.NewsItem> News { get; }
+    public List<Handlers.DocumentItem> Documents { get; }
+
+    /// <summary>The logs the app sent (appLogList), oldest first.</summary>
+    public List<Handlers.AppLog> AppLogs { get; } = new();
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);

@@ -21,6 +21,9 @@ public static class ServerApp
     public static readonly Dictionary<string, Func<Req, object>> Handlers = new()
     {
         ["userStatus"] = UserStatus.Handle,
+        ["topInfo"] = TopInfo.Handle,
+        ["displayUpdate"] = Settings.DisplayUpdate,
+        ["appLogList"] = Settings.AppLogList,
     };
 
     /// <summary>

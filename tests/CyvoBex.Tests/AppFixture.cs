@@ -110,6 +110,15 @@ namespace CyvoBex.Tests
             WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
         }
 
+        /// <summary>A list's row cell, made from its template as the list makes it on screen.</summary>
+        public static Cell Row(ListView list, int index) => ((ITemplatedItemsView<Cell>)list).TemplatedItems[index];
+
+        /// <summary>Scrolls a list's row into view: the list raises ItemAppearing for it.</summary>
+        public void ScrollTo(ListView list, int index) => Ui(() => ((IListViewController)list).SendCellAppearing(Row(list, index)));
+
+        /// <summary>Taps a list's row as a finger does: it is selected and ItemTapped is raised.</summary>
+        public void TapRow(ListView list, int index) => Ui(() => ((IListViewController)list).NotifyRowTapped(index, Row(list, index)));
+
         public void Dispose()
         {
             Server.StopAsync().GetAwaiter().GetResult();
