@@ -144,7 +144,7 @@ namespace CyvoBex.Tests
                 app.Ui(() =>
                 {
                     AppFixture.Find<RRadioButton>(page).Single(r => (string)r.CheckedValue == "CustomerManagementNo").OnTapped();
-                    foreach (var box in AppFixture.Find<RCheckbox>(page))
+                    foreach (var box in AppFixture.Find<RCheckbox>(page).Where(b => !(b is RRadioButton)))
                         box.OnTapped();
                     AppFixture.Find<REntry>(page).Single().Text = "25";
                 });

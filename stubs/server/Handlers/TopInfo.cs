@@ -43,12 +43,10 @@ public static class TopInfo
         reply["dtcCount"] = dtc.Count;
         reply["dtcNoticesList"] = new JsonArray(dtc.Skip(start - 1).Take(PageSize).Select(n =>
         {
-            var o = Machine(store, n.SerialNumber);
+            var o = Row(store, n, "hasseiDate");
             o["machineModelCategory"] = store.Notices.Machines.GetValueOrDefault(n.SerialNumber.ToString())?.MachineModelCategory ?? 0;
-            o["hasseiDate"] = n.At.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
             o["warnHistoryContent"] = n.WarnHistoryContent;
             o["alertLv"] = n.AlertLv;
-            o["readFlg"] = n.ReadFlg;
             return (JsonNode)o;
         }).ToArray());
         reply["dtcBadgeCount"] = dtc.Count(n => n.ReadFlg == 0);
@@ -67,24 +65,25 @@ public static class TopInfo
         reply["returnMachineBadgeCount"] = returned.Count(n => n.ReadFlg == 0);
         reply["returnMachineNoticeList"] = new JsonArray(returned.Select(n =>
         {
-            var o = Machine(store, n.SerialNumber);
-            o["returnDate"] = n.At.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+            var o = Row(store, n, "returnDate");
             o["returnMachineIconType"] = n.ReturnMachineIconType;
             o["kigyouName"] = n.KigyouName;
-            o["readFlg"] = n.ReadFlg;
             return (JsonNode)o;
         }).ToArray());
         return reply;
     }
 
-    private static JsonObject Machine(DataStore store, long serialNumber)
+    /// <summary>A notice's machine, its date under dateName and its read flag.</summary>
+    private static JsonObject Row(DataStore store, Notice notice, string dateName)
     {
-        var machine = store.Notices.Machines.GetValueOrDefault(serialNumber.ToString());
+        var machine = store.Notices.Machines.GetValueOrDefault(notice.SerialNumber.ToString());
         return new JsonObject
         {
-            ["serialNumber"] = serialNumber,
+            ["serialNumber"] = notice.SerialNumber,
             ["manufacturerSerialNumber"] = machine?.ManufacturerSerialNumber,
             ["customerManagementNo"] = machine?.CustomerManagementNo,
+            [dateName] = notice.At.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture),
+            ["readFlg"] = notice.ReadFlg,
         };
     }
 }
