@@ -715,6 +715,7 @@ namespace CyvoBex.Pages.UC
             }
         }
 
+#if MAP_SIMPLE // MapSimple lands with the map views (issue 10); the guard goes at that merge
         MapSimple _simpleMapView;
         public MapSimple SimpleMapView
         {
@@ -738,6 +739,7 @@ namespace CyvoBex.Pages.UC
                 return _simpleMapView;
             }
         }
+#endif
 
         FavoritesOptionSelection _searchRangeFavoritesView;
 

@@ -4,13 +4,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Templates;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Plugin.Media;
 using CyvoBex.Commons;
-using CyvoBex.DBs;
 using CyvoBex.Models;
 using CyvoBex.Services;
 using CyvoBex.Resources;
@@ -639,10 +637,12 @@ namespace CyvoBex.Pages.UC
                 }
                 UpdateHeightUpCombobox(grdPartsCbx, PartsComboboxView, DataPartsCombobox.Count);
             }
+#if MAP_SIMPLE // MapSimple lands with the map views (issue 10); the guard goes at that merge
             if (_simpleMapView != null)
             {
                 AbsoluteLayout.SetLayoutBounds(this.SimpleMapView, new Rectangle(0, 0, MainPage.Shared.Width, MainPage.Shared.Height));
             }
+#endif
             UpdateSearchRangeFavoriteOption();
         }
 
@@ -759,6 +759,7 @@ namespace CyvoBex.Pages.UC
         /// </summary>
         private async void btnOpenMapClicked(object e, EventArgs args)
         {
+#if MAP_SIMPLE // MapSimple lands with the map views (issue 10); the guard goes at that merge
             SelectedSearchCondition = SearchRangeOption.FromSelectPlace.ToString();
             this.btnSimpleMap.IsEnabled = false;
             if (string.IsNullOrEmpty(LatSelected) || string.IsNullOrEmpty(LongSelected))
@@ -804,6 +805,7 @@ namespace CyvoBex.Pages.UC
                 MainPage.Shared.ShowModal(SimpleMapView, new Rectangle(0, 0, MainPage.Shared.Width, MainPage.Shared.Height), MainPage.AnimationType.FaceInFaceOut, true, null);
                 this.btnSimpleMap.IsEnabled = true;
             }
+#endif
         }
 
         private void OpenCustomerInfoSearchClicked(object sender, EventArgs e)

@@ -2,15 +2,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using CyvoBex.Models;
-using CyvoBex.BackEnd;
-using CyvoBex.ViewModels;
 using SkiaSharp.Views.Forms;
 using SkiaSharp;
 
-using Zenvilix.Libs.FormFx;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Models.Form.Request;
-using Zenvilix.Models.Form.Response;
 
 namespace CyvoBex.Pages.UC
 {

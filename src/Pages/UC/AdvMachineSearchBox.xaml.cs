@@ -55,47 +55,11 @@ namespace CyvoBex.Pages.UC
         ObservableCollection<object> _DataServiceKoujyouFilter;
         List<ComboboxModel> _DataServiceKoujyou;
         bool _cbxServiceKoujyouChecked;
-        
-        ComboboxModel _DealerSelected;
-        ModelComboboxSearchBox _DealerComboboxView;
-        ObservableCollection<object> _DataDealerFilter;
-        List<ComboboxModel> _DataDealer;
-        bool _cbxDealerChecked;
-
-        ComboboxModel _FuelLevelSelected;
-        ModelComboboxSearchBox _FuelLevelComboboxView;
-        ObservableCollection<object> _DataFuelLevel;
-        bool _cbxFuelLevelChecked;
-
-        ComboboxModel _DefLevelSelected;
-        ModelComboboxSearchBox _DefLevelComboboxView;
-        ObservableCollection<object> _DataDefLevel;
-        bool _cbxDefLevelChecked;
-
-        ObservableCollection<object> _WarningDataLevel;
-        ComboboxModel _WarningLevelSelected;
-        ModelComboboxSearchBox _WarningLevelComboboxView;
-        bool _cbxWarningLevelChecked;
-
-        ModelComboboxSearchBox _PartsComboboxView;
-        ObservableCollection<object> _DataPartsCombobox;
-        bool _cbxPartsChecked;
         //Edit issue158
-        bool _IsNotice;
-        bool _IsNowDue;
-        List<ComboboxModel> _DataCustomerManagementName;
         public event EventHandler SearchClicked;
         public event EventHandler ResetSearchClicked;
         public event EventHandler SetDataCustomerManagementName;
         //17時間検索範囲変更による追加
-        bool _isSearchByRange;
-        string _selectedSearchCondition;
-        string _longSelected;
-        string _latSelected;
-        string _searchRangeKibanInput;
-        MapSimple _simpleMapView;
-        FavoritesOptionSelection _searchRangeFavoritesView;
-        ObservableCollection<object> _SearchRangeMachines;
         double ScrollPositionX = 0;
         double ScrollPositionY = 0;
         MachineSearchInfoService service;
