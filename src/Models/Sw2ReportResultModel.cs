@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Xamarin.Forms;
 
 namespace CyvoBex.Models
 {
@@ -18,6 +19,8 @@ namespace CyvoBex.Models
         public bool reportEditFlg { get; set; }
         public int systemTargetFlg { get; set; }
         public bool historyFlg { get; set; }
+        /// <summary>The row's tint in the report lists: a report the user may edit stands out.</summary>
+        public Color editEnableColor => reportEditFlg ? Color.FromHex("#FFF6D5") : Color.White;
         public string status { get; set; }
         public int maxStepNumber { get; set; }
         public int previousStep { get; set; }

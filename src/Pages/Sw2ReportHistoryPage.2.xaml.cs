@@ -11,6 +11,30 @@ namespace CyvoBex.Pages
 
     public partial class Sw2ReportHistoryPage : PageBase
     {
+        // The named elements, as XamlG declares them for x:Name.
+        private Sw2ReportHistoryPage reportHistoryPage;
+        private Grid contentHeaderGrd;
+        private RListViewX lvData;
+        private BottomBar bottomBar;
+        private TopBar topBar;
+
+        /// <summary>
+        /// The list's DataTemplate as XamlC compiles it: each row is built by the row template
+        /// (InitLoadDataTemplate, .4), made once.
+        /// </summary>
+        private sealed class ItemTemplateLoader
+        {
+            public object[] parentValues;
+            public Sw2ReportHistoryPage root;
+            private DataTemplate rowTemplate;
+
+            public object LoadDataTemplate()
+            {
+                rowTemplate = rowTemplate ?? root.InitLoadDataTemplate();
+                return rowTemplate.CreateContent();
+            }
+        }
+
         /// <summary>
         /// Named elements are registered before styles and children are set up.
         /// </summary>

@@ -2,13 +2,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Service;
 
-using CyvoBex.Modules;
 using Plugin.Geolocator;
-using CyvoBex.DataModels;
 using Xamarin.Essentials;
-using CyvoBex.DataModels.Base;
 using CyvoBex.Pages.UC.Sw2Report;
 
 namespace CyvoBex.Pages
@@ -16,15 +12,6 @@ namespace CyvoBex.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Sw2ReportHistoryPage : PageBase
     {
-        public Sw2ReportHistoryPage()
-        {
-            InitializeComponent();
-
-            // This must run after InitializeComponent, because listLoadData is only assigned once
-            // the XAML has loaded.
-            InitLoadDataTemplate();
-        }
-
         /// <summary>
         /// Checks the page's own resources first and then the application's. A key missing from
         /// both makes the application lookup throw, and the casts at each call site assume the
@@ -37,11 +24,11 @@ namespace CyvoBex.Pages
             return Application.Current.Resources[key];
         }
 
-        private void InitLoadDataTemplate()
+        private DataTemplate InitLoadDataTemplate()
         {
             // The template factory runs for every cell it creates, so all views and bindings here
             // are built per row. Nothing is shared between rows except the resolved resources.
-            listLoadData.ItemTemplate = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 // Six columns: a fixed 40-unit marker column, then star widths 0.2, 0.225, 0.15,
                 // 0.225 and 0.2. These sum to 1.0, so each is a direct share of the remaining

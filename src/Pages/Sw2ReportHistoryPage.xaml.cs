@@ -169,9 +169,9 @@ namespace CyvoBex.Pages
             // succeeded; otherwise every parameter is rebuilt and the list restarts at record 1.
             if (this.LastSearchParameters == null || buildParam)
             {
-                param = svc.BuildParameters(userNumber: GlobalData.Sw2UserNumber, sortFlg: _sortFlg,
-                                        startRecord: 1, langType: (int)GlobalData.DeviceLanguage,
-                                        machineId: machine.machineId,
+                param = svc.BuildParameters(sw2UserId: GlobalData.Sw2UserNumber, sortFlg: _sortFlg,
+                                        startRecord: 1, deviceLanguage: (int)GlobalData.DeviceLanguage,
+                                        serialNumber: machine.machineId,
                                         sw2Token: GlobalData.Sw2Token);
             }
             else
@@ -283,7 +283,7 @@ namespace CyvoBex.Pages
                         topBar.ScreenTitle = CyvoBex.Resources.AppResources.Report_ScreenTitle;
                     }
                 },
-                param: param);
+                parameters: param);
         }
 
         #endregion

@@ -7,9 +7,7 @@ using CyvoBex.Models;
 using CyvoBex.Pages.UC;
 using CyvoBex.Resources;
 using CyvoBex.Services;
-using CyvoBex.Services.App;
 using CyvoBex.Services.Sw2;
-using CyvoBex.Services.Timeline;
 using Zenvilix.Libs.Controllers;
 using Xamarin.Forms;               // https://docs.microsoft.com/ja-jp/xamarin/xaml/xaml-basics/xaml-extensions
 using Xamarin.Forms.Xaml;

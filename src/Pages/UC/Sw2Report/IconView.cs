@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using CyvoBex.Models;
-using CyvoBex.Utils;
 
 namespace CyvoBex.Pages.UC.Sw2Report
 {

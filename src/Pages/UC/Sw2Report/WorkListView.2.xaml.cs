@@ -1,6 +1,37 @@
 namespace CyvoBex.Pages.UC.Sw2Report {
     public partial class WorkListView : global::CyvoBex.Pages.UC.UCBase {
-        
+
+        // The named elements, as XamlG declares them for x:Name.
+        private global::CyvoBex.Pages.UC.Sw2Report.WorkListView @this;
+        private global::Xamarin.Forms.Grid @contentHeaderGrd;
+        private global::Zenvilix.Libs.Controllers.RListViewX @lvData;
+
+        /// <summary>
+        /// The view's XAML loaded at run time (only where a XAML file for it can be provided),
+        /// then its named elements found.
+        /// </summary>
+        private void __InitComponentRuntime() {
+            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(WorkListView));
+            @this = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::CyvoBex.Pages.UC.Sw2Report.WorkListView>(this, "this");
+            @contentHeaderGrd = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "contentHeaderGrd");
+            @lvData = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Zenvilix.Libs.Controllers.RListViewX>(this, "lvData");
+        }
+
+        /// <summary>
+        /// The list's DataTemplate as XamlC compiles it: each row is built by the row template
+        /// (CreateItemTemplate, .4), made once.
+        /// </summary>
+        private sealed class ItemTemplateLoader {
+            public object[] parentValues;
+            public WorkListView root;
+            private global::Xamarin.Forms.DataTemplate rowTemplate;
+
+            public object LoadDataTemplate() {
+                rowTemplate = rowTemplate ?? root.CreateItemTemplate();
+                return rowTemplate.CreateContent();
+            }
+        }
+
         /// <summary>
         /// Builds the header and list in code unless XAML can be loaded at runtime; named elements
         /// are registered before the fields are assigned, so name lookups find them.

@@ -1,6 +1,4 @@
 using CyvoBex.Commons;
-using CyvoBex.Const;
-using CyvoBex.Knowledge;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Zenvilix.Libs.Controllers;
@@ -13,7 +11,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 {
     public partial class WorkListView : UCBase
     {
-        public WorkListView()
+        private DataTemplate CreateItemTemplate()
         {
 
             // The factory runs once for each cell the list creates. Every cell gets its own
@@ -21,7 +19,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
             var cellTemplate = new DataTemplate(() =>
             {
                 var headerCell = new RViewCell();
-                var cellLayout = new RGridLayout() { Style = (Style)this.Resources["ListViewCellLayoutStyle"], HorizontalOptions = LayoutOptions.Fill };
+                var cellLayout = new RGridLayout() { Style = (Style)FindStaticResource("ListViewCellLayoutStyle"), HorizontalOptions = LayoutOptions.Fill };
                 // A fixed 40-unit marker column comes first. The star widths that follow add up to
                 // 1.0 (0.2 + 0.225 + 0.15 + 0.225 + 0.2), so the rest of the width is shared in
                 // those ratios. For example, 400 units left over gives 80, 90, 60, 90 and 80.
@@ -46,7 +44,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 // Clicked event fires on its own.
                 var btnHistory = new RButton()
                 {
-                    Style = (Style)this.Resources["CommonButtonStyle"],
+                    Style = (Style)FindStaticResource("CommonButtonStyle"),
                     Margin = new Thickness(0),
                     BorderRadius = 0,
                     BorderWidth = 0,
@@ -83,7 +81,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var skinStack = new Grid()
                 {
-                    Style = (Style)this.Resources["CommonGridLayoutStyle"],
+                    Style = (Style)FindStaticResource("CommonGridLayoutStyle"),
                 };
                 Grid.SetColumn(skinStack, 1);
                 skinStack.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*") });
@@ -91,7 +89,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var reportName = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Start"),
                     VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"),
                     BackgroundColor = Color.Transparent,
@@ -114,7 +112,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var hours = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"),
                 };
                 Grid.SetColumn(hours, 2);
@@ -122,7 +120,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 // The format parameter is resolved once, when the template is built. A language
                 // change after that will not re-format cells that already exist.
                 hours.SetBinding(Label.TextProperty, new Binding("applyVoteDate",
-                    converter: (IValueConverter)this.Resources["FormatDatetimeConvertor"],
+                    converter: (IValueConverter)FindStaticResource("FormatDatetimeConvertor"),
                     converterParameter: ((IMarkupExtension)new TranslateExtension { Text = "UC_Search_Date_Format" }).ProvideValue(null)));
                 hours.SetBinding(VisualElement.BackgroundColorProperty, "editEnableColor");
 
@@ -130,20 +128,20 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var motoringPeriod = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"),
                     FontSizeToFix = true,
                     IsListViewHourMeter = true,
                 };
                 Grid.SetColumn(motoringPeriod, 3);
-                motoringPeriod.SetBinding(Label.TextProperty, new Binding("hour", converter: (IValueConverter)this.Resources["FormatNumberConverter"]));
+                motoringPeriod.SetBinding(Label.TextProperty, new Binding("hour", converter: (IValueConverter)FindStaticResource("FormatNumberConverter")));
                 motoringPeriod.SetBinding(VisualElement.BackgroundColorProperty, "editEnableColor");
 
                 cellLayout.Children.Add(motoringPeriod);
 
                 var customerName = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Start"),
                     VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"),
                 };
@@ -155,7 +153,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var drafter = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Start"),
                     VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"),
                 };
@@ -167,7 +165,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var machineNo = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Start"),
                     EnableTap = true,
                 };
@@ -187,7 +185,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 var matterName = new RLabel
                 {
-                    Style = (Style)this.Resources["ListLabelCellStyle"],
+                    Style = (Style)FindStaticResource("ListLabelCellStyle"),
                     HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Start"),
                     IsListViewHourMeter = true
                 };
@@ -258,7 +256,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 // across both rows.
                 var separetorUp = new BoxView
                 {
-                    BackgroundColor = (Color)this.Resources["ListViewCellSeparatorColor"],
+                    BackgroundColor = (Color)FindStaticResource("ListViewCellSeparatorColor"),
                     InputTransparent = true,
                     HeightRequest = 1,
                     VerticalOptions = LayoutOptions.End,
@@ -274,7 +272,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 // also InputTransparent, so taps pass through it.
                 var separetorDown = new BoxView
                 {
-                    BackgroundColor = (Color)this.Resources["ListViewCellSeparatorColor"],
+                    BackgroundColor = (Color)FindStaticResource("ListViewCellSeparatorColor"),
                     InputTransparent = true,
                     HeightRequest = 1,
                     VerticalOptions = LayoutOptions.End,
@@ -292,9 +290,8 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 return headerCell;
             });
 
-            // The template is set in the constructor, so every row built afterwards uses this
-            // layout.
-            this.ListView.ItemTemplate = cellTemplate;
+            // Every row of the list (ItemTemplateLoader) is built from this layout.
+            return cellTemplate;
         }
     }
 }

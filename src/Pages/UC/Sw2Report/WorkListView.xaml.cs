@@ -1,7 +1,6 @@
 using Zenvilix.Libs.Controllers;
 using CyvoBex.Commons;
 using CyvoBex.Models;
-using CyvoBex.PopupDialogs;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using CyvoBex.Services.Sw2;

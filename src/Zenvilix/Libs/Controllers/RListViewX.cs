@@ -20,14 +20,20 @@ namespace Zenvilix.Libs.Controllers
         /// <summary>Gives the row kind of an item (rows of one kind share a height).</summary>
         public Func<object, object> RowHeightID { get; set; }
 
-        private ObservableCollection<object> _DataItemsSource;
+        /// <summary>Bindable, as the pages' XAML binds it (DataItemsSource="{Binding ...}").</summary>
+        public static readonly BindableProperty DataItemsSourceProperty = BindableProperty.Create(nameof(DataItemsSource),
+            typeof(ObservableCollection<object>), typeof(RListViewX), null, propertyChanged: (b, o, n) => ((RListViewX)b).ReloadData());
+
         public ObservableCollection<object> DataItemsSource
         {
-            get { return _DataItemsSource; }
+            get { return (ObservableCollection<object>)GetValue(DataItemsSourceProperty); }
             set
             {
-                _DataItemsSource = value;
-                ReloadData();
+                // setting the same collection again shows its rows now, as a new one does
+                if (ReferenceEquals(value, DataItemsSource))
+                    ReloadData();
+                else
+                    SetValue(DataItemsSourceProperty, value);
             }
         }
 
@@ -49,7 +55,7 @@ namespace Zenvilix.Libs.Controllers
         /// <summary>Shows the rows DataItemsSource holds now.</summary>
         public void ReloadData()
         {
-            ItemsSource = _DataItemsSource?.ToList();
+            ItemsSource = DataItemsSource?.ToList();
         }
     }
 }
