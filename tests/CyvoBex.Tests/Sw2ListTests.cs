@@ -78,5 +78,18 @@ namespace CyvoBex.Tests
             app.Ui(() => label.SendClicked());
             app.WaitForMessage(AppFixture.Text("Sw2_Report_Input_Block_Error_Msg"));
         }
+    
+        [Fact]
+        public void Push_Mode1_LoggedIn_AsksThenOpensTheReport()
+        {
+            app.LogIn("sw2user");
+            var data = new Dictionary<string, object> { ["mode"] = "1", ["documentno"] = "D000002", ["reporttype"] = "030", ["title"] = "SW2", ["body"] = "A report" };
+            int before = FirebaseLog.Events.Count;
+            app.Ui(() => Plugin.PushNotification.CrossPushNotification.Current.RaiseNotificationReceived(data));
+            var box = app.WaitForMessage(AppFixture.Text("sw2_push_open_report_input_msg"));
+            app.Click(app.Ui(() => box.FindByName<Button>("Button1")));
+            app.WaitUntil(() => FirebaseLog.Events.Skip(before).Any(e => e.Contains("Sw2ReportInputPage")), "asked");
+            Console.WriteLine(string.Join("\n", FirebaseLog.Events.Skip(before)));
+        }
     }
 }
