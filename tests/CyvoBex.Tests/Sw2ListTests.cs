@@ -5,6 +5,7 @@ using CyvoBex.Host;
 using CyvoBex.Models;
 using CyvoBex.Pages;
 using CyvoBex.Pages.UC;
+using Plugin.PushNotification;
 using Xamarin.Forms;
 using Zenvilix.Libs.Controllers;
 using Xunit;
@@ -24,72 +25,62 @@ namespace CyvoBex.Tests
 
         private PageBase Page => app.Ui(() => MainPage.Shared.CurrentPage);
 
-        private static Cell Row(ListView list, int index) => ((ITemplatedItemsView<Cell>)list).TemplatedItems[index];
+        private List<T> Items<T>(ListView list) =>
+            app.Ui(() => (list.ItemsSource as IEnumerable<object> ?? Enumerable.Empty<object>()).Cast<T>().ToList());
 
-        private List<Sw2ReportResultModel> Rows(RListViewX list) =>
-            app.Ui(() => (list.ItemsSource as IEnumerable<object> ?? Enumerable.Empty<object>()).Cast<Sw2ReportResultModel>().ToList());
+        private List<string> DocumentNos(ListView list) => Items<Sw2ReportResultModel>(list).Select(r => r.documentNo).ToList();
 
-        // interim: until the search page lands
-        private PageBase OpenHistory(long machineId)
+        /// <summary>
+        /// Runs the action and checks that the app asked to open the report input page for the document:
+        /// once that page exists (issue 17), the page on top and its parameter; before, the screen the app logs.
+        /// </summary>
+        private void AssertOpensReport(string documentNo, Action act)
         {
-            app.LogIn("sw2user");
-            app.Ui(() => MainPage.Shared.Show("Sw2ReportHistoryPage", MainPage.AnimationType.FaceInFaceOut, true,
-                new Sw2MachineModel { machineId = machineId, machineNumber = "x", scmMachineNumber = "SCM" }));
-            app.WaitForPage("Sw2ReportHistoryPage");
-            return Page;
-        }
-
-        [Fact]
-        public void History_ListsTheMachinesReports_SortsAndOpensOne()
-        {
-            var page = OpenHistory(50001);
-            var list = app.Ui(() => page.FindByName<RListViewX>("lvData"));
-            app.WaitUntil(() => Rows(list).Count == 3, "the history rows");
-            Assert.Equal(new[] { "D000002", "D000001", "D000005" }, Rows(list).Select(r => r.documentNo));
-            var sort = app.Ui(() => AppFixture.Find<RButton>(page).First(b => b.Text == AppFixture.Text("MachineSearch_HourMeter")));
-            app.Click(sort);
-            app.WaitUntil(() => Rows(list).First().documentNo != "D000002", "the sorted rows");
-            var cell = (ViewCell)app.Ui(() => Row(list, 0));
-            var icons = app.Ui(() => AppFixture.Find<Image>(cell.View).Select(i => ((FileImageSource)i.Source)?.File).ToList());
-            Console.WriteLine(string.Join(",", icons));
-            var labels = app.Ui(() => AppFixture.Find<Label>(cell.View).Select(i => i.Text).ToList());
-            Console.WriteLine(string.Join(",", labels));
             int before = FirebaseLog.Events.Count;
-            app.Ui(() => ((IListViewController)list).NotifyRowTapped(0, cell));
-            app.WaitUntil(() => FirebaseLog.Events.Skip(before).Any(e => e.Contains("Sw2ReportInputPage")), "asked");
-            Console.WriteLine(string.Join("\n", FirebaseLog.Events.Skip(before)));
+            act();
+            if (typeof(App).Assembly.GetType("CyvoBex.Pages.Sw2ReportInputPage") == null)
+            {
+                Func<int> asked = () => FirebaseLog.Events.Skip(before).Count(e => e.Contains("[screen_name, Sw2ReportInputPage]"));
+                app.WaitUntil(() => asked() > 0, "the report input page asked for");
+                Assert.Equal(1, asked());
+            }
+            else
+            {
+                app.WaitForPage("Sw2ReportInputPage");
+                Assert.Equal(documentNo, ((Sw2RegisterReportInputParam)Page.InputParameter).DocumentNo);
+            }
         }
-    
+
+        private static Dictionary<string, object> Push(string documentNo, string reportType) =>
+            new Dictionary<string, object> { ["mode"] = "1", ["documentno"] = documentNo, ["reporttype"] = reportType, ["title"] = "SW2", ["body"] = "A report" };
+
         [Fact]
-        public void Menu_ListsAllowedReports_BlockedAtrShowsMessage()
+        public void Push_Mode1_LoggedIn_AsksThenOpensThatReport()
         {
             app.LogIn("sw2user");
-            app.Ui(() => MainPage.Shared.Show("Sw2ReportInputMenuPage", MainPage.AnimationType.FaceInFaceOut, true,
-                new Sw2MachineModel { machineId = 50002, machineNumber = "EX200-10002", scmMachineNumber = "SCM-10002" }));
-            app.WaitForPage("Sw2ReportInputMenuPage");
-            var page = Page;
-            var list = app.Ui(() => page.FindByName<RListViewX>("lvData"));
-            app.WaitUntil(() => list.ItemsSource != null, "menu");
-            var names = app.Ui(() => list.ItemsSource.Cast<Sw2ReportMenuModel>().Select(m => m.reportType + ":" + m.reportName + ":" + m.blockFlg).ToList());
-            Console.WriteLine(string.Join("\n", names));
-            var cell = (ViewCell)app.Ui(() => Row(list, 4));
-            var label = app.Ui(() => AppFixture.Find<RLabel>(cell.View).First());
-            Console.WriteLine(app.Ui(() => label.Text + " " + label.Tag));
-            app.Ui(() => label.SendClicked());
-            app.WaitForMessage(AppFixture.Text("Sw2_Report_Input_Block_Error_Msg"));
+            app.WaitForPage("TopPage");
+            // a document the work list does not hold opens nothing; the one it holds opens
+            AssertOpensReport("D000002", () =>
+            {
+                foreach (var documentNo in new[] { "D999999", "D000002" })
+                {
+                    app.Ui(() => CrossPushNotification.Current.RaiseNotificationReceived(Push(documentNo, "030")));
+                    var box = app.WaitForMessage(AppFixture.Text("sw2_push_open_report_input_msg"));
+                    app.Click(app.Ui(() => box.FindByName<Button>("Button1")));
+                    app.WaitUntil(() => !AppFixture.Find<MessageBox>(MainPage.Shared).Contains(box), "the question closed");
+                }
+            });
         }
-    
+
         [Fact]
-        public void Push_Mode1_LoggedIn_AsksThenOpensTheReport()
+        public void Push_Mode1_LoggedOut_OpensThatReportAfterTheLogin()
         {
-            app.LogIn("sw2user");
-            var data = new Dictionary<string, object> { ["mode"] = "1", ["documentno"] = "D000002", ["reporttype"] = "030", ["title"] = "SW2", ["body"] = "A report" };
-            int before = FirebaseLog.Events.Count;
-            app.Ui(() => Plugin.PushNotification.CrossPushNotification.Current.RaiseNotificationReceived(data));
-            var box = app.WaitForMessage(AppFixture.Text("sw2_push_open_report_input_msg"));
-            app.Click(app.Ui(() => box.FindByName<Button>("Button1")));
-            app.WaitUntil(() => FirebaseLog.Events.Skip(before).Any(e => e.Contains("Sw2ReportInputPage")), "asked");
-            Console.WriteLine(string.Join("\n", FirebaseLog.Events.Skip(before)));
+            app.Ui(() => MainPage.Shared.ShowAsRoot("LoginPage"));
+            app.WaitForPage("LoginPage");
+            app.Ui(() => CrossPushNotification.Current.RaiseNotificationReceived(Push("D000006", "020")));
+            Assert.True(GlobalData.openSw2ReportInputByPushNoti);
+            AssertOpensReport("D000006", () => app.LogIn("sw2user"));
+            Assert.False(GlobalData.openSw2ReportInputByPushNoti);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using CyvoBex.Commons;
 using CyvoBex.Models;
-using CyvoBex.ViewController;
 using CyvoBex.Services.Sw2;
 using CyvoBex.Services;
 using Newtonsoft.Json.Linq;

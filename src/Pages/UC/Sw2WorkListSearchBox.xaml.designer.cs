@@ -11,7 +11,18 @@ namespace CyvoBex.Pages.UC {
     /// Sw2WorkListSearchBox
     /// </summary>
     public partial class Sw2WorkListSearchBox : global::CyvoBex.Pages.UC.UCBase {
-        
+
+        // The named elements that InitializeComponent builds.
+        private ScrollView ScrollViewAvd;
+        private Grid grdAdvSearch;
+        private RFrame frameSearchMachine;
+        private REntry txtSearchRangeMachineInput;
+        private RButton btnFavoritesSearchRange;
+        private Grid grdReportType;
+        private Grid grdReportStatus;
+        private REntry entryDealer;
+        private RButton btnClear;
+
         private void InitializeComponent() {
             var resources = new ResourceDictionary();
             Resources = resources;
