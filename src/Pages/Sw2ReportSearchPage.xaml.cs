@@ -318,21 +318,21 @@ namespace CyvoBex.Pages
                 param = svc.BuildParameters(
                     sortFlg: sort,
                     startRecord: 1,
-                    languageFlg: (int)GlobalData.DeviceLanguage,
-                    improvementWorkFlg: AdvSearchBox.improvementWorkFlg,
-                    isFavorite: AdvSearchBox.isFavorite == true ? "1" : "0",
-                    isTemporarily: AdvSearchBox.isTemporarily == true ? "1" : "0",
-                    isAtrUnapproved: AdvSearchBox.isAtrUnapproved == true ? "1" : "0",
-                    isSurveyInputed: AdvSearchBox.isSurveyInputed == true ? "1" : "0",
-                    searchKeyword: SimpleSearchBox.Keyword,
-                    machineNumber: numberType == 2 ? "2" : numberType == 0 ? "0" : numberType == 1 ? "1" : null,
-                    machineTypeCode: machineTypeParam,
-                    customerCode: AdvSearchBox.machineTypeSelectedItem.code,
+                    deviceLanguage: (int)GlobalData.DeviceLanguage,
+                    kairyouKoujiFlg: AdvSearchBox.improvementWorkFlg,
+                    favoriteSearchFlg: AdvSearchBox.isFavorite == true ? "1" : "0",
+                    provisionalSaveFlg: AdvSearchBox.isTemporarily == true ? "1" : "0",
+                    atrUnapprovedFlg: AdvSearchBox.isAtrUnapproved == true ? "1" : "0",
+                    surveyInput: AdvSearchBox.isSurveyInputed == true ? "1" : "0",
+                    serialNumber: SimpleSearchBox.Keyword,
+                    serialNumberType: numberType == 2 ? "2" : numberType == 0 ? "0" : numberType == 1 ? "1" : null,
+                    machineType: machineTypeParam,
+                    model: AdvSearchBox.machineTypeSelectedItem.code,
                     customerName: AdvSearchBox.customerName,
                     deliveryDateFrom: AdvSearchBox.deliveryDateFrom,
                     deliveryDateTo: AdvSearchBox.deliveryDateTo,
-                    viewOrganCode: AdvSearchBox.orgSelectedItem.code,
-                    machineStatusCode: AdvSearchBox.machineStatusSelectedItem.code
+                    dealerId: AdvSearchBox.orgSelectedItem.code,
+                    scmManagementState: AdvSearchBox.machineStatusSelectedItem.code
                     );
             }
             else if (loadMore == true)

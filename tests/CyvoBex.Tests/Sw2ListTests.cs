@@ -5,6 +5,7 @@ using CyvoBex.Host;
 using CyvoBex.Models;
 using CyvoBex.Pages;
 using CyvoBex.Pages.UC;
+using CyvoBex.Pages.UC.Sw2Report;
 using Plugin.PushNotification;
 using Xamarin.Forms;
 using Zenvilix.Libs.Controllers;
@@ -81,6 +82,108 @@ namespace CyvoBex.Tests
             Assert.True(GlobalData.openSw2ReportInputByPushNoti);
             AssertOpensReport("D000006", () => app.LogIn("sw2user"));
             Assert.False(GlobalData.openSw2ReportInputByPushNoti);
+        }
+    
+        private T Named<T>(Element root, string name) => app.Ui(() => root.FindByName<T>(name));
+
+        private T Shown<T>() where T : Element
+        {
+            T view = null;
+            // shown once its fade-in has ended
+            app.WaitUntil(() => (view = AppFixture.Find<T>(MainPage.Shared).LastOrDefault()) != null && MainPage.Shared.EnableInteraction, typeof(T).Name);
+            return view;
+        }
+
+        /// <summary>Runs the action and waits until the list shows a new set of rows.</summary>
+        private List<string> Reloaded(ListView list, Action act)
+        {
+            var before = app.Ui(() => list.ItemsSource);
+            act();
+            app.WaitUntil(() => list.ItemsSource != before, "the list reloaded");
+            return DocumentNos(list);
+        }
+
+        private Sw2WorkListSearchBox OpenWorkList()
+        {
+            app.LogIn("sw2user");
+            app.WaitForPage("TopPage");
+            app.Click(app.ButtonOf<RButton>("WorkList_ScreenTitle"));
+            app.WaitForPage("Sw2WorkListPage");
+            var box = Named<Sw2WorkListSearchBox>(Page, "AdvSearchBox");
+            app.WaitUntil(() => box.reportStatusData != null && box.reportTypeData != null, "the search box's lists");
+            return box;
+        }
+
+        /// <summary>Opens the drop-down in the box's row and taps the entries named, parents first.</summary>
+        private void Choose(Sw2WorkListSearchBox box, int row, params string[] names)
+        {
+            app.Tap(app.Ui(() => AppFixture.Find<StackLayout>(box).First(l => l.GestureRecognizers.Count > 0 && Grid.GetRow(l) == row)));
+            var combo = Shown<RComboboxList>();
+            var list = Named<ListView>(combo, "listView");
+            foreach (var name in names)
+            {
+                int index = app.Ui(() => list.ItemsSource.Cast<RComboboxModel>().ToList().FindIndex(m => m.name == name));
+                app.Tap(app.Ui(() => AppFixture.Find<RGridLayout>(((ViewCell)AppFixture.Row(list, index)).View).First()));
+            }
+        }
+
+        /// <summary>Presses the box's search (the top bar opens the box again first) and gives the rows.</summary>
+        private List<string> Search(Sw2WorkListSearchBox box, ListView list = null)
+        {
+            if (!app.Ui(() => ((View)box.Parent).IsVisible))
+                app.Click(Named<RButton>(Named<TopBar>(Page, "topBar"), "btnSearch"));
+            var search = app.Ui(() => AppFixture.Find<RButton>(box).First(b => b.Text == AppFixture.Text("UC_Search_Search")));
+            if (list == null)
+            {
+                app.Click(search);
+                app.WaitUntil(() => AppFixture.Find<WorkListView>(Page).Any(), "the work list");
+                return null;
+            }
+            return Reloaded(list, () => app.Click(search));
+        }
+
+        [Fact]
+        public void WorkList_FiltersSortAndWorkflowHistory()
+        {
+            var box = OpenWorkList();
+            Search(box);
+            var view = app.Ui(() => AppFixture.Find<WorkListView>(Page).First());
+            var list = view.ListViewController;
+            app.WaitUntil(() => DocumentNos(list).Count == 6, "all the reports");
+            Assert.Equal(new[] { "D000003", "D000002", "D000001", "D000006", "D000005", "D000004" }, DocumentNos(list));
+            Assert.Equal(AppFixture.Text("WorkList_ScreenTitle") + "(6)", app.Ui(() => Named<TopBar>(Page, "topBar").ScreenTitle));
+
+            // sort: the apply date again turns the order round; the drafter's name
+            var date = app.Ui(() => AppFixture.Find<RButton>(view).First(b => b.Text == AppFixture.Text("Sw2_ApplyVoteDate")));
+            Assert.Equal(new[] { "D000004", "D000005", "D000006", "D000001", "D000002", "D000003" }, Reloaded(list, () => app.Click(date)));
+
+            // kind: road machines only
+            app.Tap(app.Ui(() => AppFixture.Find<RCheckbox>(box).First(c => c.Text == AppFixture.Text("UC_Search_Excavator"))));
+            Assert.Equal(new[] { "D000006" }, Search(box, list));
+            app.Tap(app.Ui(() => AppFixture.Find<RCheckbox>(box).First(c => c.Text == AppFixture.Text("UC_Search_Excavator"))));
+
+            // a favourite machine fills the serial
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(box).First(b => (b.ImageSource as FileImageSource)?.File == "favorites_on.png")));
+            var favourites = Shown<FavoritesOptionSelection>();
+            var first = app.Ui(() => AppFixture.Find<RLabel>(((ViewCell)AppFixture.Row(favourites.ListViewController, 0)).View).First());
+            app.Ui(() => first.SendClicked());
+            app.WaitUntil(() => box.SearchRangeKibanInput == "EX200-10001", "the favourite's serial");
+            Assert.Equal(new[] { "D000005", "D000001", "D000002" }, Search(box, list));
+
+            // status, then type instead
+            Choose(box, 5, "Approved");
+            Assert.Equal(new[] { "D000005", "D000001" }, Search(box, list));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(box).First(b => Grid.GetRow(b) == 5 && Grid.GetColumn(b) == 4)));
+            Choose(box, 4, "Warranty", "Warranty claim");
+            Assert.Equal(new[] { "D000002" }, Search(box, list));
+
+            // the workflow icon: the report's workflow actions
+            var wf = app.Ui(() => AppFixture.Find<RButton>(((ViewCell)AppFixture.Row(list, 0)).View).First());
+            app.Click(wf);
+            var dialog = Shown<ApplyHistoryDialog>();
+            var actions = app.Ui(() => dialog.Data.Cast<ActionModel>().ToList());
+            Assert.Equal(app.Store.Sw2.Report("D000002").ActionList.Count, actions.Count);
+            Assert.Equal("Sato Ichiro", actions[0].actionUserName);
         }
     }
 }

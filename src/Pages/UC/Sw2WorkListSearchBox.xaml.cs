@@ -344,7 +344,7 @@ namespace CyvoBex.Pages.UC
             svc = new MachineFavoriteListService();
             svc.ShowLoadingIndicator = false;
 
-            var param = svc.BuildParameters();
+            var param = svc.BuildParameters(0);
             if (loadMore)
             {
                 // Records are numbered from 1, so the next page starts one past the items already

@@ -149,7 +149,7 @@ namespace CyvoBex.Pages.UC {
             txtSearchRangeMachineInput.BackgroundColor = Color.Transparent;
             txtSearchRangeMachineInput.TextColor = Color.Black;
             txtSearchRangeMachineInput.Keyboard = Keyboard.Text;
-            txtSearchRangeMachineInput.SetValue(REntry.ReturnKeyTypeProperty, REntry.KeyBoardReturnKeyType.Go);
+            txtSearchRangeMachineInput.SetValue(REntry.ReturnKeyTypeProperty, ReturnType.Go);
             frameSearchMachine.Content = txtSearchRangeMachineInput;
             machineSearchGrid.Children.Add(frameSearchMachine);
 
