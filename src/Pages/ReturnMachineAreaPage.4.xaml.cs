@@ -1,12 +1,8 @@
 using Zenvilix.Libs.Controllers;
 using Xamarin.Forms;
-using i18n = CyvoBex.Commons.Resx.AppResources;
 using CyvoBex.Pages.UC;
-using CyvoBex.ViewModels;
 using CyvoBex.Commons;
-using CyvoBex.Models.Masters;
 using CyvoBex.Models;
-using Zenvilix.Libs.Services;
 namespace CyvoBex.Pages
 {
     public partial class ReturnMachineAreaPage : PageBase
@@ -102,7 +98,7 @@ namespace CyvoBex.Pages
 
             var deleteCheckbox = new RCheckbox();
             Grid.SetColumn(deleteCheckbox, 3);
-            deleteCheckbox.SetValue(Layout.PaddingProperty, new Thickness(10, 5, 10, 5));
+            deleteCheckbox.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 5, 10, 5));
             deleteCheckbox.HeightRequest = 30;
             deleteCheckbox.BackgroundColor = FindStaticResource<Color>("ListViewBackgroundColor");
             // Toggling the checkbox marks the row for removal, and its checked state follows the

@@ -2,7 +2,6 @@ using Zenvilix.Libs.Controllers;using Xamarin.Forms.Xaml;using CyvoBex.Commons;u
 
 namespace CyvoBex.Pages
 {
-    [XamlFilePath("Pages/ReturnMachineAreaPage.xaml")]
     public partial class ReturnMachineAreaPage: PageBase
     {
         /// <summary>
@@ -188,7 +187,7 @@ namespace CyvoBex.Pages
                 {
                     _MachineRegisterCommand = new Command(param =>
                     {
-                        MainPage.Shared.Show("AreaRegisterPage", MainPage.AnimationType.FaceInFaceOut, true, param);
+                        MainPage.Shared.Show("ReturnMachineAreaRegisterPage", MainPage.AnimationType.FaceInFaceOut, true, param);
                     });
                 }
                 return _MachineRegisterCommand;
@@ -259,6 +258,8 @@ namespace CyvoBex.Pages
             {
                 lvMachine = new RListViewX();
             }
+            lvData.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            lvMachine.ItemTemplate = new DataTemplate(CreateMachineCell);
             // Must be set before the first load so loadDataFromServer picks the area branch.
             isAreaMode = true;
             lvData.LoadMoreEvent += LvData_LoadMoreEvent;

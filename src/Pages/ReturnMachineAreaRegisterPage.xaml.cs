@@ -13,7 +13,6 @@ using CyvoBex.Models;
 using Plugin.Geolocator;
 
 using Zenvilix.Libs.Controllers;
-using CyvoBex.Models.BaseModels;
 
 namespace CyvoBex.Pages
 {
@@ -285,7 +284,7 @@ namespace CyvoBex.Pages
                                     }
                                 });
                     }
-                }, returnMachineAreaRegister.BuildParameters(areaName:null,searchRangeDistance:null,searchRangeFromIdo:null,searchRangeFromKeido:null,address:null,areaNo:CustomerArea.AreaNo,deleteFlag: 1));
+                }, returnMachineAreaRegister.BuildParameters(customerNameArea:null,searchRangeDistance:null,searchRangeFromIdo:null,searchRangeFromKeido:null,areaName:null,areaNumber:CustomerArea.AreaNo,areaDelFlg: 1));
             }
             else
             {
@@ -329,7 +328,7 @@ namespace CyvoBex.Pages
                                     MainPage.Shared.CloseModal();
                                 });
                     }
-                }, returnMachineAreaRegister.BuildParameters(areaName: CustomerArea.CustomerAreaName, searchRangeDistance: d, searchRangeFromIdo: CustomerArea.SearchRangeFromIdo, searchRangeFromKeido: CustomerArea.SearchRangeFromKeido, address: CustomerArea.AreaName, areaNo: CustomerArea.AreaNo, dtcFlg: dtcFlg, periodSNoticeFlg: periodSNoticeFlg, periodSNowDueFlg: periodSNowDueFlg, hourMeterFlg: hourMeterFlg, hourMeter: hourMeterInt,deleteFlag: 0));
+                }, returnMachineAreaRegister.BuildParameters(customerNameArea: CustomerArea.CustomerAreaName, searchRangeDistance: d, searchRangeFromIdo: CustomerArea.SearchRangeFromIdo, searchRangeFromKeido: CustomerArea.SearchRangeFromKeido, areaName: CustomerArea.AreaName, areaNumber: CustomerArea.AreaNo, warningCurrentlyInProgressFlg: dtcFlg, periodicServiceNoticeFlg: periodSNoticeFlg, periodicServiceNowDueFlg: periodSNowDueFlg, hourMeterFlg: hourMeterFlg, hourMeter: hourMeterInt,areaDelFlg: 0));
             }
         }
         #endregion  
@@ -356,7 +355,7 @@ namespace CyvoBex.Pages
         private void btnDeleteClicked(object sender, EventArgs args)
         {
             Log.WriteAction(Log.ActionName.Method, "Delete Area");
-            MessageBox.Show("", Resources.AppResources.ReturnMachine_Area_Remove, MessageBox.ButtonType.OkCancel,
+            MessageBox.Show("", AppResources.ReturnMachine_Area_Remove, MessageBox.ButtonType.OkCancel,
                             (MessageBox instance, MessageBox.MessageResult result) =>
                             {
                                 if (result == MessageBox.MessageResult.OK)
@@ -379,10 +378,10 @@ namespace CyvoBex.Pages
             // Invalid input shows one general message. It does not say which field failed.
             if (!ValidateData())
             {
-                MessageBox.Show("", Resources.AppResources.ReturnMachine_Valid_Incorrect_Message, MessageBox.ButtonType.OK);
+                MessageBox.Show("", AppResources.ReturnMachine_Valid_Incorrect_Message, MessageBox.ButtonType.OK);
                 return;
             }
-            MessageBox.Show("", Resources.AppResources.ReturnMachine_Area_Regist, MessageBox.ButtonType.OkCancel,
+            MessageBox.Show("", AppResources.ReturnMachine_Area_Regist, MessageBox.ButtonType.OkCancel,
                             (MessageBox instance, MessageBox.MessageResult result) =>
                             {
                                 if (result == MessageBox.MessageResult.OK)

@@ -3,13 +3,10 @@ using Zenvilix.Libs.Converters;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using Zenvilix.Libs.Libs;
 using CyvoBex.Commons;
 using CyvoBex.Pages.UC;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Zenvilix.Libs.Models;
-using CyvoBex.Models.Custom;
 using CyvoBex.Models;
 
 namespace CyvoBex.Pages
@@ -17,6 +14,12 @@ namespace CyvoBex.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReturnMachinePage : PageBase
     {
+        private BottomBar bottomBar;
+        private TopBar topBar;
+        private RButton btnAreaSetting, btnSearch, btnClear;
+        private REntry txtSearchInput;
+        private RListViewX lvData;
+
         /// <summary>
         /// Builds the page in code: local styles are registered before any control that looks them
         /// up by key, since GetStaticResource only finds resources already added. Controls bind to
@@ -170,7 +173,7 @@ namespace CyvoBex.Pages
             btnAreaSetting.VerticalOptions = LayoutOptions.Center;
             btnAreaSetting.Margin = new Thickness(0);
             btnAreaSetting.SetValue(RButton.ImagePaddingProperty, new Thickness(0));
-            btnAreaSetting.IsVisible = false;
+            btnAreaSetting.IsVisible = GlobalData.returnMachineFlg;
             searchGrid.Children.Add(btnAreaSetting);
 
             btnSearch = new RButton();

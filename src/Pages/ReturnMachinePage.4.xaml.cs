@@ -5,8 +5,11 @@ namespace CyvoBex.Pages
 {
     public partial class ReturnMachinePage : PageBase
     {
-        private sealed partial class gu
+        private sealed partial class ItemTemplateLoader
         {
+            internal object[] parentValues;
+            internal ReturnMachinePage root;
+
             /// <summary>
             /// Builds one list row: icon, return date, tappable serial number and company name,
             /// with a detail marker and a bottom separator.

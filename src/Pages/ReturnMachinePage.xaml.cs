@@ -350,7 +350,7 @@ namespace CyvoBex.Pages
         private void selectDateFrom(object sender, EventArgs e)
         {
             Log.WriteAction(Log.ActionName.Method, "Select return Date From");
-            CalendarView.Show(CalendarView.CalendarType.YMD, DateFrom ?? DateTime.Now, (instance, result) =>
+            CalendarView.Show(CalendarView.CalendarType.DATE, DateFrom ?? DateTime.Now, (instance, result) =>
             {
                 DateFrom = result;
             }, null, null, null);
@@ -362,7 +362,7 @@ namespace CyvoBex.Pages
         private void selectDateTo(object sender, EventArgs e)
         {
             Log.WriteAction(Log.ActionName.Method, "Select return Date To");
-            CalendarView.Show(CalendarView.CalendarType.YMD, DateTo ?? DateTime.Now, (instance, result) =>
+            CalendarView.Show(CalendarView.CalendarType.DATE, DateTo ?? DateTime.Now, (instance, result) =>
             {
                 DateTo = result;
             }, null, null, null);

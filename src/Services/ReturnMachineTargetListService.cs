@@ -1,5 +1,4 @@
 using CyvoBex.Commons;
-using CyvoBex.Manager;
 using CyvoBex.Models;
 using Newtonsoft.Json.Linq;
 using System;

@@ -35,6 +35,7 @@ public sealed class DataStore : IDisposable
         Notices = Load<Handlers.NoticeData>("notices.json");
         News = Load<List<Handlers.NewsItem>>("news.json");
         Documents = Load<List<Handlers.DocumentItem>>("documents.json");
+        Returns = Load<Handlers.ReturnData>("returns.json");
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -67,6 +68,9 @@ public sealed class DataStore : IDisposable
     public List<Handlers.DocumentItem> Documents { get; }
     /// <summary>The logs the app sent (appLogList), oldest first.</summary>
     public List<Handlers.AppLog> AppLogs { get; } = new();
+
+    /// <summary>Returned machines, each user's return targets and areas, the companies' addresses (data/returns.json).</summary>
+    public Handlers.ReturnData Returns { get; }
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);

@@ -65,6 +65,14 @@ public static class ServerApp
         ["topInfo"] = TopInfo.Handle,
         ["displayUpdate"] = Settings.DisplayUpdate,
         ["appLogList"] = Settings.AppLogList,
+        ["returnMachineAlertList"] = ReturnMachines.AlertList,
+        ["returnMachineAreaList"] = ReturnMachines.AreaList,
+        ["returnMachineAreaDetail"] = ReturnMachines.AreaDetail,
+        ["returnMachineAreaRegister"] = ReturnMachines.AreaRegister,
+        ["returnMachineTargetList"] = ReturnMachines.TargetList,
+        ["returnMachineList"] = ReturnMachines.List,
+        ["returnMachineRegister"] = ReturnMachines.Register,
+        ["customerAddress"] = ReturnMachines.CustomerAddress,
     };
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace CyvoBex.Pages.UC
     public class RCalendar : UCBase
     {
         public static readonly BindableProperty SelectedDateProperty = BindableProperty.Create(nameof(SelectedDate), typeof(DateTime?), typeof(RCalendar), null, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((RCalendar)b).lblDate.Text = Utility.FormatDateTime((DateTime?)n, CyvoBex.Resources.AppResources.DTC_Date_format));
+            propertyChanged: (b, o, n) => ((RCalendar)b).ShowDate());
         public static readonly BindableProperty BgColorProperty = BindableProperty.Create(nameof(BgColor), typeof(Color), typeof(RCalendar), Color.White,
             propertyChanged: (b, o, n) => ((RCalendar)b).BackgroundColor = (Color)n);
         public static readonly BindableProperty MaxDateSelectionProperty = BindableProperty.Create(nameof(MaxDateSelection), typeof(DateTime?), typeof(RCalendar), null);
@@ -27,6 +27,11 @@ namespace CyvoBex.Pages.UC
         public DateTime? MinDateSelection { get { return (DateTime?)GetValue(MinDateSelectionProperty); } set { SetValue(MinDateSelectionProperty, value); } }
         public bool isShowCalendarIcon { get { return (bool)GetValue(isShowCalendarIconProperty); } set { SetValue(isShowCalendarIconProperty, value); } }
 
+        private string placeholder;
+
+        /// <summary>Shown while no date is selected.</summary>
+        public string Placeholder { get { return placeholder; } set { placeholder = value; ShowDate(); } }
+
         public event EventHandler BeforeOpenCalendarEvent;
 
         private readonly RLabel lblDate = new RLabel { VerticalTextAlignment = TextAlignment.Center, TextColor = Color.Black };
@@ -39,6 +44,11 @@ namespace CyvoBex.Pages.UC
             var tap = new TapGestureRecognizer();
             tap.Tapped += (s, e) => OnTapped();
             GestureRecognizers.Add(tap);
+        }
+
+        private void ShowDate()
+        {
+            lblDate.Text = SelectedDate == null ? Placeholder : Utility.FormatDateTime(SelectedDate, CyvoBex.Resources.AppResources.DTC_Date_format);
         }
 
         /// <summary>What a tap does: opens the calendar on the selected date, or on today.</summary>

@@ -58,7 +58,7 @@ public static class MachineFavorites
     }
 
     /// <summary>The comma list's numbers (none when not sent), or null when one is not a number.</summary>
-    private static List<double> Serials(string csv)
+    internal static List<double> Serials(string csv)
     {
         var serials = new List<double>();
         foreach (var part in (csv ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
