@@ -199,7 +199,7 @@ namespace CyvoBex.Pages
                             this.Favorites = new ObservableCollection<object>();
                             topBar.ScreenTitle = AppResources.Favorites_ScreenTitle;
 
-                            MessageBox.Show("", AppResources.MachineSearch_No_Machine, MessageBox.ButtonType.OK, messageType: MessageBox.MessageTypes.QuestionDialog);
+                            MessageBox.Show("", AppResources.MachineSearch_No_Machine, MessageBox.ButtonType.OK, align: MessageBox.MessageTypes.QuestionDialog);
                         }
                     }
                     else 

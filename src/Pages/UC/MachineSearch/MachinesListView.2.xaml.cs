@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CyvoBex.Commons;
 using Newtonsoft.Json;
-using Zenvilix.Libs.Common;
 using Zenvilix.Libs.Controllers;
 using Zenvilix.Libs.Converters;
 using Xamarin.Forms;
@@ -12,6 +11,8 @@ namespace CyvoBex.Pages.UC.MachineSearch
 {
     public partial class MachinesListView : UCBase
     {
+        private RListViewX lvData;
+
         /// <summary>
         /// Resources must be set before any FindResource call below, since those keys are looked up
         /// locally first.
@@ -151,9 +152,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 Style = (Style)FindResource("CommonListViewStyle")
             };
             Grid.SetRow(lvData, 1);
-            var itemTemplate = new MachineItemTemplate();
-            itemTemplate.root = this;
-            lvData.ItemTemplate = new DataTemplate(itemTemplate.LoadDataTemplate);
+            lvData.ItemTemplate = LoadDataTemplate();
             layoutGrid.Children.Add(lvData);
 
             var saveFavoritesButton = new RButton

@@ -1,4 +1,3 @@
-using Zenvilix.Libs.Forms;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -25,7 +24,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
             {
                 Xamarin.Forms.Grid listGrid = new Xamarin.Forms.Grid()
                 {
-                    Style = (Style)Resources["ListViewCellLayoutStyle"],
+                    Style = (Style)FindResource("ListViewCellLayoutStyle"),
                     ColumnDefinitions =
                 {
                     //「モデル」幅
@@ -46,7 +45,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //モデル
                 Zenvilix.Libs.Controllers.RLabel rLabelModel = new Zenvilix.Libs.Controllers.RLabel()
                 {
-                    Style = (Style)Resources["ListLabelCellStyle"]
+                    Style = (Style)FindResource("ListLabelCellStyle")
                     ,EnableTap = true
                 };
                 rLabelModel.SetDynamicResource(Xamarin.Forms.VisualElement.MinimumHeightRequestProperty, "Size30");
@@ -62,7 +61,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //位置情報
                 Zenvilix.Libs.Controllers.RLabel rLabelGPS = new Zenvilix.Libs.Controllers.RLabel()
                 {
-                    Style = (Style)Resources["ListLabelCellStyle"]
+                    Style = (Style)FindResource("ListLabelCellStyle")
                     ,EnableTap = true
                 };
                 // Tapping the location text opens the map for the Tag's SerialNumber; the text
@@ -77,12 +76,12 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //稼働時間
                 Zenvilix.Libs.Controllers.RLabel rLabelHourMeter = new Zenvilix.Libs.Controllers.RLabel()
                 {
-                    Style = (Style)Resources["ListLabelCellStyle"]
+                    Style = (Style)FindResource("ListLabelCellStyle")
                 };
                 // FormatNumberConverter must exist in Resources, or the cast throws when the first
                 // cell is built. The hour meter column takes 0.20 of the star width, about a fifth
                 // of what is left after the three 40-unit columns.
-                rLabelHourMeter.SetBinding(Xamarin.Forms.Label.TextProperty, new Xamarin.Forms.Binding() { Path = "HourMeter", Converter = (Xamarin.Forms.IValueConverter)Resources["FormatNumberConverter"] });
+                rLabelHourMeter.SetBinding(Xamarin.Forms.Label.TextProperty, new Xamarin.Forms.Binding() { Path = "HourMeter", Converter = (Xamarin.Forms.IValueConverter)FindResource("FormatNumberConverter") });
                 rLabelHourMeter.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.End;
                 rLabelHourMeter.FontSizeToFix = true;
                 rLabelHourMeter.IsListViewHourMeter = true;
@@ -92,7 +91,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //DTCボタン
                 Zenvilix.Libs.Controllers.RImageButton imageButtonDTC = new Zenvilix.Libs.Controllers.RImageButton()
                 {
-                    BackgroundColor = (Color)Resources["ListViewBackgroundColor"],
+                    BackgroundColor = (Color)FindResource("ListViewBackgroundColor"),
                     Source = "dtc_button_32.png",
                     Padding = new Thickness(3, 3, 3, 3),
                     CornerRadius = 0,
@@ -108,8 +107,8 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //異常ボタン
                 Zenvilix.Libs.Controllers.RButton rButton = new Zenvilix.Libs.Controllers.RButton()
                 {
-                    Style = (Style)Resources["CommonButtonStyle"]
-                    ,BackgroundColor = (Color)Resources["ListViewBackgroundColor"]
+                    Style = (Style)FindResource("CommonButtonStyle")
+                    ,BackgroundColor = (Color)FindResource("ListViewBackgroundColor")
                     ,Margin = new Thickness(0, 0, 0, 0)
                     ,BorderRadius = 0
                     ,BorderWidth = 0
@@ -125,7 +124,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //お気に入りラジオボタン
                 Zenvilix.Libs.Controllers.RCheckbox rRadioButton = new Zenvilix.Libs.Controllers.RCheckbox()
                 {
-                    BackgroundColor = (Color)Resources["ListViewBackgroundColor"],
+                    BackgroundColor = (Color)FindResource("ListViewBackgroundColor"),
                     Padding = 5,
                     HeightRequest = 30
                 };
@@ -141,7 +140,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                 //地味な仕切り線
                 BoxView boxView = new BoxView()
                 {
-                    BackgroundColor = (Color)Resources["ListViewCellSeparatorColor"],
+                    BackgroundColor = (Color)FindResource("ListViewCellSeparatorColor"),
                     VerticalOptions = LayoutOptions.End,
                     HorizontalOptions = LayoutOptions.Fill,
                     Margin = 0

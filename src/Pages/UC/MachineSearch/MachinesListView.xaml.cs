@@ -9,7 +9,6 @@ using CyvoBex.Resources;
 using Plugin.Geolocator;
 using Zenvilix.Libs.Controllers;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace CyvoBex.Pages.UC.MachineSearch
