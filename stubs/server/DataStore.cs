@@ -31,6 +31,7 @@ public sealed class DataStore : IDisposable
         foreach (var u in Users)
             u.PasswordExpires = u.PasswordDaysLeft == null ? null : DateTime.Today.AddDays(u.PasswordDaysLeft.Value);
         Machines = Load<MachineData>("machines.json");
+        Sw2 = new Handlers.Sw2Data(this);
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -50,6 +51,11 @@ public sealed class DataStore : IDisposable
 
     /// <summary>The rows googleMapApiLog keeps: who searched a route (0) or started guidance (1), and when.</summary>
     public List<Handlers.MapApiLogRow> MapApiLog { get; } = new();
+
+    /// <summary>The Sw2 machines, reports and choice lists (data/sw2*.json).</summary>
+    public Handlers.Sw2Data Sw2 { get; }
+    /// <summary>The files received by fileUploador, kept under WorkDir.</summary>
+    public List<Handlers.UploadedFile> Uploads { get; } = new();
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);
