@@ -5,7 +5,6 @@ using Zenvilix.Libs.Controllers;
 using CyvoBex.Models;
 using CyvoBex.Services;
 using CyvoBex.Services.Sw2;
-using Zenvilix.Libs.Utils.RangeDate.Interfaces;
 using RComboboxList = CyvoBex.Pages.UC.RComboboxList;
 
 namespace CyvoBex.Pages.UC
