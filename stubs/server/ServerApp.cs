@@ -62,6 +62,9 @@ public static class ServerApp
         ["cyvobexInfoGetter"] = Sw2Choices.CyvobexInfo,
         ["fileUploador"] = FileUploador.Handle,
         ["uploadedFile"] = FileUploador.Download,
+        ["topInfo"] = TopInfo.Handle,
+        ["displayUpdate"] = Settings.DisplayUpdate,
+        ["appLogList"] = Settings.AppLogList,
     };
 
     /// <summary>

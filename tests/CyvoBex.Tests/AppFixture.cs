@@ -36,7 +36,11 @@ namespace CyvoBex.Tests
             Store = Server.Services.GetRequiredService<DataStore>();
             Host = AppHost.Start(Server.Urls.First());
             WaitForPage("LoginPage");
+            MessagesAtStart = Ui(() => Find<MessageBox>(MainPage.Shared).Count());
         }
+
+        /// <summary>The message boxes shown when the splash had ended on LoginPage.</summary>
+        public int MessagesAtStart { get; }
 
         public static string Text(string key) => Strings.GetString(key);
 
@@ -57,7 +61,8 @@ namespace CyvoBex.Tests
         }
 
         public void WaitForPage(string name) =>
-            WaitUntil(() => MainPage.Shared?.CurrentPage?.GetType().Name == name && MainPage.Shared.CurrentPage.Opacity == 1, "page " + name);
+            WaitUntil(() => MainPage.Shared?.CurrentPage?.GetType().Name == name && MainPage.Shared.CurrentPage.Opacity == 1
+                && MainPage.Shared.CurrentPage.IsEnabled, "page " + name);
 
         public static IEnumerable<T> Find<T>(Element root) where T : Element
         {
@@ -108,7 +113,17 @@ namespace CyvoBex.Tests
             });
             Click(ButtonOf<Button>("Login_Button"));
             WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
+            WaitForPage("TopPage");
         }
+
+        /// <summary>A list's row cell, made from its template as the list makes it on screen.</summary>
+        public static Cell Row(ListView list, int index) => ((ITemplatedItemsView<Cell>)list).TemplatedItems[index];
+
+        /// <summary>Scrolls a list's row into view: the list raises ItemAppearing for it.</summary>
+        public void ScrollTo(ListView list, int index) => Ui(() => ((IListViewController)list).SendCellAppearing(Row(list, index)));
+
+        /// <summary>Taps a list's row as a finger does: it is selected and ItemTapped is raised.</summary>
+        public void TapRow(ListView list, int index) => Ui(() => ((IListViewController)list).NotifyRowTapped(index, Row(list, index)));
 
         public void Dispose()
         {
