@@ -637,12 +637,10 @@ namespace CyvoBex.Pages.UC
                 }
                 UpdateHeightUpCombobox(grdPartsCbx, PartsComboboxView, DataPartsCombobox.Count);
             }
-#if MAP_SIMPLE // MapSimple lands with the map views (issue 10); the guard goes at that merge
             if (_simpleMapView != null)
             {
                 AbsoluteLayout.SetLayoutBounds(this.SimpleMapView, new Rectangle(0, 0, MainPage.Shared.Width, MainPage.Shared.Height));
             }
-#endif
             UpdateSearchRangeFavoriteOption();
         }
 
@@ -759,7 +757,6 @@ namespace CyvoBex.Pages.UC
         /// </summary>
         private async void btnOpenMapClicked(object e, EventArgs args)
         {
-#if MAP_SIMPLE // MapSimple lands with the map views (issue 10); the guard goes at that merge
             SelectedSearchCondition = SearchRangeOption.FromSelectPlace.ToString();
             this.btnSimpleMap.IsEnabled = false;
             if (string.IsNullOrEmpty(LatSelected) || string.IsNullOrEmpty(LongSelected))
@@ -805,7 +802,6 @@ namespace CyvoBex.Pages.UC
                 MainPage.Shared.ShowModal(SimpleMapView, new Rectangle(0, 0, MainPage.Shared.Width, MainPage.Shared.Height), MainPage.AnimationType.FaceInFaceOut, true, null);
                 this.btnSimpleMap.IsEnabled = true;
             }
-#endif
         }
 
         private void OpenCustomerInfoSearchClicked(object sender, EventArgs e)
