@@ -4,6 +4,7 @@ using CyvoBex.Models;
 using CyvoBex.Pages;
 using CyvoBex.Pages.UC;
 using CyvoBex.Pages.UC.MachineSearch;
+using CyvoBex.Pages.UC.Sw2Report;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Zenvilix.Libs.Controllers;
@@ -172,6 +173,71 @@ namespace CyvoBex.Tests
             Search(page, "NO-SUCH-MACHINE");
             app.WaitForMessage(AppFixture.Text("MachineSearch_No_Machine"));
             Assert.Empty(Shown(page));
+        }
+
+        [Fact]
+        public void Sw2MachineDetail_ShowsTheMachine_SavesTheFavourite_AndChangesTheManagementState()
+        {
+            var machine = app.Ui(() => app.Store.Sw2.Machine("50002"));
+            var saved = app.Ui(() => (machine.ManagementStateCode, machine.LastUpdateDate, machine.FavoriteOf.ToList()));
+            try
+            {
+                Sw2Detail(machine);
+            }
+            finally
+            {
+                app.Ui(() => (machine.ManagementStateCode, machine.LastUpdateDate, machine.FavoriteOf) = saved);
+            }
+        }
+
+        /// <summary>
+        /// No Sw2 page that opens the detail is joined yet (report search, work list, histories), so it is
+        /// shown the way those pages show it.
+        /// </summary>
+        private void Sw2Detail(CyvoBex.Server.Handlers.Sw2Machine machine)
+        {
+            app.LogIn("sw2user");
+            app.Ui(() => MainPage.Shared.Show("Sw2MachineDetail", MainPage.AnimationType.FaceInFaceOut, true, new Sw2MachineModel { machineId = 50002 }));
+            app.WaitForPage("Sw2MachineDetail");
+            var page = app.Ui(() => (Sw2MachineDetail)MainPage.Shared.CurrentPage);
+            app.WaitUntil(() => page.Data != null, "the machine's rows");
+            var rows = app.Ui(() => page.Data.Cast<Sw2MachineDetail.RowItem>().ToDictionary(r => r.ColumnLabel, r => r.ColumnValue));
+            Assert.Equal("SCM-10002", rows[AppFixture.Text("Sw2_Serial_No")]);
+            Assert.Equal("PIN0010002", rows[AppFixture.Text("Sw2_Pin_Machine_Number")]);
+            Assert.Equal("Under repair", rows[AppFixture.Text("Sw2_Management_Status")]);
+
+            // the favourite: ticked, the save button shows, saved
+            app.Tap(app.Ui(() => AppFixture.Find<RCheckbox>(page).First(c => c.OnImageSource is FileImageSource f && f.File == "favorites_on.png")));
+            Assert.True(app.Ui(() => page.isChangeFavorites));
+            app.Click(app.ButtonOf<RButton>("Save_Favorites"));
+            Confirm("MachineDetail_FavReg");
+            Confirm("MachineDetail_FavSuccess");
+            Assert.Equal(new[] { "sw2user" }, app.Ui(() => machine.FavoriteOf.ToArray()));
+
+            // the management state: "Stored" chosen in the dialog and registered
+            var statusRow = RowView(app.Ui(() => page.FindByName<ListView>("lvData")), 4);
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(statusRow).Single()));
+            app.WaitUntil(() => AppFixture.Find<RegisterDialog>(MainPage.Shared).Any(), "the management state dialog");
+            var dialog = app.Ui(() => AppFixture.Find<RegisterDialog>(MainPage.Shared).Single());
+            app.Tap(app.Ui(() => dialog.FindByName<Grid>("grdCbx").Parent as View));
+            var choices = app.Ui(() => AppFixture.Find<ListView>(AppFixture.Find<RComboboxList>(MainPage.Shared).Single()).Single());
+            var index = app.Ui(() => ((System.Collections.IEnumerable)choices.ItemsSource).Cast<RComboboxModel>().ToList().FindIndex(m => m.name == "Stored"));
+            var stored = RowView(choices, index);
+            app.Tap(app.Ui(() => AppFixture.Find<RGridLayout>(stored).Single()));
+            Assert.Equal("Stored", app.Ui(() => dialog.selectedItem.name));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(dialog).First(b => b.Text == AppFixture.Text("Sw2_Register"))));
+            Confirm("Sw2_Register_Confirm_Msg");
+            Confirm("MachineDetail_FavSuccess");
+            Assert.Equal("3", app.Ui(() => machine.ManagementStateCode));
+
+            // shown again from the server
+            app.Click(app.Ui(() => page.FindByName<TopBar>("topBar").FindByName<Button>("btnBack")));
+            app.Ui(() => MainPage.Shared.Show("Sw2MachineDetail", MainPage.AnimationType.FaceInFaceOut, true, new Sw2MachineModel { machineId = 50002 }));
+            app.WaitForPage("Sw2MachineDetail");
+            page = app.Ui(() => (Sw2MachineDetail)MainPage.Shared.CurrentPage);
+            app.WaitUntil(() => page.Data != null, "the machine's rows");
+            Assert.Equal("Stored", app.Ui(() => page.Machine.scmManagementState));
+            Assert.True(app.Ui(() => page.Machine.favoriteFlg));
         }
 
         [Fact]
