@@ -5,6 +5,7 @@ using CyvoBex.Pages;
 using CyvoBex.Pages.UC;
 using CyvoBex.Pages.UC.MachineSearch;
 using CyvoBex.Pages.UC.Sw2Report;
+using MachinesListView = CyvoBex.Pages.UC.MachineSearch.MachinesListView;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Zenvilix.Libs.Controllers;
