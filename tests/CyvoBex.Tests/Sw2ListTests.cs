@@ -81,7 +81,7 @@ namespace CyvoBex.Tests
             app.WaitForPage("Sw2WorkListPage");
             var box = Named<Sw2WorkListSearchBox>(Page, "AdvSearchBox");
             app.WaitUntil(() => box.reportStatusData != null && box.reportTypeData != null, "the search box's lists");
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(box).First(b => b.Text == AppFixture.Text("UC_Search_Search"))));
+            PressSearch(box);
             WorkListView view = null;
             app.WaitUntil(() => (view = AppFixture.Find<WorkListView>(MainPage.Shared.CurrentPage).FirstOrDefault()) != null, "the work list");
             return (box, view);
@@ -100,14 +100,15 @@ namespace CyvoBex.Tests
             }
         }
 
-        /// <summary>Presses the box's search (the top bar opens the box again first) and gives the rows.</summary>
-        private List<string> Search(Sw2WorkListSearchBox box, ListView list)
+        /// <summary>Presses the box's search; the top bar's search button opens the box again first.</summary>
+        private void PressSearch(Sw2WorkListSearchBox box)
         {
             if (!app.Ui(() => ((View)box.Parent).IsVisible))
                 app.Click(Named<RButton>(Named<TopBar>(Page, "topBar"), "btnSearch"));
-            var search = app.Ui(() => AppFixture.Find<RButton>(box).First(b => b.Text == AppFixture.Text("UC_Search_Search")));
-            return DocumentNos(Reloaded(list, () => app.Click(search)));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(box).First(b => b.Text == AppFixture.Text("UC_Search_Search"))));
         }
+
+        private List<string> Search(Sw2WorkListSearchBox box, ListView list) => DocumentNos(Reloaded(list, () => PressSearch(box)));
 
         /// <summary>Opens the search from TopPage as an SW2 user, searches for every machine and gives the list.</summary>
         private MachinesListView SearchMachines()
@@ -285,6 +286,42 @@ namespace CyvoBex.Tests
             Assert.True(GlobalData.openSw2ReportInputByPushNoti);
             AssertOpensReport("020", "D000006", () => app.LogIn("sw2user"));
             Assert.False(GlobalData.openSw2ReportInputByPushNoti);
+        }
+
+        [Fact]
+        public void History_ScrollingToTheLastRow_LoadsTheNextPage()
+        {
+            var added = Enumerable.Range(1, 22).Select(i => new CyvoBex.Server.Handlers.Sw2Report
+            {
+                ReportId = 9000 + i, DocumentNo = "P" + i.ToString("000"), MachineId = 50003, ReportType = "010", Status = "99",
+                CurrentPreviousStep = 3, Drafter = "sw2user", ApplyVoteDate = "2022-01-" + i.ToString("00"),
+            }).ToList();
+            app.Store.Sw2.Reports.AddRange(added);
+            try
+            {
+                var page = OpenHistory("EX350-20001");
+                var list = Named<RListViewX>(page, "lvData");
+                app.WaitUntil(() => DocumentNos(list).Count == 20, "the first page");
+                Assert.Equal(AppFixture.Text("Report_ScreenTitle") + "(23)", app.Ui(() => Named<TopBar>(page, "topBar").ScreenTitle));
+                Reloaded(list, () => app.ScrollTo(list, 19));
+                Assert.Equal(added.Select(x => x.DocumentNo).Reverse().Append("D000004"), DocumentNos(list));
+            }
+            finally
+            {
+                app.Store.Sw2.Reports.RemoveAll(added.Contains);
+            }
+        }
+
+        [Fact]
+        public void WorkList_NothingMatching_ShowsTheNoDataMessageAndNoList()
+        {
+            var (box, view) = OpenWorkList();
+            app.WaitUntil(() => DocumentNos(view.ListViewController).Count > 0, "the reports");
+            app.Ui(() => box.SearchRangeKibanInput = "NO-SUCH-SERIAL");
+            PressSearch(box);
+            app.WaitForMessage(AppFixture.Text("MachineSearch_No_Machine"));
+            Assert.False(app.Ui(() => AppFixture.Find<WorkListView>(Page).Any()));
+            Assert.Equal(AppFixture.Text("WorkList_ScreenTitle"), app.Ui(() => Named<TopBar>(Page, "topBar").ScreenTitle));
         }
     }
 }
