@@ -6,11 +6,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using CyvoBex.Commons;
-using CyvoBex.Controllers;
 using CyvoBex.Models;
 using CyvoBex.Resources;
 
-using Zenvilix.Libs.Commons;
 using Zenvilix.Libs.Controllers;
 
 namespace CyvoBex.Pages

@@ -10,7 +10,6 @@ using Xamarin.Essentials;
 using Zenvilix.Libs.Controllers;
 using Zenvilix.Libs.Converters;
 using CyvoBex.Commons;
-using CyvoBex.Commons.DataExtension;
 using CyvoBex.Services;
 using CyvoBex.Models;
 using CyvoBex.Pages.UC;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Extensions;
 using CyvoBex.Commons;
 using CyvoBex.Models;
 using System.Collections.Concurrent;

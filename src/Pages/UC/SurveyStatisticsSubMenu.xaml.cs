@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Zenvilix.Libs.Controllers;
 using CyvoBex;
-using CyvoBex.Models.JsonModel;
 using CyvoBex.Commons;
 
 

@@ -32,7 +32,7 @@ namespace CyvoBex.Pages.UC.Survey
 			// Restart from zero and cancel any running "ChartAnimation" so an earlier run cannot
 			// keep overwriting the progress.
 			ChartDefine.KAnimation = 0;
-			AbortAnimation( "ChartAnimation" );
+			this.AbortAnimation( "ChartAnimation" );
 			IsReady = true;
 			if ( runAnimation ) {
 				var animation = new Animation( ( d ) => {

@@ -3,7 +3,7 @@ using CyvoBex.Models;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using CyvoBex.Services.SurveyStatistics;
-using RadarChart;
+using static CyvoBex.Pages.UC.Survey.RadarChart;
 using Zenvilix.Libs.Controllers;
 using SkiaSharp;
 using System;
@@ -308,7 +308,7 @@ namespace CyvoBex.Pages.UC.Survey
             elementDisplay.IsClippedToBounds = false;
             elementDisplay.IsClippedToBounds = true;
 
-            Point pointRootRelativeScreen = elementRoot.GetScreenCoordinates();
+            Point pointRootRelativeScreen = UIUtils.GetScreenCoordinates(elementRoot);
             double xDropdown = pointRootRelativeScreen.X - ScrollPositionX;
             double yDropdown = pointRootRelativeScreen.Y - ScrollPositionY;
             double heightDropdown;
@@ -373,7 +373,7 @@ namespace CyvoBex.Pages.UC.Survey
         {
             if (TotalItem > 0)
             {
-                Point pointRootRelativeScreen = elementRoot.GetScreenCoordinates();
+                Point pointRootRelativeScreen = UIUtils.GetScreenCoordinates(elementRoot);
 
                 double heightPage = MainPage.Shared.Bounds.Height;
                 double xPage = MainPage.Shared.getGridMain.X;

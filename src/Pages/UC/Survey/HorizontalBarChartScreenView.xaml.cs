@@ -2,7 +2,7 @@ using CyvoBex.Models;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using CyvoBex.Services.SurveyStatistics;
-using HorizontalChart;
+using static CyvoBex.Pages.UC.Survey.HorizontalChart;
 using Zenvilix.Libs.Controllers;
 using SkiaSharp;
 using System;
@@ -15,7 +15,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoBex.Pages.UC.Survey
 {
-    [XamlFilePath("Pages/UC/Survey/HorizontalBarChartScreenView.xaml")]
     public partial class HorizontalBarChartScreenView : UCBase
     {
         private int BarWidth = 25;

@@ -1,11 +1,7 @@
-using CyvoBex.Behaviors;
-using CyvoBex.Codes;
 using CyvoBex.Models;
 using CyvoBex.Pages.UC;
 using CyvoBex.Resources;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Extensions;
-using Zenvilix.Libs.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

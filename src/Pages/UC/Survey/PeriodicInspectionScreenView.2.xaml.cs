@@ -8,6 +8,12 @@ using Xamarin.Forms.Xaml;
 
 namespace CyvoBex.Pages.UC.Survey {
 	public partial class PeriodicInspectionScreenView : UCBase {
+		RLabel lblNoData;
+		CircleChartView chartView;
+		Grid grdDescrip;
+		StackLayout stack1, stack2, stack3, stack4, stack5, stack6;
+		RListView lvdata;
+
 		/// <summary>
 		/// Builds the layout in code; legend rows start hidden and the list never scrolls itself.
 		/// </summary>
@@ -211,7 +217,7 @@ namespace CyvoBex.Pages.UC.Survey {
 			grdDescrip.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
 			grdDescrip.SetValue(Grid.ColumnSpacingProperty, 0.0);
 			grdDescrip.SetValue(Grid.RowSpacingProperty, 0.0);
-			grdDescrip.SetValue(Layout.PaddingProperty, new Thickness(10, 0, 0, 10));
+			grdDescrip.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(10, 0, 0, 10));
 			grdDescrip.RowDefinitions.Add(new RowDefinition {
 				Height = GridLength.Auto
 			});
@@ -326,7 +332,7 @@ namespace CyvoBex.Pages.UC.Survey {
 			lvdata.SetBinding(ListView.ItemsSourceProperty, "DataList");
 			lvdata.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
 			lvdata.SetValue(ListView.RowHeightProperty, 30);
-			var cell = new DataTemplate(LoadDataTemplate);
+			var cell = new DataTemplate(CreateStatisticsItemCell);
 			lvdata.SetValue(ListView.ItemTemplateProperty, cell);
 			grdData.Children.Add(lvdata);
 

@@ -157,10 +157,10 @@ namespace CyvoBex.Pages.UC.Survey
 
             if (ChartDefine == null) return;
 
-            if (ChartDefine.HitTestForWindow(e.Location, out ca, out WindowInfoIndex, out Left, out Top))
+            if (ChartDefine.HitTestForWindow(e.Location, ref ca, ref WindowInfoIndex, ref Left, ref Top))
             {
                 SKRect TempWindowInfoContent = new SKRect();
-                var Info = ChartDefine.CalculationWindowInfoRect(WindowInfoIndex, Left, Top, out TempWindowInfoContent, out IsWindowInforUP);
+                var Info = ChartDefine.CalculationWindowInfoRect(WindowInfoIndex, Left, Top, ref TempWindowInfoContent, ref IsWindowInforUP);
                 // When no bubble is open, the first tap shows it at its final place with no slide.
                 if (!IsWindowInforShowing)
                 {

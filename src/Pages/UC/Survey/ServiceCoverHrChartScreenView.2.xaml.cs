@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using Zenvilix.Libs.Dialogs;
 using CyvoBex.Commons;
 using CyvoBex.Models;
 using SkiaSharp;
@@ -9,14 +8,11 @@ using FFImageLoading.Forms;
 using Zenvilix.Libs.Controllers;
 using Zenvilix.Libs.Converters;
 using CyvoBex.Pages.UC;
-using Zenvilix.Libs.Helpers;
 
 namespace CyvoBex.Pages.UC.Survey
 {
     public partial class ServiceCoverHrChartScreenView : UCBase
     {
-        SurveyStatisticsBar3 chartData;
-
         RLabel lblNoData;
         Grid root;
         Grid ContentChart;
@@ -29,11 +25,6 @@ namespace CyvoBex.Pages.UC.Survey
         Grid ContentChart3;
         RowDefinition row1Bl;
         RListView lvData2;
-
-        public ServiceCoverHrChartScreenView() : base()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole view tree in code.
@@ -255,7 +246,7 @@ namespace CyvoBex.Pages.UC.Survey
             lvData.SetValue(RListView.AllowsSelectionProperty, false);
             lvData.SetValue(RListView.EnableScrollingProperty, false);
             lvData.SetBinding(ListView.ItemsSourceProperty, "DataList");
-            lvData.ItemTemplate = new DataTemplate(new HourMeterTemplate { root = this }.LoadDataTemplate);
+            lvData.ItemTemplate = new DataTemplate(CreateSummaryCell);
             ContentChart2.Children.Add(lvData);
 
             root.Children.Add(ContentChart2);
@@ -324,7 +315,7 @@ namespace CyvoBex.Pages.UC.Survey
             lvData2.SetValue(RListView.AllowsSelectionProperty, false);
             lvData2.SetValue(RListView.EnableScrollingProperty, false);
             lvData2.SetBinding(ListView.ItemsSourceProperty, "DataList");
-            lvData2.ItemTemplate = new DataTemplate(new BlandTemplate { root = this }.LoadDataTemplate);
+            lvData2.ItemTemplate = new DataTemplate(new pj { root = this }.LoadDataTemplate);
             ContentChart3.Children.Add(lvData2);
 
             root.Children.Add(ContentChart3);

@@ -2,7 +2,6 @@ using System;
 using Zenvilix.Libs.Controllers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Zenvilix.AppIntegration.Models.SCHummingBird;
 
 namespace CyvoBex.Pages.UC.Survey
 {

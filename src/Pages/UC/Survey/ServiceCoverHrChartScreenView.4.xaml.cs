@@ -8,6 +8,9 @@ namespace CyvoBex.Pages.UC.Survey
     {
         private sealed partial class pj
         {
+            internal ServiceCoverHrChartScreenView root;
+            private object[] parentValues => new object[] { root };
+
             /// <summary>
             /// Builds one list row as a two-column grid: the choice label with its optional button
             /// on the left, the count on the right, and a separator spanning both columns at the

@@ -1,4 +1,4 @@
-using Chart;
+using static CyvoBex.Pages.UC.Survey.Chart;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using CyvoBex.Services.SurveyStatistics;
@@ -7,7 +7,7 @@ using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using VerticalChart;
+using static CyvoBex.Pages.UC.Survey.VerticalChart;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

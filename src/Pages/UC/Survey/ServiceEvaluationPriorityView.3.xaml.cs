@@ -1,6 +1,5 @@
 using FFImageLoading.Transformations;
 using Newtonsoft.Json;
-using Zenvilix.Libs.UIExt;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

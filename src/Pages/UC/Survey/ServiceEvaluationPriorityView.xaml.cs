@@ -14,7 +14,7 @@ namespace CyvoBex.Pages.UC.Survey
 
         #region variable
         public int surveyId;
-        public string graphName { get { return Resources.AppResources.Survey_Statistics_Graph_ServiceEvaluationPriority; } }
+        public string graphName { get { return CyvoBex.Resources.AppResources.Survey_Statistics_Graph_ServiceEvaluationPriority; } }
 
         private string _surveyName;
         public string surveyName
@@ -133,7 +133,7 @@ namespace CyvoBex.Pages.UC.Survey
                     }
                     else
                     {
-                        MessageBox.Show("", Resources.AppResources.MachineSearch_No_Machine, MessageBox.ButtonType.OK, null, null, null, null, null, MessageBox.MessageTypes.QuestionDialog);
+                        MessageBox.Show("", CyvoBex.Resources.AppResources.MachineSearch_No_Machine, MessageBox.ButtonType.OK, null, null, null, null, null, MessageBox.MessageTypes.QuestionDialog);
                     }
                 }
                 else 

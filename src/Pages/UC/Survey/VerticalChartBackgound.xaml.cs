@@ -1,5 +1,3 @@
-using CyvoBex.Pages.PopUp;
-using CyvoBex.Pages.PopUpPages;
 using Plugin.Geolocator.Abstractions;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
@@ -42,7 +40,7 @@ namespace CyvoBex.Pages.UC.Survey
             IsReady = false;
             // Requires SetData to have run first, since ChartDefine is created there.
             ChartDefine.KAnimation = 0.0f;
-            AbortAnimation("ChartAnimation");
+            this.AbortAnimation("ChartAnimation");
             IsReady = true;
 
             // The full animation factor and repaint are posted to the main thread to run after

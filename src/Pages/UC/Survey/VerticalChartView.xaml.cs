@@ -54,7 +54,7 @@ namespace CyvoBex.Pages.UC.Survey
             IsReady = false;
             ChartDefine.KAnimation = 0.0f;
             IsWindowInforShowing = false;
-            AbortAnimation("ChartAnimation");
+            this.AbortAnimation("ChartAnimation");
             IsReady = true;
             if (runAnimation)
             {
