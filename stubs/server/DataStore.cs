@@ -31,6 +31,8 @@ public sealed class DataStore : IDisposable
         foreach (var u in Users)
             u.PasswordExpires = u.PasswordDaysLeft == null ? null : DateTime.Today.AddDays(u.PasswordDaysLeft.Value);
         Machines = Load<MachineData>("machines.json");
+        Surveys = Load<SurveyData>("surveys.json");
+        Surveys.Loaded();
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -44,6 +46,9 @@ public sealed class DataStore : IDisposable
 
     /// <summary>The machines, their DTCs, parts and operation, and each user's favourites (data/machines.json).</summary>
     public MachineData Machines { get; }
+
+    /// <summary>The surveys, the machines they apply to and their stored answers (data/surveys.json).</summary>
+    public SurveyData Surveys { get; }
 
     /// <summary>Login IDs that a checked app link may log in without a password (added by ssoParameterCheck).</summary>
     public HashSet<string> SsoGranted { get; } = new();

@@ -41,6 +41,17 @@ public static class ServerApp
         ["reportList"] = Reports.List,
         ["graphReport"] = Reports.Graph,
         ["dailyReport"] = Reports.Daily,
+        ["sw2SurveyStatisticsList"] = SurveyStatistics.List,
+        ["sw2SurveySearchInfo"] = SurveyStatistics.SearchInfo,
+        ["sw2EvaluationItem"] = SurveyStatistics.EvaluationItem,
+        ["sw2ExpectedService"] = SurveyStatistics.ExpectedService,
+        ["sw2ImportanceInPurchasing"] = SurveyStatistics.ImportanceInPurchasing,
+        ["sw2MaintenanceReason"] = SurveyStatistics.MaintenanceReason,
+        ["sw2PeriodicInspection"] = SurveyStatistics.PeriodicInspection,
+        ["sw2ServiceBestBland"] = SurveyStatistics.ServiceBestBland,
+        ["sw2ServiceCoverHrChart"] = SurveyStatistics.ServiceCoverHrChart,
+        ["sw2ServiceEvaluationPriority"] = SurveyStatistics.ServiceEvaluationPriority,
+        ["sw2SurveyFreeInputList"] = SurveyStatistics.FreeInputList,
     };
 
     /// <summary>
