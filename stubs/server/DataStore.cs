@@ -33,6 +33,7 @@ public sealed class DataStore : IDisposable
         Machines = Load<MachineData>("machines.json");
         Surveys = Load<SurveyData>("surveys.json");
         Surveys.Loaded();
+        Sw2 = new Handlers.Sw2Data(this);
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -55,6 +56,11 @@ public sealed class DataStore : IDisposable
 
     /// <summary>The rows googleMapApiLog keeps: who searched a route (0) or started guidance (1), and when.</summary>
     public List<Handlers.MapApiLogRow> MapApiLog { get; } = new();
+
+    /// <summary>The Sw2 machines, reports and choice lists (data/sw2*.json).</summary>
+    public Handlers.Sw2Data Sw2 { get; }
+    /// <summary>The files received by fileUploador, kept under WorkDir.</summary>
+    public List<Handlers.UploadedFile> Uploads { get; } = new();
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);
