@@ -34,6 +34,9 @@ public sealed class DataStore : IDisposable
         Surveys = Load<SurveyData>("surveys.json");
         Surveys.Loaded();
         Sw2 = new Handlers.Sw2Data(this);
+        Notices = Load<Handlers.NoticeData>("notices.json");
+        News = Load<List<Handlers.NewsItem>>("news.json");
+        Documents = Load<List<Handlers.DocumentItem>>("documents.json");
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -59,8 +62,16 @@ public sealed class DataStore : IDisposable
 
     /// <summary>The Sw2 machines, reports and choice lists (data/sw2*.json).</summary>
     public Handlers.Sw2Data Sw2 { get; }
+
     /// <summary>The files received by fileUploador, kept under WorkDir.</summary>
     public List<Handlers.UploadedFile> Uploads { get; } = new();
+
+    /// <summary>The top page's notices per CyvoBex user number, its news and its documents (topInfo).</summary>
+    public Handlers.NoticeData Notices { get; }
+    public List<Handlers.NewsItem> News { get; }
+    public List<Handlers.DocumentItem> Documents { get; }
+    /// <summary>The logs the app sent (appLogList), oldest first.</summary>
+    public List<Handlers.AppLog> AppLogs { get; } = new();
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);

@@ -41,8 +41,11 @@ namespace CyvoBex.Tests
             app.Click(app.ButtonOf<RButton>("Login_Button"));
         }
 
-        private void WaitForLogin(string loginId) =>
+        private void WaitForLogin(string loginId)
+        {
             app.WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
+            app.WaitForPage("TopPage");
+        }
 
         /// <summary>The app holds the session that the server opened for the user in that system.</summary>
         private void AssertSessionOf(string loginId, GlobalData.SystemFlgs system)
@@ -241,7 +244,7 @@ namespace CyvoBex.Tests
 
                 app.Ui(() => app.Host.App.SendOnAppLinkRequestReceived(new Uri("cyvobexapp://top?code=link-user01&apname=CYVOBEX")));
                 WaitForLogin("user01");
-                Assert.Equal("user01", app.Ui(() => MainPage.Shared.CurrentPage.FindByName<Entry>("UserEntry").Text));
+                app.WaitForPage("TopPage");
                 AssertSessionOf("user01", GlobalData.SystemFlgs.CyvoBex);
             }
             finally

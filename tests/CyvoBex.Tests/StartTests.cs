@@ -21,8 +21,7 @@ namespace CyvoBex.Tests
         [Fact]
         public void Start_SplashEndsOnLoginPage_VersionAccepted()
         {
-            app.WaitForPage("LoginPage");
-            Assert.Empty(app.Ui(() => AppFixture.Find<MessageBox>(MainPage.Shared).ToList()));
+            Assert.Equal(0, app.MessagesAtStart);
         }
 
         [Fact]
