@@ -279,6 +279,7 @@ namespace CyvoBex.Pages.UC.Survey
             // this view from the start.
             BindingContext = this;
             InitializeComponent();
+            lvdataGrid.ItemTemplate = new DataTemplate(CreateEvaluationItemCell);
             // Chart and list start hidden, and are shown only after BuildChartDefine succeeds.
             lblNoData.IsVisible = false;
             HideAll();

@@ -20,6 +20,7 @@ namespace Zenvilix.Libs.Controllers
         public static readonly BindableProperty IsListViewHourMeterProperty = BindableProperty.Create(nameof(IsListViewHourMeter), typeof(bool), typeof(RLabel), false);
         public static readonly BindableProperty LineBreakByCharacterProperty = BindableProperty.Create(nameof(LineBreakByCharacter), typeof(string), typeof(RLabel));
         public static readonly BindableProperty ManualFixFontSizeToFitProperty = BindableProperty.Create(nameof(ManualFixFontSizeToFit), typeof(bool), typeof(RLabel), false);
+        public static readonly BindableProperty EnableMonoSpacedProperty = BindableProperty.Create(nameof(EnableMonoSpaced), typeof(bool), typeof(RLabel), false);
 
         public object Tag { get { return GetValue(TagProperty); } set { SetValue(TagProperty, value); } }
         public bool EnableTap { get { return (bool)GetValue(EnableTapProperty); } set { SetValue(EnableTapProperty, value); } }
@@ -29,6 +30,7 @@ namespace Zenvilix.Libs.Controllers
         public bool IsListViewHourMeter { get { return (bool)GetValue(IsListViewHourMeterProperty); } set { SetValue(IsListViewHourMeterProperty, value); } }
         public string LineBreakByCharacter { get { return (string)GetValue(LineBreakByCharacterProperty); } set { SetValue(LineBreakByCharacterProperty, value); } }
         public bool ManualFixFontSizeToFit { get { return (bool)GetValue(ManualFixFontSizeToFitProperty); } set { SetValue(ManualFixFontSizeToFitProperty, value); } }
+        public bool EnableMonoSpaced { get { return (bool)GetValue(EnableMonoSpacedProperty); } set { SetValue(EnableMonoSpacedProperty, value); } }
 
         public event EventHandler Clicked;
         public event EventHandler OnSingleTap;
