@@ -162,5 +162,50 @@ namespace CyvoBex.Tests
                 remove();
             }
         }
+    
+        /// <summary>Opens a choice list of the search box (its row's button) and taps the rows named, one after another, as a finger does.</summary>
+        private void Pick(SurveyStatisticsSearchBox box, string rowName, RComboboxList combo, params string[] names)
+        {
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(box.FindByName<Grid>(rowName)).First()));
+            var list = app.Ui(() => combo.FindByName<ListView>("listView"));
+            app.WaitUntil(() => combo.Parent is VisualElement shown && shown.Opacity == 1, "the choice list");
+            foreach (var name in names)
+            {
+                var index = -1;
+                app.WaitUntil(() => (index = combo.dataSource.ToList().FindIndex(x => x.name == name)) >= 0, "the choice " + name);
+                app.Tap(app.Ui(() => AppFixture.Find<RGridLayout>(((ViewCell)AppFixture.Row(list, index)).View).First()));
+            }
+        }
+
+        /// <summary>Our own average level for an evaluation item in the given years and organisation, from the stored final answers.</summary>
+        private double Average(int itemQuestionId, Func<SurveyResult, bool> chosen)
+        {
+            lock (app.Store)
+            {
+                var question = app.Store.Surveys.Find(1).Questions.Single(q => q.QuestionId == itemQuestionId);
+                return Math.Round(app.Store.Surveys.FinalResults(1).Where(chosen).Select(r => r.Answer(itemQuestionId)?.ChoiceIds.FirstOrDefault())
+                    .Select(id => question.Choices.FirstOrDefault(c => c.ChoiceId == id)?.Score).Where(x => x != null).Average(x => x.Value), 2);
+            }
+        }
+
+        [Fact]
+        public void SearchBox_YearAndOrganisation_NarrowTheFiguresToTheirAnswers()
+        {
+            var view = OpenGraph(GlobalData.GraphType.EvaluationItem);
+            app.WaitUntil(() => Loaded(view), "the graph's figures");
+            app.Click(app.Ui(() => Top.FindByName<TopBar>("topBar").FindByName<RButton>("btnSearch")));
+            var box = app.Ui(() => Top.FindByName<SurveyStatisticsSearchBox>("SearchBox"));
+            app.WaitUntil(() => box.YearList != null && box.orgData != null, "the search box's choices");
+            Assert.Equal(Average(21, r => true), app.Ui(() => Figure(view, "1")));
+
+            Pick(box, "grdYear", box.yearComboboxView, "2024");
+            view = SearchAgain();
+            Assert.Equal(Average(21, r => r.Year == "2024"), app.Ui(() => Figure(view, "1")));
+
+            // The depot sits on the fourth level of the organisations.
+            Pick(box, "grdDealerCbx", box.dealerCombobox, "Japan", "Kansai", "Kobe", "Kobe Depot");
+            view = SearchAgain();
+            Assert.Equal(Average(21, r => r.Year == "2024" && r.OrgId == "301"), app.Ui(() => Figure(view, "1")));
+        }
     }
 }

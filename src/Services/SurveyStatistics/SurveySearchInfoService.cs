@@ -145,10 +145,10 @@ namespace CyvoBex.Services.SurveyStatistics
                                             var mJarrayOrglv4 = (JArray)lv3token["orgLv4List"];
                                             foreach (var lv4token in mJarrayOrglv4)
                                             {
-                                                // The row is added only when lv4Cd is present, but
-                                                // its name, id and code come from lv4Name and lv4Id.
-                                                // If either is missing, the parse fails.
-                                                if (lv4token["lv4Cd"] != null)
+                                                // The row is added only when lv4Id is present; its
+                                                // name comes from lv4Name, and the parse fails
+                                                // without it.
+                                                if (lv4token["lv4Id"] != null)
                                                 {
                                                     orgList.Add(new RComboboxModel()
                                                     {
