@@ -104,13 +104,13 @@ namespace CyvoBex.Tests
         }
 
         /// <summary>A final answer to survey 1 stored on the server, as a register stores it; removed by the returned action.</summary>
-        private Action StoreAnswer(int questionId, string text, params int[] choiceIds)
+        private Action StoreAnswer(string date, int questionId, string text, params int[] choiceIds)
         {
             SurveyResult result;
             lock (app.Store)
                 result = app.Store.Surveys.Register(new SurveyResult
                 {
-                    SurveyId = 1, SerialNumber = 100003, SaveFlg = 1, InputDate = "2025-10-01",
+                    SurveyId = 1, SerialNumber = 100003, SaveFlg = 1, InputDate = date,
                     Answers = { new SurveyAnswer { QuestionId = questionId, ChoiceIds = choiceIds.ToList(), AnswerFreeinput = text } },
                 });
             return () => { lock (app.Store) app.Store.Surveys.Results.Remove(result); };
@@ -150,7 +150,7 @@ namespace CyvoBex.Tests
             var before = app.Ui(() => Figure(view, key));
             WaitForChart(Charts(view));
 
-            var remove = StoreAnswer(questionId, text, choiceIds);
+            var remove = StoreAnswer("2025-10-01", questionId, text, choiceIds);
             try
             {
                 view = SearchAgain();
@@ -206,6 +206,37 @@ namespace CyvoBex.Tests
             Pick(box, "grdDealerCbx", box.dealerCombobox, "Japan", "Kansai", "Kobe", "Kobe Depot");
             view = SearchAgain();
             Assert.Equal(Average(21, r => r.Year == "2024" && r.OrgId == "301"), app.Ui(() => Figure(view, "1")));
+        }
+    
+        [Fact]
+        public void FreeInput_ConfirmOpensTheChoicesTexts_NewestFirst_APageAtATime()
+        {
+            var removes = Enumerable.Range(1, 11).Select(i => StoreAnswer($"2025-11-{i:00}", 70, "Reason " + i, 705)).ToList();
+            try
+            {
+                var view = OpenGraph(GlobalData.GraphType.MaintenanceReason);
+                app.WaitUntil(() => Loaded(view), "the graph's figures");
+                var rows = app.Ui(() => view.FindByName<RListViewX>("lvdata"));
+                var other = app.Ui(() => ((System.Collections.IList)rows.ItemsSource).Cast<SurveyStatisticModel>().ToList().FindIndex(x => x.itemId == "705"));
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(((ViewCell)AppFixture.Row(rows, other)).View).Single(b => b.IsVisible)));
+                app.WaitForPage("SurveyStatisticsFreeInputPage");
+
+                var page = (SurveyStatisticsFreeInputPage)app.Ui(() => Top);
+                var list = app.Ui(() => page.FindByName<RListViewX>("lvData"));
+                string[] Texts() => ((System.Collections.IEnumerable)list.ItemsSource).Cast<surveyFreeInputText>().Select(x => x.freeInputText).ToArray();
+                app.WaitUntil(() => list.ItemsSource != null, "the texts");
+                Assert.Equal("12. Why do you choose that maintenance provider?", app.Ui(() => page.Question));
+                Assert.Equal(13, app.Ui(() => page.FreeInputCount));
+                Assert.Equal(Enumerable.Range(2, 10).Reverse().Select(i => "Reason " + i), app.Ui(Texts));
+
+                app.ScrollTo(list, 9);
+                app.WaitUntil(() => Texts().Length == 13, "the second page");
+                Assert.Equal(new[] { "Reason 1", "Free pickup", "Weekend service" }, app.Ui(Texts).Skip(10));
+            }
+            finally
+            {
+                removes.ForEach(remove => remove());
+            }
         }
     }
 }
