@@ -116,6 +116,31 @@ namespace CyvoBex.Tests
             return () => { lock (app.Store) app.Store.Surveys.Results.Remove(result); };
         }
 
+        /// <summary>Opens a choice list of the search box (its row's button) and taps the rows named, one after another, as a finger does.</summary>
+        private void Pick(SurveyStatisticsSearchBox box, string rowName, RComboboxList combo, params string[] names)
+        {
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(box.FindByName<Grid>(rowName)).First()));
+            var list = app.Ui(() => combo.FindByName<ListView>("listView"));
+            app.WaitUntil(() => combo.Parent is VisualElement shown && shown.Opacity == 1, "the choice list");
+            foreach (var name in names)
+            {
+                var index = -1;
+                app.WaitUntil(() => (index = combo.dataSource.ToList().FindIndex(x => x.name == name)) >= 0, "the choice " + name);
+                app.Tap(app.Ui(() => AppFixture.Find<RGridLayout>(((ViewCell)AppFixture.Row(list, index)).View).First()));
+            }
+        }
+
+        /// <summary>Our own average level for an evaluation item in the given years and organisation, from the stored final answers.</summary>
+        private double Average(int itemQuestionId, Func<SurveyResult, bool> chosen)
+        {
+            lock (app.Store)
+            {
+                var question = app.Store.Surveys.Find(1).Questions.Single(q => q.QuestionId == itemQuestionId);
+                return Math.Round(app.Store.Surveys.FinalResults(1).Where(chosen).Select(r => r.Answer(itemQuestionId)?.ChoiceIds.FirstOrDefault())
+                    .Select(id => question.Choices.FirstOrDefault(c => c.ChoiceId == id)?.Score).Where(x => x != null).Average(x => x.Value), 2);
+            }
+        }
+
         [Fact]
         public void List_ShowsTheSurveys_ADetailedRowOpensItsSubMenu()
         {
@@ -129,11 +154,12 @@ namespace CyvoBex.Tests
             Assert.Equal(app.Store.Surveys.AchievementFigures(survey, app.Store.Surveys.FinalResults(1)), row.AchievementFigures);
 
             app.Ui(() => list.SelectedItem = rows.Single(x => x.SurveyId == 2));
+            Assert.Equal("SurveyStatisticsPage", app.Ui(() => Top.GetType().Name));
             app.Ui(() => list.SelectedItem = row);
             app.WaitForPage("SurveyStatisticsSubMenuPage");
             Assert.Same(row, app.Ui(() => ((SurveyStatisticsSubMenuPage)Top).SurveyDetail));
         }
-    
+
         [Theory]
         [InlineData(GlobalData.GraphType.ServiceCoverHrChart, 12, "4200", "4000")]
         [InlineData(GlobalData.GraphType.EvaluationItem, 24, null, "4", 245)]
@@ -162,31 +188,6 @@ namespace CyvoBex.Tests
                 remove();
             }
         }
-    
-        /// <summary>Opens a choice list of the search box (its row's button) and taps the rows named, one after another, as a finger does.</summary>
-        private void Pick(SurveyStatisticsSearchBox box, string rowName, RComboboxList combo, params string[] names)
-        {
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(box.FindByName<Grid>(rowName)).First()));
-            var list = app.Ui(() => combo.FindByName<ListView>("listView"));
-            app.WaitUntil(() => combo.Parent is VisualElement shown && shown.Opacity == 1, "the choice list");
-            foreach (var name in names)
-            {
-                var index = -1;
-                app.WaitUntil(() => (index = combo.dataSource.ToList().FindIndex(x => x.name == name)) >= 0, "the choice " + name);
-                app.Tap(app.Ui(() => AppFixture.Find<RGridLayout>(((ViewCell)AppFixture.Row(list, index)).View).First()));
-            }
-        }
-
-        /// <summary>Our own average level for an evaluation item in the given years and organisation, from the stored final answers.</summary>
-        private double Average(int itemQuestionId, Func<SurveyResult, bool> chosen)
-        {
-            lock (app.Store)
-            {
-                var question = app.Store.Surveys.Find(1).Questions.Single(q => q.QuestionId == itemQuestionId);
-                return Math.Round(app.Store.Surveys.FinalResults(1).Where(chosen).Select(r => r.Answer(itemQuestionId)?.ChoiceIds.FirstOrDefault())
-                    .Select(id => question.Choices.FirstOrDefault(c => c.ChoiceId == id)?.Score).Where(x => x != null).Average(x => x.Value), 2);
-            }
-        }
 
         [Fact]
         public void SearchBox_YearAndOrganisation_NarrowTheFiguresToTheirAnswers()
@@ -207,7 +208,7 @@ namespace CyvoBex.Tests
             view = SearchAgain();
             Assert.Equal(Average(21, r => r.Year == "2024" && r.OrgId == "301"), app.Ui(() => Figure(view, "1")));
         }
-    
+
         [Fact]
         public void FreeInput_ConfirmOpensTheChoicesTexts_NewestFirst_APageAtATime()
         {

@@ -1,6 +1,13 @@
 // Stand-in for the app's server: survey statistics (src/Services/SurveyStatisticsListService.cs and
 // src/Services/SurveyStatistics/*), each figure computed from the final answers in the survey store
 // (stubs/server/SurveyData.cs, data/surveys.json).
+// The store's shape: surveys [surveyId, surveyName, inputFrom, inputTo, targetCount, detailDispFlg, serialNumbers,
+// questions [questionId, questionNo, question, quetionPattern, parentFlg, parentQuetionId, freeInputFlg,
+// freeInputChoiceId, graphType, companyId, choices [choiceId, choice, score, itemNo, competitorId]]] and results
+// [surveyResultId, surveyId, serialNumber, inputDate, saveFlg (0 temporary, 1 final), answers [questionId, choiceIds,
+// answerFreeinput, answerImageUrl], the machine's type, model, summary model, orgId and use]; each field is told at
+// the top of SurveyData.cs. A survey register stores its answer sheet with SurveyData.Register(result) (added, or
+// replaced by surveyResultId) and every figure below follows it.
 using System.Globalization;
 using System.Text.Json.Nodes;
 
