@@ -213,7 +213,7 @@ namespace CyvoBex.Pages
             Log.WriteAction(Log.ActionName.Method, "btnReportHistoryClicked");
             if (this.Machine != null)
             {
-                MainPage.Shared.Show("Sw2ReportHistoryPage", MainPage.AnimationType.FaceInFaceOut, true, this.Machine);
+                MainPage.Shared.Show(nameof(Sw2ReportHistoryPage), MainPage.AnimationType.FaceInFaceOut, true, this.Machine);
             }
         }
         
@@ -225,7 +225,7 @@ namespace CyvoBex.Pages
                 // Navigation is posted to the main thread rather than run inside the click
                 // handler.
                 Device.BeginInvokeOnMainThread(() => {
-                    MainPage.Shared.Show("Sw2ReportInputMenuPage", MainPage.AnimationType.FaceInFaceOut, true, this.Machine);
+                    MainPage.Shared.Show(nameof(Sw2ReportInputMenuPage), MainPage.AnimationType.FaceInFaceOut, true, this.Machine);
                 });
             }
         }

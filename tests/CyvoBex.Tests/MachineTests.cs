@@ -191,16 +191,26 @@ namespace CyvoBex.Tests
             }
         }
 
-        /// <summary>
-        /// No Sw2 page that opens the detail is joined yet (report search, work list, histories), so it is
-        /// shown the way those pages show it.
-        /// </summary>
+        /// <summary>The Sw2 report search from TopPage; the serial of the machine's row opens its detail.</summary>
+        private Sw2MachineDetail OpenSw2Detail(string machineNumber)
+        {
+            app.Click(app.ButtonOf<RButton>("Sw2_Title"));
+            app.WaitForPage("Sw2ReportSearchPage");
+            app.Click(app.Ui(() => MainPage.Shared.CurrentPage.FindByName<SimpleMachineSearchBox>("SimpleSearchBox").FindByName<RButton>("btnSearch")));
+            CyvoBex.Pages.UC.Sw2Report.MachinesListView view = null;
+            app.WaitUntil(() => (view = AppFixture.Find<CyvoBex.Pages.UC.Sw2Report.MachinesListView>(MainPage.Shared.CurrentPage).FirstOrDefault()) != null
+                && view.ListViewController.ItemsSource != null, "the Sw2 machines");
+            var index = app.Ui(() => ((System.Collections.IEnumerable)view.ListViewController.ItemsSource).Cast<Sw2MachineModel>().ToList().FindIndex(m => m.machineNumber == machineNumber));
+            var serial = app.Ui(() => AppFixture.Find<RLabel>(((ViewCell)AppFixture.Row(view.ListViewController, index)).View).First(l => l.EnableTap));
+            app.Ui(() => serial.SendClicked());
+            app.WaitForPage("Sw2MachineDetail");
+            return app.Ui(() => (Sw2MachineDetail)MainPage.Shared.CurrentPage);
+        }
+
         private void Sw2Detail(CyvoBex.Server.Handlers.Sw2Machine machine)
         {
             app.LogIn("sw2user");
-            app.Ui(() => MainPage.Shared.Show("Sw2MachineDetail", MainPage.AnimationType.FaceInFaceOut, true, new Sw2MachineModel { machineId = 50002 }));
-            app.WaitForPage("Sw2MachineDetail");
-            var page = app.Ui(() => (Sw2MachineDetail)MainPage.Shared.CurrentPage);
+            var page = OpenSw2Detail("EX200-10002");
             app.WaitUntil(() => page.Data != null, "the machine's rows");
             var rows = app.Ui(() => page.Data.Cast<Sw2MachineDetail.RowItem>().ToDictionary(r => r.ColumnLabel, r => r.ColumnValue));
             Assert.Equal("SCM-10002", rows[AppFixture.Text("Sw2_Serial_No")]);
@@ -232,10 +242,8 @@ namespace CyvoBex.Tests
             Assert.Equal("3", app.Ui(() => machine.ManagementStateCode));
 
             // shown again from the server
-            app.Click(app.Ui(() => page.FindByName<TopBar>("topBar").FindByName<Button>("btnBack")));
-            app.Ui(() => MainPage.Shared.Show("Sw2MachineDetail", MainPage.AnimationType.FaceInFaceOut, true, new Sw2MachineModel { machineId = 50002 }));
-            app.WaitForPage("Sw2MachineDetail");
-            page = app.Ui(() => (Sw2MachineDetail)MainPage.Shared.CurrentPage);
+            app.LogIn("sw2user");
+            page = OpenSw2Detail("EX200-10002");
             app.WaitUntil(() => page.Data != null, "the machine's rows");
             Assert.Equal("Stored", app.Ui(() => page.Machine.scmManagementState));
             Assert.True(app.Ui(() => page.Machine.favoriteFlg));
