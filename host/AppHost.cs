@@ -48,10 +48,18 @@ namespace CyvoBex.Host
 
             GlobalData.ServiceBaseCyvoBexURL = server + "cyvobex/";
             GlobalData.ServiceBaseSw2URL = server + "sw2/";
+            // K-Nav, the DTC guide the DTC history opens in the browser (the app names no address)
+            GlobalData.KNavURL = Environment.GetEnvironmentVariable("CYVOBEX_KNAV") ?? server + "knav";
 
             host.Main.Invoke(() =>
             {
                 host.App = new App();
+                // As the phone's renderers do, each element put on screen is platform-enabled, so
+                // Forms lays the pages out at the screen's size (the sizes come from GetNativeSize).
+                EnablePlatform(host.App.MainPage);
+                foreach (var element in host.App.MainPage.Descendants())
+                    EnablePlatform(element);
+                host.App.MainPage.DescendantAdded += (sender, e) => EnablePlatform(e.Element);
                 host.App.MainPage.Layout(new Rectangle(0, 0, host.Screen.Width, host.Screen.Height));
                 host.App.SendStart();
             });
@@ -61,6 +69,34 @@ namespace CyvoBex.Host
                 return true;
             });
             return host;
+        }
+
+        private static void EnablePlatform(Element element)
+        {
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            if (element is ScrollView scroll)
+            {
+                scroll.ScrollToRequested -= ScrollTo;
+                scroll.ScrollToRequested += ScrollTo;
+            }
+        }
+
+        /// <summary>
+        /// What the scroll view's renderer does: moves at once to the asked position (inside the
+        /// content), reports it (Scrolled) and ends the ScrollToAsync task.
+        /// </summary>
+        private static void ScrollTo(object sender, ScrollToRequestedEventArgs e)
+        {
+            var scroll = (ScrollView)sender;
+            var asked = e.Mode == ScrollToMode.Element
+                ? scroll.GetScrollPositionForElement((VisualElement)e.Element, e.Position)
+                : new Point(e.ScrollX, e.ScrollY);
+            var content = scroll.ContentSize;
+            var x = Math.Max(0, Math.Min(asked.X, content.Width - scroll.Width));
+            var y = Math.Max(0, Math.Min(asked.Y, content.Height - scroll.Height));
+            ((IScrollViewController)scroll).SetScrolledPosition(x, y);
+            ((IScrollViewController)scroll).SendScrollFinished();
         }
 
         private void PrintPageChange()

@@ -1,24 +1,12 @@
 using CyvoBex.Commons;
-using CyvoBex.RDS.DataStore.RQLite.Tables;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace CyvoBex.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DTCSearchPage : PageBase
     {
-        #region 画面初期表示/終了処理
-
-        public DTCSearchPage()
-        {
-            InitializeComponent();
-        }
-
-        #endregion // 画面初期表示/終了処理
-
         #region リストセル
 
         /// <summary>

@@ -21,7 +21,6 @@ namespace CyvoBex.Pages
     {
         private int DTCCount;
         DTCDetailListService dtc_svc;
-        InspectionPDFService pdfSrv;
         KnavParameterService knavSrv;
 
         DateTime? dtFrom ;
@@ -102,6 +101,7 @@ namespace CyvoBex.Pages
                 lvData = new RListViewX();
             }
             InitializeComponent();
+            lvData.ItemTemplate = new DataTemplate(CreateDtcCell);
             // The handler is attached after InitializeComponent because that call assigns the
             // XAML-named lvData field.
             lvData.LoadMoreEvent += LvData_LoadMoreEvent;

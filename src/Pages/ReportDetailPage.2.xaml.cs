@@ -1,6 +1,6 @@
 using CyvoBex.Commons;
 using CyvoBex.Models;
-using CyvoBex.Pages.UC.Report.Chart;
+using static CyvoBex.Pages.UC.Report.Chart;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using Zenvilix.Libs.Converters;

@@ -1,11 +1,5 @@
 using Zenvilix.Libs;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Extentions;
-using CyvoBex.Helpers;
-using CyvoBex.WebService;
-using CyvoBex.Service;
-using CyvoBex.Pages.Customs;
-using CyvoBex.Pages.Parts;
 using CyvoBex.Models;
 
 using Xamarin.Essentials;

@@ -3,7 +3,7 @@ using CyvoBex.Commons;
 using CyvoBex.Models;
 using CyvoBex.Pages.UC;
 using CyvoBex.Pages.UC.Report;
-using CyvoBex.Pages.UC.Report.Chart;
+using static CyvoBex.Pages.UC.Report.Chart;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using Zenvilix.Libs.Controllers;

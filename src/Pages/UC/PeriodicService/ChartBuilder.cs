@@ -184,7 +184,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
             float contentWidth = ConvertToDevicePixel(WindowInfoContent_Width, AxisTag.X);
             float contentHeight = ConvertToDevicePixel(WindowInfoContent_Height, AxisTag.Y);
             // In HOUR mode the box is 10 units narrower, 180 instead of 190.
-            if (DataType == PeriodicServiceDetail.GraphTypes.HOUR)
+            if (DataType == PeriodicServiceDetail.GraphTypes.Time)
                 contentWidth = ConvertToDevicePixel(WindowInfoContent_Width - 10, AxisTag.X);
             // CurrentScroll arrives in view units and is converted so that it can be added to the
             // device-pixel rectangles.
@@ -250,7 +250,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
             rect2.Left = rect2.Left - ConvertToDevicePixel(fromX, AxisTag.X);
             rect2.Right = rect2.Right - ConvertToDevicePixel(fromX, AxisTag.X);
 
-            if (dataType == PeriodicServiceDetail.GraphTypes.HOUR)
+            if (dataType == PeriodicServiceDetail.GraphTypes.Time)
             {
                 strTitle = string.Format("{0}", AppResources.PeriodicService_ReplacementTime);
                 // index must be valid for ReplacementHistoryList. It comes from HitTestForWindow's
@@ -303,7 +303,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
                 // The x position for the value text comes from a per-language offset: xXTile for
                 // HOUR and xValue for dates. The title is left-aligned 10 units in, through its
                 // centre at Left + 10 + width/2.
-                if (dataType == PeriodicServiceDetail.GraphTypes.HOUR)
+                if (dataType == PeriodicServiceDetail.GraphTypes.Time)
                     textXTitle = rect2.Left + ConvertToDevicePixel(xXTile, AxisTag.X);
                 else
                     textXTitle = rect2.Left + ConvertToDevicePixel(xValue, AxisTag.X);
@@ -542,7 +542,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
                             markerLabelPaint.Typeface = NormalTypeface;
 
                             string label = "";
-                            if (DataType == PeriodicServiceDetail.GraphTypes.HOUR)
+                            if (DataType == PeriodicServiceDetail.GraphTypes.Time)
                             {
                                 label = periodicData.ReplacementScheduleTime.ToString();
                             }

@@ -224,7 +224,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
         void ShowReport(bool runAnimation = true)
         {
             lbTitle.Text = PeriodicService.ReplacementPartName;
-            if (CurrentReport == PeriodicServiceDetail.GraphTypes.Hour)
+            if (CurrentReport == PeriodicServiceDetail.GraphTypes.Time)
             {
                 lblTimeUtilTitle.Text = AppResources.PeriodicService_TimeUntilNextReplacement + " : ";
                 lbTimeUtil.Text = string.Format("{0}h", PeriodicService.TimeUtilNextReplacementTime != null ? PeriodicService.TimeUtilNextReplacementTime.ToString() : "-");
@@ -285,7 +285,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
             var totalWidth = UIUtils.DeviceWidth();
             var viewWith = (totalWidth - this.RScroll.Margin.Left - this.RScroll.Margin.Right) - innerChart.Left - innerChart.Right;
 
-            if (CurrentReport == PeriodicServiceDetail.GraphTypes.Hour)
+            if (CurrentReport == PeriodicServiceDetail.GraphTypes.Time)
             {
                 // HalfScreenToValue is the number of axis steps that fill half the visible width.
                 // Example: a width of 320 with a step of 16 gives 10 steps, which is 500 hours at

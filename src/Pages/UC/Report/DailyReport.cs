@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using SkiaSharp.Views.Forms;
 using SkiaSharp;
 
-using CyvoBex.Pages.Report;
 using CyvoBex.Pages.UC;
 using CyvoBex.Models;
 using CyvoBex.Commons;
@@ -15,8 +14,6 @@ using CyvoBex.Resources;
 
 using static Zenvilix.Libs.Converters.FormatUnitConvertor;
 using static Zenvilix.Libs.Controllers.RContentPage;
-
-using TJ.Misc.I18n;
 
 
 namespace CyvoBex.Pages.UC.Report

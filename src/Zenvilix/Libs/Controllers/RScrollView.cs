@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 
 namespace Zenvilix.Libs.Controllers
@@ -11,5 +12,18 @@ namespace Zenvilix.Libs.Controllers
 
         public bool EnableVerticalScroll { get { return (bool)GetValue(EnableVerticalScrollProperty); } set { SetValue(EnableVerticalScrollProperty, value); } }
         public bool DelaysContentTouches { get { return (bool)GetValue(DelaysContentTouchesProperty); } set { SetValue(DelaysContentTouchesProperty, value); } }
+
+        /// <summary>When on, a touch inside the scrolled content is reported through TouchInsideEvent.</summary>
+        public bool EnableTouch { get; set; }
+
+        /// <summary>A touch inside the content, at its location in the view.</summary>
+        public event EventHandler<Point> TouchInsideEvent;
+
+        /// <summary>Raised by the platform for a touch inside the content; ignored unless EnableTouch.</summary>
+        public void SendTouchInside(Point location)
+        {
+            if (EnableTouch)
+                TouchInsideEvent?.Invoke(this, location);
+        }
     }
 }
