@@ -1,37 +1,32 @@
 namespace Zenvilix.Libs.Converters
 {
     /// <summary>
-    /// The unit texts shown after the report figures (ISO units, the only ones GlobalData.Unit knows).
+    /// The unit text of a measured figure in the app's unit system (GlobalData.Unit has ISO only).
     /// </summary>
     public class FormatUnitConvertor
     {
         public enum UnitType
         {
+            Distance,
             Volumne,
             VolumeEffeciency,
             VolumeDefconsumption,
             voltage,
-            Weight,
-            Distance
+            Weight
         }
 
         public static string GetUnitString(UnitType type)
         {
             switch (type)
             {
-                case UnitType.Volumne:
-                case UnitType.VolumeDefconsumption:
-                    return "L";
-                case UnitType.VolumeEffeciency:
-                    return "L/h";
-                case UnitType.voltage:
-                    return "V";
-                case UnitType.Weight:
-                    return "t";
-                case UnitType.Distance:
-                    return "m";
+                case UnitType.Distance: return "km";
+                case UnitType.Volumne: return "L";
+                case UnitType.VolumeEffeciency: return "L/h";
+                case UnitType.VolumeDefconsumption: return "L";
+                case UnitType.voltage: return "V";
+                case UnitType.Weight: return "t";
+                default: return "";
             }
-            return "";
         }
     }
 }
