@@ -11,7 +11,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CyvoBex.Pages.UC.DTC;
 using Plugin.Geolocator;
-using CyvoBex.Pages.UC.Kyoten;
 using System.Threading.Tasks;
 using CyvoBex.Resources;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Xamarin.Forms.GoogleMaps;
 using Zenvilix.Libs.Controllers;
 using CyvoBex.Pages.UC;
@@ -12,7 +13,6 @@ using CyvoBex.Pages.UC.PeriodicService;
 using CyvoBex.Services;
 using CyvoBex.Models;
 using CyvoBex.Resources;
-using CyvoBex.Pages.UC.MachineSearch;
 using Plugin.Geolocator;
 
 
@@ -20,6 +20,7 @@ using Plugin.Geolocator;
 
 namespace CyvoBex.Pages
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PeriodicServicePage : PageBase
     {
         public PeriodicServicePage()

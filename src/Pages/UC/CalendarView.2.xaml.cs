@@ -13,11 +13,6 @@ namespace CyvoBex.Pages.UC
     {
         private RListView lvData;
 
-        public CalendarView()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks up the view's own resources first, then the application's; returns null when
         /// neither has the key, so the casts at the call sites fail on a missing key.
