@@ -21,6 +21,7 @@ namespace CyvoBex.Pages
     {
         private int DTCCount;
         DTCDetailListService dtc_svc;
+        InspectionPDFService pdfSrv;
         KnavParameterService knavSrv;
 
         DateTime? dtFrom ;
