@@ -21,6 +21,13 @@ namespace CyvoBex.Commons
                 OFF = 0,
                 ON = 1
             }
+
+            /// <summary>statusCode of a Sw2 reply (FreeInputListService): SUCCESS is ErrorCode.OK, NO_DATA_FOUND is SW2_Data_Not_Found.</summary>
+            public enum ERROR_CODE
+            {
+                SUCCESS = 1000,
+                NO_DATA_FOUND = 1706
+            }
         }
     }
 }

@@ -10,7 +10,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms.GoogleMaps;
 using CyvoBex.Resources;
 using CyvoBex.Commons;
-using CyvoBex.Pages.Popup;
 using Zenvilix.Libs.Controllers;
 using CyvoBex.Services;
 using CyvoBex.Models;

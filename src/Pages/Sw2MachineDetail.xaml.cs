@@ -204,7 +204,7 @@ namespace CyvoBex.Pages
 
             if (this.Machine != null)
             {
-                MainPage.Shared.Show(nameof(SurveyHistoryPage), MainPage.AnimationType.FaceInFaceOut, true, this.Machine);
+                MainPage.Shared.Show("SurveyHistoryPage", MainPage.AnimationType.FaceInFaceOut, true, this.Machine);
             }
         }
         

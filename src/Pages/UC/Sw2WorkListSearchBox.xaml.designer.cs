@@ -11,7 +11,18 @@ namespace CyvoBex.Pages.UC {
     /// Sw2WorkListSearchBox
     /// </summary>
     public partial class Sw2WorkListSearchBox : global::CyvoBex.Pages.UC.UCBase {
-        
+
+        // The named elements that InitializeComponent builds.
+        private ScrollView ScrollViewAvd;
+        private Grid grdAdvSearch;
+        private RFrame frameSearchMachine;
+        private REntry txtSearchRangeMachineInput;
+        private RButton btnFavoritesSearchRange;
+        private Grid grdReportType;
+        private Grid grdReportStatus;
+        private REntry entryDealer;
+        private RButton btnClear;
+
         private void InitializeComponent() {
             var resources = new ResourceDictionary();
             Resources = resources;
@@ -138,7 +149,7 @@ namespace CyvoBex.Pages.UC {
             txtSearchRangeMachineInput.BackgroundColor = Color.Transparent;
             txtSearchRangeMachineInput.TextColor = Color.Black;
             txtSearchRangeMachineInput.Keyboard = Keyboard.Text;
-            txtSearchRangeMachineInput.SetValue(REntry.ReturnKeyTypeProperty, REntry.KeyBoardReturnKeyType.Go);
+            txtSearchRangeMachineInput.SetValue(REntry.ReturnKeyTypeProperty, ReturnType.Go);
             frameSearchMachine.Content = txtSearchRangeMachineInput;
             machineSearchGrid.Children.Add(frameSearchMachine);
 
