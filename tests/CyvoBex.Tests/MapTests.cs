@@ -83,6 +83,17 @@ namespace CyvoBex.Tests
             return view;
         }
 
+        /// <summary>From Start, the search's map: the pin of 100002 and its route button.</summary>
+        private (MapView View, MapActionBar Bar) SearchRouteFromStart()
+        {
+            MoveTo(Start);
+            var page = OpenSearch();
+            var view = ShowMapAndTapPin(page, 100002);
+            var bar = Named<MapActionBar>(page, "grdRouteTop");
+            app.Click(Named<RButton>(bar, "btnRoute"));
+            return (view, bar);
+        }
+
         /// <summary>The route bar at the bottom of the search's map: its Start button and its distance and time.</summary>
         private (RButton Start, RLabel TravelTime) RouteBottom(MapView view)
         {
@@ -155,12 +166,8 @@ namespace CyvoBex.Tests
         [Fact]
         public void Route_FromThePositionToAMachine_ShowsCarAndWalkDistanceAndTime_AndDrawsTheRoute()
         {
-            MoveTo(Start);
-            var page = OpenSearch();
-            var view = ShowMapAndTapPin(page, 100002);
-            var bar = Named<MapActionBar>(page, "grdRouteTop");
             var logs = app.Store.MapApiLog.Count;
-            app.Click(Named<RButton>(bar, "btnRoute"));
+            var (view, bar) = SearchRouteFromStart();
             var (_, travelTime) = RouteBottom(view);
 
             // by car 156 m south and 145 m west, at 40 km/h; on foot straight there, at 5 km/h
@@ -212,11 +219,7 @@ namespace CyvoBex.Tests
         [Fact]
         public void Guidance_OffTheRoute_SearchesANewRouteFromThere_AndGuidesOnIt()
         {
-            MoveTo(Start);
-            var page = OpenSearch();
-            var view = ShowMapAndTapPin(page, 100002);
-            var bar = Named<MapActionBar>(page, "grdRouteTop");
-            app.Click(Named<RButton>(bar, "btnRoute"));
+            var (view, bar) = SearchRouteFromStart();
             app.Click(RouteBottom(view).Start);
             Confirm(string.Format(AppFixture.Text("Route_lock_screen_warning"), 10));
             app.WaitUntil(() => Named<Grid>(bar, "grdRouteGuide").IsVisible, "the guidance");
