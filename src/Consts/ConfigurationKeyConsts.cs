@@ -14,5 +14,11 @@ namespace CyvoBex.Consts
             HaulTruck = 1,
             Excavator = 2
         }
+
+        /// <summary>The server's imageType of imageUploador: 2, a construction report's photo (ImageUploaderService).</summary>
+        public enum ImageType
+        {
+            Image = 2
+        }
     }
 }

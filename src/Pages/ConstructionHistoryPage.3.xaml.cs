@@ -50,59 +50,6 @@ namespace CyvoBex.Pages
             this.lvData.ItemsSource = lst;
         }
 
-        private DataTemplate CreateItemTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                var layout = new Grid();
-                layout.Style = (Style)GetStaticResource("ListViewCellLayoutStyle");
-                // Star weights 0.25, 0.5 and 0.25 give the date and location columns a quarter of
-                // the width each and the user column half.
-                layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.25, GridUnitType.Star) });
-                layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.5, GridUnitType.Star) });
-                layout.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.25, GridUnitType.Star) });
-
-                var dateLabel = new RLabel();
-                Grid.SetColumn(dateLabel, 0);
-                dateLabel.Style = (Style)GetStaticResource("ListLabelCellStyle");
-                // A dynamic resource is used so the minimum height follows later changes to
-                // "Size40".
-                dateLabel.SetDynamicResource(VisualElement.MinimumHeightRequestProperty, "Size40");
-                dateLabel.SetBinding(Label.TextProperty, new Binding("ResearchDateDisplay"));
-                dateLabel.HorizontalTextAlignment = TextAlignment.Center;
-                layout.Children.Add(dateLabel);
-
-                var userLabel = new RLabel();
-                Grid.SetColumn(userLabel, 1);
-                userLabel.Style = (Style)GetStaticResource("ListLabelCellStyle");
-                userLabel.SetBinding(Label.TextProperty, new Binding("ResearchUser"));
-                userLabel.HorizontalTextAlignment = TextAlignment.Start;
-                layout.Children.Add(userLabel);
-
-                var locationLabel = new RLabel();
-                Grid.SetColumn(locationLabel, 2);
-                locationLabel.Style = (Style)GetStaticResource("ListLabelCellStyle");
-                locationLabel.SetBinding(Label.TextProperty, new Binding("ResearchLocation"));
-                locationLabel.HorizontalTextAlignment = TextAlignment.Start;
-                layout.Children.Add(locationLabel);
-
-                // The separator spans all three columns and sits at the bottom of the cell. It is
-                // input-transparent so taps on it still reach the row.
-                var separator = new BoxView();
-                Grid.SetColumn(separator, 0);
-                Grid.SetColumnSpan(separator, 3);
-                separator.InputTransparent = true;
-                separator.HeightRequest = 1d;
-                separator.BackgroundColor = (Color)GetStaticResource("ListViewCellSeparatorColor");
-                separator.VerticalOptions = LayoutOptions.End;
-                separator.HorizontalOptions = LayoutOptions.Fill;
-                separator.Margin = new Thickness(0d);
-                layout.Children.Add(separator);
-
-                return new RViewCell { View = layout };
-            });
-        }
-
         /// <summary>
         /// Page resources are checked before application resources, so a page-level key overrides
         /// an application-wide one. Returns null when neither has the key.

@@ -6,18 +6,11 @@ using System.Collections.Generic;
 using CyvoBex.Commons;
 using CyvoBex.Pages.UC;
 using CyvoBex.Models;
-using CyvoBex.Selrozo.Maintenance.Services;
 using CyvoBex.Services;
 using System.Linq;
 using CyvoBex.Resources;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Extensions;
-using Zenvilix.Libs.Components.Tabbar;
-using CyvoBex.Components;
-using CyvoBex.Pages.UC.ExportPage;
-using CyvoBex.Views;
 using Zenvilix.Libs;
-using Zenvilix.Libs.Utils;
 
 namespace CyvoBex.Pages
 {

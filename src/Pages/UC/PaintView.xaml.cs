@@ -7,8 +7,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using CyvoBex.Commons.TouchTracking;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Extensions;
-using CyvoBex.Pages.Classes;
 using CyvoBex.Commons;
 using System.IO;
 using System.Threading.Tasks;

@@ -16,7 +16,7 @@ namespace CyvoBex.Pages.UC
 	public partial class PaintViewer : UCBase
 	{
 		/// <summary>
-		/// DRAW paints in drawColor; any other action paints white, which acts as the eraser.
+		/// paint paints in drawColor; any other action paints white, which acts as the eraser.
 		/// </summary>
 		PainActions drawAction;
 		public float size_1;
@@ -171,7 +171,7 @@ namespace CyvoBex.Pages.UC
 							dr.Path.MoveTo(point);
 							// The colour and width are fixed when the stroke starts, so changing
 							// size or action mid-stroke affects only later strokes.
-							dr.SkColor = drawAction == CyvoBex.Pages.UC.PaintView.PainActions.DRAW ? drawColor : SKColors.White;
+							dr.SkColor = drawAction == CyvoBex.Pages.UC.PaintView.PainActions.paint ? drawColor : SKColors.White;
 							dr.StrokeSize = sizeForDraw;
 							inProgressPaths.Add(args.Id, dr);
 

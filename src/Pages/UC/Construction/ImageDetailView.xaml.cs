@@ -158,13 +158,13 @@ namespace CyvoBex.Pages.UC.Construction
 
             Device.BeginInvokeOnMainThread(() =>
             {
-                MainPage.Shared.ShowModal(this, Rectangle.Zero, MainPage.AnimationType.FaceInFaceOut, false, action:
+                MainPage.Shared.ShowModal(this, Rectangle.Zero, MainPage.AnimationType.FaceInFaceOut, false, callback:
                 () =>
                 {
                     photo.HasChanged = hasChanged;
                     OnUpdateImage?.Invoke(photo);
                     Callback?.Invoke(photo);
-                }, cancel : null);
+                }, finished : null);
             });
         }
 

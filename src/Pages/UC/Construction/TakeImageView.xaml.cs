@@ -5,15 +5,9 @@ using Xamarin.Forms.Xaml;
 using CyvoBex.Models;
 using CyvoBex.Commons;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Net;
-using Zenvilix.Libs.Utils;
 using System.Net.Http;
-using Zenvilix.Libs.Controllers.Interface;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using Zenvilix.Libs.Controllers.Popup;
-using CyvoBex.Pages.Commons.Alerts;
-using CyvoBex.Commons.Locales;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
 

@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 
 namespace Zenvilix.Libs.Controllers
@@ -11,5 +12,14 @@ namespace Zenvilix.Libs.Controllers
 
         public bool EnableVerticalScroll { get { return (bool)GetValue(EnableVerticalScrollProperty); } set { SetValue(EnableVerticalScrollProperty, value); } }
         public bool DelaysContentTouches { get { return (bool)GetValue(DelaysContentTouchesProperty); } set { SetValue(DelaysContentTouchesProperty, value); } }
+
+        /// <summary>Off while a finger draws on a paint view inside: the platform then leaves the touches to it.</summary>
+        public bool EnableScroll { get; set; } = true;
+
+        /// <summary>Each touch on the view, at its location in the view (ConstructionInputPage).</summary>
+        public event EventHandler<Point> HitTestEvent;
+
+        /// <summary>Raised by the platform for each touch.</summary>
+        public void SendHitTest(Point location) => HitTestEvent?.Invoke(this, location);
     }
 }

@@ -53,8 +53,8 @@ namespace Zenvilix.Libs.Helper
         }
 
         /// <summary>
-        /// A null config does not equal None, so it gets the dark grey fill. Any type other than
-        /// None or Color also fills dark grey.
+        /// A null config does not equal Transparent, so it gets the dark grey fill. Any type other than
+        /// Transparent or Color also fills dark grey.
         /// </summary>
         internal static void DrawBackground(this SKCanvas canvas, SKBitmap bitmap, SKRect rect, Zenvilix.Libs.ImageEditor.ImageEditorConfig config)
         {
@@ -62,16 +62,16 @@ namespace Zenvilix.Libs.Helper
             {
                 paint.IsAntialias = true;
 
-                if (config?.BackgroundType != Zenvilix.Libs.ImageEditor.BackgroundType.None)
+                if (config?.BackgroundType != Zenvilix.Libs.ImageEditor.BackgroundType.Transparent)
                 {
                     paint.Color = config?.BackgroundType == Zenvilix.Libs.ImageEditor.BackgroundType.Color ? config.BackgroundColor : new SKColor(0xFF1F1F1F);
                     paint.Style = SKPaintStyle.Fill;
                     canvas.DrawRect(rect, paint);
                 }
 
-                // For Blur the bitmap is stretched over rect on top of the fill, which shows only
+                // For StretchedImage the bitmap is stretched over rect on top of the fill, which shows only
                 // where the bitmap is transparent.
-                if (Zenvilix.Libs.ImageEditor.BackgroundType.Blur == config?.BackgroundType)
+                if (Zenvilix.Libs.ImageEditor.BackgroundType.StretchedImage == config?.BackgroundType)
                 {
                     canvas.DrawBitmap(bitmap, rect, paint);
                 }
