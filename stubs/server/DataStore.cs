@@ -35,6 +35,7 @@ public sealed class DataStore : IDisposable
         Notices = Load<Handlers.NoticeData>("notices.json");
         News = Load<List<Handlers.NewsItem>>("news.json");
         Documents = Load<List<Handlers.DocumentItem>>("documents.json");
+        Constructions = Load<Handlers.ConstructionData>("constructions.json");
     }
 
     /// <summary>The shipped data files (read only).</summary>
@@ -67,6 +68,9 @@ public sealed class DataStore : IDisposable
     public List<Handlers.DocumentItem> Documents { get; }
     /// <summary>The logs the app sent (appLogList), oldest first.</summary>
     public List<Handlers.AppLog> AppLogs { get; } = new();
+
+    /// <summary>The construction reports and their choice lists (data/constructions.json).</summary>
+    public Handlers.ConstructionData Constructions { get; }
 
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);

@@ -65,6 +65,11 @@ public static class ServerApp
         ["topInfo"] = TopInfo.Handle,
         ["displayUpdate"] = Settings.DisplayUpdate,
         ["appLogList"] = Settings.AppLogList,
+        ["constructionList"] = Construction.List,
+        ["constructionHistoryList"] = Construction.HistoryList,
+        ["constructionDetail"] = Construction.Detail,
+        ["constructionRegistor"] = Construction.Registor,
+        ["imageUploador"] = Construction.ImageUploador,
     };
 
     /// <summary>

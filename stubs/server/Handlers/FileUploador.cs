@@ -86,12 +86,15 @@ public static class FileUploador
                 report.Fields["appFileList"] = files = new JsonArray();
             var slot = Sw2Reports.Slot(r.Store.Sw2, files, file.Code2);
             slot["appFileName"] = file.FileName;
-            slot["appFilePath"] = $"{request.Scheme}://{request.Host}/{r.Base}/uploadedFile.php?id={file.Id}";
+            slot["appFilePath"] = Address(r, file.Id);
             if (!string.IsNullOrEmpty(file.Comment))
                 slot["appFileComment"] = file.Comment;
         }
         return Codes.Reply(Codes.OK);
     }
+
+    /// <summary>The address uploadedFile hands the kept file back at (reportDetail's appFilePath, constructionDetail's sekoPhotoPath).</summary>
+    public static string Address(Req r, int id) => $"{r.Http.Request.Scheme}://{r.Http.Request.Host}/{r.Base}/uploadedFile.php?id={id}";
 
     /// <summary>uploadedFile: id -> the file kept under that number (the address reportDetail gives as appFilePath).</summary>
     public static object Download(Req r)
