@@ -1,7 +1,6 @@
 using CyvoBex.Commons;
 using CyvoBex.Pages.UC;
 using CyvoBex.Resources;
-using CyvoBex.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,9 +8,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using static CyvoBex.Commons.ResultValueProperty;
 using static CyvoBex.Commons.UIUtils;
-using CyvoBex.Controller;
 using Zenvilix.Libs.Controllers;
 using CyvoBex.Models;
 using System.Collections.ObjectModel;
@@ -697,7 +694,7 @@ namespace CyvoBex.Pages
                 _DataExtensionScrew = value;
                 // The setter raises change notice under DataExtensionScrewCombobox, not under
                 // DataExtensionScrew.
-                OnPropertyChanged(nameof(DataExtensionScrewCombobox));
+                OnPropertyChanged(nameof(DataExtensionScrew));
             }
         }
         public bool cbxExtensionScrewChecked

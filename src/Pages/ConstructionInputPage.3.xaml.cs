@@ -13,7 +13,6 @@ using CyvoBex.Resources;
 using CyvoBex.Services;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
-using Zenvilix.Controls;
 using Zenvilix.Libs;
 using Zenvilix.Libs.Controllers;
 using SkiaSharp;
@@ -312,7 +311,7 @@ namespace CyvoBex.Pages
                         // Extension screws are stored as a comma-separated list of names, not ids,
                         // so entries are matched by InfoName and several may be selected.
                         var arrRst = ConstructionDetail.ExtensionScrew.Split(',');
-                        foreach (var item in DataExtensionScrew)
+                        foreach (ComboboxModel item in DataExtensionScrew)
                         {
                             if (arrRst.Contains(item.InfoName))
                             {

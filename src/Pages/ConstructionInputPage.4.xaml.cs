@@ -9,13 +9,10 @@ namespace CyvoBex.Pages
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 	using Zenvilix.Libs.Controllers;
-	using Zenvilix.Libs.Utilities;
 	using CyvoBex.Commons;
-	using CyvoBex.Commons.DataService;
 	using CyvoBex.Pages.UC;
 	using CyvoBex.Models;
 	using CyvoBex.Resources;
-	using CyvoBex.Models.Firestore;
 	using System.Text.RegularExpressions;
 
 	public partial class ConstructionInputPage : PageBase
@@ -85,7 +82,7 @@ namespace CyvoBex.Pages
 		/// </summary>
 		private void SelectResearchDate(object sender, EventArgs e)
 		{
-			CalendarView.CalendarType type = CalendarView.CalendarType.YearMonthDay;
+			CalendarView.CalendarType type = CalendarView.CalendarType.DATE;
 			// The calendar opens on the saved date, or on today if none has been set yet.
 			DateTime? current = ConstructionDetail.ResearchDate != null ? ConstructionDetail.ResearchDate : DateTime.Now;
 			CalendarView.CalendarCallback callback = delegate (CalendarView instance, DateTime result) {

@@ -23,6 +23,9 @@ namespace Zenvilix.Libs.Controllers
         public string InteractionHandleKeys { get { return (string)GetValue(InteractionHandleKeysProperty); } set { SetValue(InteractionHandleKeysProperty, value); } }
         public Thickness Padding { get { return (Thickness)GetValue(PaddingProperty); } set { SetValue(PaddingProperty, value); } }
 
+        /// <summary>Where the platform puts the cursor back after a decimal entry refused a character (-1: none).</summary>
+        public int DecimalCursorIndex { get; set; } = -1;
+
         public event EventHandler OnEvent;
 
         public REntry()
