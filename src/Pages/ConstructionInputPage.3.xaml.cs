@@ -538,12 +538,12 @@ namespace CyvoBex.Pages
             // marked unchanged, which clears it without uploading.
             foreach (var img in ConstructionDetail.ReportPhotoList.Where(q => q.HasChanged))
             {
-                img_upload_tasks.Add(Task.Run(() =>
+                img_upload_tasks.Add(Task.Run(async () =>
                 {
                     if (img.ImageByte != null)
                     {
                         CyvoBex.Services.ImageUploaderService service = new ImageUploaderService();
-                        service.UploadImageService(2, img.ImageBase64, ConstructionDetail.ConstructionResultId, img.PhotoNo);
+                        await service.UploadImageService(2, img.ImageBase64, ConstructionDetail.ConstructionResultId, img.PhotoNo);
                     }
                     img.HasChanged = false;
                     if (img.PhotoNo == 0)
