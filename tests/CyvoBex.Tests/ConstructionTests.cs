@@ -135,24 +135,23 @@ namespace CyvoBex.Tests
             app.WaitForMessage(AppFixture.Text("Construction_Save_Success_Message"));
         }
 
-        /// <summary>A small JPEG the gallery returns (CYVOBEX_PICK_FILE).</summary>
-        private static string PickedPhoto(SKColor color)
+        /// <summary>A JPEG of one colour, in the temporary folder.</summary>
+        private static string Jpeg(SKColor color, int width, int height)
         {
             var path = Path.Combine(Path.GetTempPath(), "cyvobex-photo-" + Guid.NewGuid().ToString("N") + ".jpg");
-            using (var bitmap = new SKBitmap(40, 30))
+            using (var bitmap = new SKBitmap(width, height))
             {
                 bitmap.Erase(color);
                 using (var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90))
                     File.WriteAllBytes(path, data.ToArray());
             }
-            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", path);
             return path;
         }
 
         /// <summary>Picks the gallery's photo for the photo number on the photo tab.</summary>
         private ReportPhoto PickPhoto(ConstructionInputPage page, int photoNo)
         {
-            PickedPhoto(SKColors.Green);
+            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", Jpeg(SKColors.Green, 40, 30));
             Tab(page, "tab3");
             var view = app.Ui(() => AppFixture.Find<TakeImageView>(page).Single(v => v.Photo.PhotoNo == photoNo));
             app.Click(app.Ui(() => AppFixture.Find<RButton>(view).Single(b => (string)b.Tag == "album")));
@@ -168,7 +167,10 @@ namespace CyvoBex.Tests
         {
             var size = new Rectangle(0, 0, view.WidthRequest, view.HeightRequest);
             view.Layout(size);
-            return canvases.Select(name => view.FindByName<SKCanvasView>(name)).Select(c => { c.Layout(size); return c; }).Last();
+            SKCanvasView canvas = null;
+            foreach (var name in canvases)
+                (canvas = view.FindByName<SKCanvasView>(name)).Layout(size);
+            return canvas;
         });
 
         private static void Stroke(SKCanvasView canvas, params SKPoint[] points)
@@ -331,6 +333,115 @@ namespace CyvoBex.Tests
             Assert.True(Record(1).Photos.ContainsKey(2));
             Assert.False(photo.HasChanged);
             held.Join();
+        }
+
+        // ImageEditorPage and SignViewer are opened by the Sw2 report input's layouts (ImageViewDialog,
+        // InputFileAttachmentLayout, InputSignLayout) with MainPage.Shared.Show and the file; until that
+        // screen is joined, the tests open them the same way.
+        private T ShowWith<T>(FileAttachmentModel file) where T : PageBase
+        {
+            app.LogIn("user01");
+            app.Ui(() => MainPage.Shared.Show(typeof(T).Name, MainPage.AnimationType.FaceInFaceOut, false, file));
+            return Current<T>();
+        }
+
+        private static bool Near(SKColor c, int r, int g, int b) => Math.Abs(c.Red - r) < 60 && Math.Abs(c.Green - g) < 60 && Math.Abs(c.Blue - b) < 60;
+
+        /// <summary>The shown button (its whole branch visible) with the text or tag.</summary>
+        private T Shown<T>(Element root, Func<T, bool> match) where T : View => app.Ui(() => AppFixture.Find<T>(root).First(v =>
+        {
+            for (Element e = v; e != null && e != root; e = e.Parent)
+                if (e is VisualElement ve && !ve.IsVisible)
+                    return false;
+            return match(v);
+        }));
+
+        private void Press(View button) => app.Ui(() => ((IButtonController)button).SendClicked());
+
+        /// <summary>A finger's drag on the editor (view units), as its touch effect reports it.</summary>
+        private void Drag(Grid host, Point from, Point to) => app.Ui(() =>
+        {
+            var effect = host.Effects.OfType<CyvoBex.Commons.TouchTracking.TouchEffect>().Single();
+            foreach (var (type, at) in new[] { (CyvoBex.Commons.TouchTracking.TouchActionType.Pressed, from),
+                (CyvoBex.Commons.TouchTracking.TouchActionType.Moved, to), (CyvoBex.Commons.TouchTracking.TouchActionType.Released, to) })
+                effect.OnTouchAction(host, new CyvoBex.Commons.TouchTracking.TouchActionEventArgs(7, type, at, true));
+        });
+
+        [Fact]
+        public void ImageEditor_PaintAndText_AreSavedAsAnEditedJpeg()
+        {
+            var original = Jpeg(SKColors.White, 200, 150);
+            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.PHOTO, filePath = original, filePathRoot = original };
+            var page = ShowWith<ImageEditorPage>(file);
+            var host = app.Ui(() => page.FindByName<Grid>("canvasMainViewHost"));
+            app.Ui(() => AppFixture.Find<SKCanvasView>(host).Single().Layout(new Rectangle(0, 0, 360, 480)));
+
+            // a red line (the first colour) across the lower half of the photo
+            Press(Shown<RImageButton>(page, b => (string)b.Tag == "paint"));
+            Drag(host, new Point(0, 260), new Point(360, 260));
+            Press(Shown<Button>(page, b => b.Text == AppFixture.Text("Common_Ok")));
+            // a blue text in the middle
+            Press(Shown<RImageButton>(page, b => (string)b.Tag == "text"));
+            app.Ui(() => page.FindByName<Editor>("textEditor").Text = "AB");
+            Press(Shown<Button>(page, b => b.BackgroundColor == Color.Blue));
+            Press(Shown<Button>(page, b => b.Text == AppFixture.Text("Common_Ok")));
+            Press(Shown<Button>(page, b => b.Text == AppFixture.Text("Common_Save")));
+
+            app.WaitUntil(() => file.fileEditStatus == FileEditAction.EDITED && MainPage.Shared.CurrentPage != page, "the saved image");
+            Assert.NotEqual(original, file.filePath);
+            using (var edited = SKBitmap.Decode(file.filePath))
+            {
+                Assert.Equal(new SKSizeI(200, 150), edited.Info.Size);
+                Assert.True(Near(edited.GetPixel(20, 127), 255, 0, 0));
+                Assert.True(Near(edited.GetPixel(20, 20), 255, 255, 255));
+                Assert.Contains(Enumerable.Range(60, 80).SelectMany(x => Enumerable.Range(45, 60).Select(y => edited.GetPixel(x, y))), c => Near(c, 0, 0, 255));
+            }
+        }
+
+        /// <summary>The signature pad laid out, with the draw (paint) or eraser tool chosen.</summary>
+        private SKCanvasView SignPad(SignViewer page, string toolIcon)
+        {
+            var canvas = LayOut(app.Ui(() => page.FindByName<PaintViewer>("paint")), "canvasDisplay", "canvasDrawing");
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == toolIcon)));
+            return canvas;
+        }
+
+        private void SaveSignature(SignViewer page, FileAttachmentModel file)
+        {
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => b.Text == AppFixture.Text("Sw2_Save"))));
+            app.WaitUntil(() => file.fileEditStatus == FileEditAction.EDITED && MainPage.Shared.CurrentPage != page, "the saved signature");
+        }
+
+        [Fact]
+        public void Signature_DrawnAndSaved_TheFileHoldsTheDrawing()
+        {
+            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.SIGN, isEnableEditFile = true };
+            var page = ShowWith<SignViewer>(file);
+            var canvas = SignPad(page, "sign_paint_icon.png");
+            app.Ui(() => Stroke(canvas, new SKPoint(100, 100), new SKPoint(700, 700)));
+            SaveSignature(page, file);
+            using (var saved = SKBitmap.Decode(file.filePath))
+            {
+                Assert.True(Near(saved.GetPixel(400, 400), 0, 0, 0));
+                Assert.True(Near(saved.GetPixel(1000, 100), 255, 255, 255));
+            }
+        }
+
+        [Fact]
+        public void Signature_TheEraserPaintsWhiteOverTheDrawing()
+        {
+            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.SIGN, isEnableEditFile = true };
+            var page = ShowWith<SignViewer>(file);
+            var canvas = SignPad(page, "sign_paint_icon.png");
+            app.Ui(() => Stroke(canvas, new SKPoint(100, 400), new SKPoint(900, 400)));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == "sign_paint_eraser_icon.png")));
+            app.Ui(() => Stroke(canvas, new SKPoint(500, 100), new SKPoint(500, 700)));
+            SaveSignature(page, file);
+            using (var saved = SKBitmap.Decode(file.filePath))
+            {
+                Assert.True(Near(saved.GetPixel(300, 400), 0, 0, 0));
+                Assert.True(Near(saved.GetPixel(500, 400), 255, 255, 255));
+            }
         }
     }
 }

@@ -23,7 +23,8 @@ namespace Zenvilix.Libs.ManipulationBitmap
         private readonly List<TouchManipulationBitmap> bitmapCollection = new List<TouchManipulationBitmap>();
         private readonly List<PaintedPath> completedPaths = new List<PaintedPath>();
         private readonly Dictionary<long, PaintedPath> inProgressPaths = new Dictionary<long, PaintedPath>();
-        private bool mainPlaced;
+        // The canvas size the main image was fitted to; it is fitted again at a new size.
+        private SKSizeI placedFor;
 
         // The layer a finger moves in selection mode
         private TouchManipulationBitmap dragged;
@@ -54,7 +55,7 @@ namespace Zenvilix.Libs.ManipulationBitmap
             {
                 layer.Mode = config.CanTransformMainBitmap ? TouchManipulationMode.PanOnly : TouchManipulationMode.None;
                 bitmapCollection.Insert(0, layer);
-                mainPlaced = false;
+                placedFor = SKSizeI.Empty;
             }
             else
             {
@@ -147,10 +148,10 @@ namespace Zenvilix.Libs.ManipulationBitmap
             var main = MainBitmap;
             if (main != null)
             {
-                if (!mainPlaced)
+                if (placedFor != e.Info.Size)
                 {
                     main.Matrix = Fit(main.Bitmap, rect);
-                    mainPlaced = true;
+                    placedFor = e.Info.Size;
                 }
                 canvas.DrawBackground(main.Bitmap, rect, config);
             }
