@@ -398,29 +398,28 @@ namespace CyvoBex.Tests
             }
         }
 
-        /// <summary>The signature pad laid out, with the draw (paint) or eraser tool chosen.</summary>
-        private SKCanvasView SignPad(SignViewer page, string toolIcon)
-        {
-            var canvas = LayOut(app.Ui(() => page.FindByName<PaintViewer>("paint")), "canvasDisplay", "canvasDrawing");
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == toolIcon)));
-            return canvas;
-        }
+        private const string Pen = "sign_paint_icon.png", Eraser = "sign_paint_eraser_icon.png";
 
-        private void SaveSignature(SignViewer page, FileAttachmentModel file)
+        /// <summary>Signs on SignViewer: each stroke with its tool (the button of that icon), then Save; the saved file.</summary>
+        private SKBitmap Sign(params (string tool, SKPoint from, SKPoint to)[] strokes)
         {
+            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.SIGN, isEnableEditFile = true };
+            var page = ShowWith<SignViewer>(file);
+            var canvas = LayOut(app.Ui(() => page.FindByName<PaintViewer>("paint")), "canvasDisplay", "canvasDrawing");
+            foreach (var (tool, from, to) in strokes)
+            {
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == tool)));
+                app.Ui(() => Stroke(canvas, from, to));
+            }
             app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => b.Text == AppFixture.Text("Sw2_Save"))));
             app.WaitUntil(() => file.fileEditStatus == FileEditAction.EDITED && MainPage.Shared.CurrentPage != page, "the saved signature");
+            return SKBitmap.Decode(file.filePath);
         }
 
         [Fact]
         public void Signature_DrawnAndSaved_TheFileHoldsTheDrawing()
         {
-            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.SIGN, isEnableEditFile = true };
-            var page = ShowWith<SignViewer>(file);
-            var canvas = SignPad(page, "sign_paint_icon.png");
-            app.Ui(() => Stroke(canvas, new SKPoint(100, 100), new SKPoint(700, 700)));
-            SaveSignature(page, file);
-            using (var saved = SKBitmap.Decode(file.filePath))
+            using (var saved = Sign((Pen, new SKPoint(100, 100), new SKPoint(700, 700))))
             {
                 Assert.True(Near(saved.GetPixel(400, 400), 0, 0, 0));
                 Assert.True(Near(saved.GetPixel(1000, 100), 255, 255, 255));
@@ -430,14 +429,7 @@ namespace CyvoBex.Tests
         [Fact]
         public void Signature_TheEraserPaintsWhiteOverTheDrawing()
         {
-            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.SIGN, isEnableEditFile = true };
-            var page = ShowWith<SignViewer>(file);
-            var canvas = SignPad(page, "sign_paint_icon.png");
-            app.Ui(() => Stroke(canvas, new SKPoint(100, 400), new SKPoint(900, 400)));
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == "sign_paint_eraser_icon.png")));
-            app.Ui(() => Stroke(canvas, new SKPoint(500, 100), new SKPoint(500, 700)));
-            SaveSignature(page, file);
-            using (var saved = SKBitmap.Decode(file.filePath))
+            using (var saved = Sign((Pen, new SKPoint(100, 400), new SKPoint(900, 400)), (Eraser, new SKPoint(500, 100), new SKPoint(500, 700))))
             {
                 Assert.True(Near(saved.GetPixel(300, 400), 0, 0, 0));
                 Assert.True(Near(saved.GetPixel(500, 400), 255, 255, 255));
