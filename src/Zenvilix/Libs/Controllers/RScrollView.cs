@@ -25,5 +25,11 @@ namespace Zenvilix.Libs.Controllers
             if (EnableTouch)
                 TouchInsideEvent?.Invoke(this, location);
         }
+        /// <summary>Off while a finger draws on a paint view inside: the platform then leaves the touches to it.</summary>
+        public bool EnableScroll { get; set; } = true;
+        /// <summary>Each touch on the view, at its location in the view (ConstructionInputPage).</summary>
+        public event EventHandler<Point> HitTestEvent;
+        /// <summary>Raised by the platform for each touch.</summary>
+        public void SendHitTest(Point location) => HitTestEvent?.Invoke(this, location);
     }
 }
