@@ -1,5 +1,4 @@
 using DeviceOrientation = Zenvilix.Libs.Controllers.RContentPage.DeviceOrientation;
-using ReportType = CyvoBex.Views.ReportType;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,11 +6,9 @@ using System.Linq;
 using CyvoBex.Pages.UC;
 using CyvoBex.Models;
 using CyvoBex.Resources;
-using Zenvilix.Libs.Extensions;
 using System.Xml.Serialization;
 using Xamarin.Forms;
 using Newtonsoft.Json;
-using CyvoBex.Pages.UC.Select;
 using CyvoBex.Pages.UC.Sw2Report;
 using CyvoBex.Services;
 using CyvoBex.Services.Sw2;

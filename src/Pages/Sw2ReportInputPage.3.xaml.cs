@@ -4,10 +4,7 @@ using Newtonsoft.Json;
 using Plugin.Geolocator;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Zenvilix.Libs.Constant;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Helper;
-using Zenvilix.Libs.Models;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -114,7 +111,7 @@ namespace CyvoBex.Pages
                         // layout is therefore filled once, by the first id in this chain that
                         // claims it. Moving a call changes only which id wins if two ids could
                         // match the same layout.
-                        if (SetDataByPatternLayout(layout, 1, reportDetail.hours, ignorBlockSetAttribute: true))
+                        if (SetDataByPatternLayout(layout, 1, reportDetail.hours))
                             continue;
 
 
@@ -363,9 +360,9 @@ namespace CyvoBex.Pages
                 // 5 of PATTERN_3 controls inspection results.
                 var pattern = PATTERN_3[reportIndex];
 
-                // The group view with ClassId "1000" is refreshed after the inspection rows are
+                // The inspection group's view is refreshed after the inspection rows are
                 // added, so it must exist when inspections are present.
-                var inputGroupViewInspection = HeaderView.FirstOrDefault(x => x.ClassId == "1000") as InputGroupView;
+                var inputGroupViewInspection = HeaderView.FirstOrDefault(x => ((InputGroupView)x).inputData.groupId == InspectionViewGroupId) as InputGroupView;
                     foreach (var item in reportDetail.inspectionParentList)
                     {
                         // A parent with no results adds nothing, not even its title label.
@@ -384,13 +381,13 @@ namespace CyvoBex.Pages
                                         id = sItem.inspectionItemId,
                                         inputType = ReportTypes.COMBOBOX,
                                         title = sItem.inspectionName,
-                                        data = sItem.inspectionResult != null ? reportChoiceList.inspectionResultChoiceList.FirstOrDefault(x => x.valueId == sItem.inspectionResult) : null,
+                                        data = sItem.inspectionResult != null ? reportChoiceList.inspectionResultChoiceList.FirstOrDefault(x => x.code.Equals(sItem.inspectionResult)) : null,
                                         isEnable = pattern[5] == 2 && !(mode == EditMode.View),
                                         itemSource = reportChoiceList.inspectionResultChoiceList
                                     };
                                     items.Add(contentCombobox);
                                     InputComboboxLayout inputComboboxLayout = new InputComboboxLayout(contentCombobox, screenHeight, scrollPos, false);
-                                    var selectedItem = sItem.inspectionResult != null ? reportChoiceList.inspectionResultChoiceList.FirstOrDefault(x => x.valueId == sItem.inspectionResult) : null;
+                                    var selectedItem = sItem.inspectionResult != null ? reportChoiceList.inspectionResultChoiceList.FirstOrDefault(x => x.code.Equals(sItem.inspectionResult)) : null;
                                     inputComboboxLayout.selectedItem = selectedItem;
                                     // Tracking is switched on before hasChanged is reset, so any
                                     // change raised while the layout was built is cleared and the
@@ -551,7 +548,7 @@ namespace CyvoBex.Pages
                     // The inspection item is looked up only when the parts row has a value and the
                     // choice list exists. Otherwise the combobox stays empty.
                     if (!string.IsNullOrEmpty(item.inspectionItem) && reportChoiceList.inspectionItemList != null)
-                        inspectionItem.data = reportChoiceList.inspectionItemList.FirstOrDefault(x => x.valueId == item.inspectionItem);
+                        inspectionItem.data = reportChoiceList.inspectionItemList.FirstOrDefault(x => x.code == item.inspectionItem);
                     inspectionItem.enableTrackChange = true;
                     inspectionItem.hasChanged = false;
                     partsInfomationModel.inspectionItem = inspectionItem;
@@ -727,14 +724,14 @@ namespace CyvoBex.Pages
                         {
                             title = CyvoBex.Resources.AppResources.Sw2_Sales_Company_Receipt + (i + 1),
                             inputType = ReportTypes.COMBOBOX,
-                            data = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.valueId == part.dealerReceived) : null,
+                            data = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.code == part.dealerReceived) : null,
                             isEnable = pattern[13] == 2 && !(mode == EditMode.View),
                             itemSource = reportChoiceList.atrReceivedList
                         };
 
                         parts[i].dealerReceived = arrivalAlreadyItem;
                         InputComboboxLayout inputComboboxLayout = new InputComboboxLayout(arrivalAlreadyItem, screenHeight, scrollPos, false);
-                        var selectedItem = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.valueId == part.dealerReceived) : null;
+                        var selectedItem = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.code == part.dealerReceived) : null;
                         inputComboboxLayout.selectedItem = selectedItem;
                         arrivalAlreadyItem.enableTrackChange = true;
                         arrivalAlreadyItem.hasChanged = false;
@@ -748,14 +745,14 @@ namespace CyvoBex.Pages
                         {
                             title = CyvoBex.Resources.AppResources.Sw2_Factory___Manufacturer_Receipt + (i + 1),
                             inputType = ReportTypes.COMBOBOX,
-                            data = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.valueId == part.receivedAlready) : null,
+                            data = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.code == part.receivedAlready) : null,
                             isEnable = pattern[14] == 2 && !(mode == EditMode.View),
                             itemSource = reportChoiceList.atrReceivedList
                         };
 
                         parts[i].receivedAlready = receivedAlreadyItem;
                         InputComboboxLayout inputComboboxLayout = new InputComboboxLayout(receivedAlreadyItem, screenHeight, scrollPos, false);
-                        var selectedItem = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.valueId == part.receivedAlready) : null;
+                        var selectedItem = part != null ? reportChoiceList.atrReceivedList.FirstOrDefault(x => x.code == part.receivedAlready) : null;
                         inputComboboxLayout.selectedItem = selectedItem;
                         receivedAlreadyItem.enableTrackChange = true;
                         receivedAlreadyItem.hasChanged = false;
@@ -817,7 +814,7 @@ namespace CyvoBex.Pages
                 List<FileAttachmentModel> lisVideo = null;
                 List<FileAttachmentModel> lisFileAttachment = null;
 
-                var inputGroupView = HeaderView.FirstOrDefault(x => x.ClassId == "1000") as InputGroupView;
+                inputGroupView = HeaderView.FirstOrDefault(x => ((InputGroupView)x).inputData.groupId == FileListViewGroupId) as InputGroupView;
 
                 if (reportDetail.appFileList != null && reportDetail.appFileList.Count > 0)
                 {
@@ -1092,35 +1089,35 @@ namespace CyvoBex.Pages
                     if (lisMachinePhoto != null && lisMachinePhoto.Count > 0)
                     {
                         InputFileGroupView layoutFileGroup = new InputFileGroupView(CyvoBex.Resources.AppResources.Sw2_Machine_Image_Group_Title, lisMachinePhoto);
-                        ((InputFileAttachmentLayout)FileListView).Children.Add(layoutFileGroup);
+                        ((StackLayout)FileListView).Children.Add(layoutFileGroup);
 
                     }
 
                     if (lisOtherPhoto != null && lisOtherPhoto.Count > 0)
                     {
                         InputFileGroupView layoutFileGroup = new InputFileGroupView(CyvoBex.Resources.AppResources.Sw2_Other_Image_Group_Title + " 1", lisOtherPhoto);
-                        ((InputFileAttachmentLayout)FileListView).Children.Add(layoutFileGroup);
+                        ((StackLayout)FileListView).Children.Add(layoutFileGroup);
 
                     }
 
                     if (lisOtherPhoto1 != null && lisOtherPhoto1.Count > 0)
                     {
                         InputFileGroupView layoutFileGroup = new InputFileGroupView(CyvoBex.Resources.AppResources.Sw2_Other_Image_Group_Title + " 2", lisOtherPhoto1);
-                        ((InputFileAttachmentLayout)FileListView).Children.Add(layoutFileGroup);
+                        ((StackLayout)FileListView).Children.Add(layoutFileGroup);
 
                     }
 
                     if (lisFileAttachment != null && lisFileAttachment.Count > 0)
                     {
                         InputFileGroupView layoutFileGroup = new InputFileGroupView(CyvoBex.Resources.AppResources.Sw2_Image_Group_Title, lisFileAttachment);
-                        ((InputFileAttachmentLayout)FileListView).Children.Add(layoutFileGroup);
+                        ((StackLayout)FileListView).Children.Add(layoutFileGroup);
 
                     }
 
                     if (lisVideo != null && lisVideo.Count > 0)
                     {
                         InputFileGroupView layoutFileGroup = new InputFileGroupView(CyvoBex.Resources.AppResources.Sw2_Video_Image_Group_Title, lisVideo);
-                        ((InputFileAttachmentLayout)FileListView).Children.Add(layoutFileGroup);
+                        ((StackLayout)FileListView).Children.Add(layoutFileGroup);
 
                     }
                 }

@@ -5,36 +5,16 @@ using Newtonsoft.Json;
 using Plugin.Media.Abstractions;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using Zenvilix.Libs.Commons.Cm;
-using Zenvilix.Libs.Commons.Cm.Log;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.UC.Py;
-using CyvoBex.Api;
 using CyvoBex.Commons;
-using CyvoBex.Controllers;
 using CyvoBex.Models;
-using CyvoBex.Services.Httpmanager;
-using CyvoBex.Models.Sw2ReportControl;
-using Zenvilix.Libs.Model.Controllers;
-using Zenvilix.Libs.Commons.Cm.ThreadUtils;
 using System.Timers;
-using Plugin.FilePicker;
-using Plugin.FilePicker.Abstractions;
-using Zenvilix.M01;
-using Zenvilix.Libs.Commons.Cm.Utils;
-using Zenvilix.Libs.UC.Py.Controllers;
-using Zenvilix.Libs.UC.Py.Controllers.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CyvoBex.Pages.UC.Sw2Report;
-using CyvoBex.Models.Api.Dto.Response;
-using CyvoBex.Api.Api.Sw1;
 using static CyvoBex.Commons.UIUtils;
-using Microsoft.AppCenter.Analytics;
-using CyvoBex.AppCenter;
 using Xamarin.Essentials;
 using CyvoBex.Pages.UC;
-using Zenvilix.Libs.Controllers.GroupControl;
 
 namespace CyvoBex.Pages
 {
@@ -170,7 +150,7 @@ namespace CyvoBex.Pages
         /// false, only the format checks in the groups run, and the parts and file lists are
         /// skipped.
         /// </summary>
-        private (int code, string Title, double? X, double? Y,Action setFocus) ValidInputData(bool isCheckRequiredInput = true)
+        private (int errorCode, string msg, double? x, double? y, Action act) ValidInputData(bool isCheckRequiredInput = true)
         {
             // With no content data or no child views there is nothing to validate, so -1 is
             // returned before any view is touched.

@@ -1,16 +1,7 @@
 using CyvoBex.Commons;
-using CyvoBex.DatabaseAccess;
 using CyvoBex.Models;
 using CyvoBex.Services.Sw2;
-using CyvoBex.Services.Sw2.MReportResponseRetList;
-using Zenvilix.Libs.Commons;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Services;
-using Zenvilix.Libs.Services.Common;
-using Zenvilix.Libs.Services.Common.GetModel;
-using Zenvilix.Libs.Services.Common.PostModel;
-using Zenvilix.Libs.ViewModels;
-using Melveza.Commons;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,6 +18,8 @@ namespace CyvoBex.Pages
     {
         private bool SaveData(string saveFlg)
         {
+            // ResultCallback moves the workflow with the flag registered here.
+            registerSaveFlg = saveFlg;
             // Cancels any save still in flight so that only the most recent one can reach
             // ResultCallback, and replaces the service so that the parameters below are built on a
             // clean instance.

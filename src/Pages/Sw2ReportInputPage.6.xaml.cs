@@ -5,29 +5,16 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CyvoBex.Models;
-using CyvoBex.Models.FCM.Sw2;
 using CyvoBex.Pages.UC;
 using CyvoBex.Services;
 using CyvoBex.Services.Sw2;
 using CyvoBex.Pages.UC.Sw2Report;
-using CyvoBex.Pages.UC.API;
-using CyvoBex.Services.API;
 using Newtonsoft.Json;
-using CyvoBex.Models.Req;
-using CyvoBex.Pages.UC.MachineMonitor;
-using CyvoBex.Models.OptionalFunction;
-using CyvoBex.Models.Resp;
-using CyvoBex.Services.OptionalFunction;
-using CyvoBex.Pages.UC.Report;
 using CyvoBex.Resources;
-using CyvoBex.Models.Sw2;
 using Plugin.Permissions.Abstractions;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using Plugin.Geolocator;
-using static CyvoBex.ServiceUtility.SessionKeySW2;
-using CyvoBex.Services.OSP;
-using CyvoBex.Pages.UC.Emergency;
 using SkiaSharp.Views.Forms;
 using SkiaSharp;
 using FFImageLoading.Forms;
@@ -316,7 +303,7 @@ namespace CyvoBex.Pages
                             {
                                 foreach (FileAttachmentModel modelFileAttachmentModel in inputAttachFileData)
                                 {
-                                    if (modelFileAttachmentModel.fileEditStatus != FileEditStatus.None)
+                                    if (modelFileAttachmentModel.fileEditStatus != FileEditAction.NONE)
                                     {
                                         return true;
                                     }
@@ -329,7 +316,7 @@ namespace CyvoBex.Pages
                         if (item != null)
                         {
                             var inputAttachFileData = item.data as FileAttachmentModel;
-                            if (inputAttachFileData != null && inputAttachFileData.fileEditStatus != FileEditStatus.None)
+                            if (inputAttachFileData != null && inputAttachFileData.fileEditStatus != FileEditAction.NONE)
                             {
                                 return true;
                             }                            
@@ -420,19 +407,19 @@ namespace CyvoBex.Pages
             {
                 if (pattern[4] > 0)
                 {
-                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 165, AppResources.Sw2_Additional_Attachment, ReportTypes.COMBOBOX, isMandatory: pattern[4] == 2, isReadonly: false, buttonText: null, itemSource: reportChoiceList.attachmentList, enableElapsedCheck: false);
+                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 165, AppResources.Sw2_Additional_Attachment, ReportTypes.COMBOBOX, isEnable: pattern[4] == 2, isRequired: false, buttonText: null, itemSource: reportChoiceList.attachmentList, isShowButton: false);
                     if (isLoadDataFromReportDetail && reportChoiceList.attachmentList != null && reportChoiceList.attachmentList.Count > 0 && !string.IsNullOrEmpty(reportDetail.addAttachment))
                     {
                         newItem.data = reportChoiceList.attachmentList.FirstOrDefault(o => o.code == reportDetail.addAttachment);
                     }
                     partAddInputList.Add(newItem);
-                    InputComboboxLayout addAttLayout = new InputComboboxLayout(newItem, screenHeight, scrollPos, isDisMultipleSetting: false);
+                    InputComboboxLayout addAttLayout = new InputComboboxLayout(newItem, screenHeight, scrollPos, _enableTextInput: false);
                     newItem.enableTrackChange = true;
                     ((StackLayout)PartsAddView).Children.Add(addAttLayout);
                 }
                 if (pattern[5] > 0)
                 {
-                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 166, AppResources.Sw2_Serial_No, ReportTypes.TEXT, isMandatory: pattern[5] == 2, maxLength: 25);
+                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 166, AppResources.Sw2_Serial_No, ReportTypes.TEXT, isEnable: pattern[5] == 2, maxLength: 25);
                     if (isLoadDataFromReportDetail && !string.IsNullOrEmpty(reportDetail.serialNo))
                     {
                         newItem.data = reportDetail.serialNo;
@@ -444,7 +431,7 @@ namespace CyvoBex.Pages
                 }
                 if (pattern[6] > 0)
                 {
-                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 167, AppResources.Sw2_Part_No, ReportTypes.TEXT, isMandatory: pattern[6] == 2, maxLength: 25);
+                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 167, AppResources.Sw2_Part_No, ReportTypes.TEXT, isEnable: pattern[6] == 2, maxLength: 25);
                     if (isLoadDataFromReportDetail && !string.IsNullOrEmpty(reportDetail.addPartsNumber))
                     {
                         newItem.data = reportDetail.addPartsNumber;
@@ -458,7 +445,7 @@ namespace CyvoBex.Pages
                 }
                 if (pattern[7] > 0)
                 {
-                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 168, AppResources.Sw2_Parts_Name, ReportTypes.TEXT, isMandatory: pattern[7] == 2, maxLength: 100);
+                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 168, AppResources.Sw2_Parts_Name, ReportTypes.TEXT, isEnable: pattern[7] == 2, maxLength: 100);
                     if (isLoadDataFromReportDetail && !string.IsNullOrEmpty(reportDetail.addPartsName))
                     {
                         newItem.data = reportDetail.addPartsName;
@@ -470,7 +457,7 @@ namespace CyvoBex.Pages
                 }
                 if (pattern[8] > 0)
                 {
-                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 169, AppResources.Sw2_Date_Added, ReportTypes.DATE, isMandatory: pattern[8] == 2);
+                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 169, AppResources.Sw2_Date_Added, ReportTypes.DATE, isEnable: pattern[8] == 2);
                     if (isLoadDataFromReportDetail && reportDetail.addDate != null)
                     {
                         newItem.data = reportDetail.addDate;
@@ -483,7 +470,7 @@ namespace CyvoBex.Pages
                 }
                 if (pattern[9] > 0)
                 {
-                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 170, AppResources.Sw2_Comment, ReportTypes.EDITOR, isMandatory: pattern[9] == 2, maxLength: 2000);
+                    Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 170, AppResources.Sw2_Comment, ReportTypes.EDITOR, isEnable: pattern[9] == 2, maxLength: 2000);
                     if (isLoadDataFromReportDetail && !string.IsNullOrEmpty(reportDetail.partsAddComment))
                     {
                         newItem.data = reportDetail.partsAddComment;

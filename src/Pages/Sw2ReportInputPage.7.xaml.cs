@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using CyvoBex.Commons;
-using CyvoBex.Extensions;
 using CyvoBex.Models;
 using CyvoBex.Pages.UC;
 using CyvoBex.Pages.UC.Sw2Report;
@@ -145,7 +144,7 @@ namespace CyvoBex.Pages
                     {
                         var fileModel = fileList[i];
 
-                        if (!fileModel.isSw2AttachmentFile && fileModel.fileType == EnumFileType.Image &&
+                        if (!fileModel.isSw2AttachmentFile && fileModel.fileType == FileAttachmentTypes.PHOTO &&
                             fileModel.fileIndex != "11" && fileModel.fileIndex != "12" &&
                             itemIndex < detailData.appFileList.Count())
                         {
@@ -251,7 +250,9 @@ namespace CyvoBex.Pages
                 if (errorCode == ErrorCode.OK)
                 {
                     btn.inputData.itemSource = returnObject;
+#if APPLY_HISTORY_DIALOG // waits for the SW2 lists (issue 16)
                     ApplyHistoryDialog.Show(btn.inputData);
+#endif
 
                     btn.IsEnabled = true;
                 }

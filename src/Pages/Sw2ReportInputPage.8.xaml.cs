@@ -1,6 +1,5 @@
 namespace CyvoBex.Pages
 {
-    using CyvoBex.Interfaces;
     using CyvoBex.Pages.UC;
     using CyvoBex.Resources;
     using CyvoBex.Services;

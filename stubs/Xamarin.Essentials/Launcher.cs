@@ -23,5 +23,15 @@ namespace Xamarin.Essentials
             Console.WriteLine("Launcher: " + text);
             return Task.CompletedTask;
         }
+
+        /// <summary>Opens a file with the app the system picks: here the file's path is printed.</summary>
+        public static Task OpenAsync(OpenFileRequest request)
+        {
+            if (request?.File == null) throw new ArgumentNullException(nameof(request));
+            var text = request.File.FullPath;
+            lock (opened) opened.Add(text);
+            Console.WriteLine("Launcher: open file " + text);
+            return Task.CompletedTask;
+        }
     }
 }

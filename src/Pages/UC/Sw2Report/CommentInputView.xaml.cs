@@ -1,12 +1,10 @@
 using System;
 
-using RSysControl = Zenvilix.Libs.Systems.IoC.RSysControl;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using CyvoBex.Resources;
-using CyvoBex.Pages.Screens;
 
 namespace CyvoBex.Pages.UC.Sw2Report
 {

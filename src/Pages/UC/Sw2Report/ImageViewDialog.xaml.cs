@@ -111,7 +111,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 string resultFileName = "";
 
-                if(inputData.fileType == FileAttachmentTypes.IMAGE)
+                if(inputData.fileType == FileAttachmentTypes.PHOTO)
                 {
                     // The file name is documentNO_fileIndex, with a null fileIndex becoming "0",
                     // e.g. "R12_0". The video name also gets ".mp4".
@@ -158,7 +158,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
 
                 string resultFileName = "";
 
-                if (inputData.fileType == FileAttachmentTypes.IMAGE)
+                if (inputData.fileType == FileAttachmentTypes.PHOTO)
                 {
                     // Unlike capture, a null fileIndex is not replaced with "0" here.
                     resultFileName = await Utility.PickPhoto(inputData.documentNO + "_" + inputData.fileIndex);
@@ -222,7 +222,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
         {
             // Only image files that exist on disk are rotated. filePathRoot is left as it was, so
             // it keeps the captured or picked path while filePath points to the rotated copy.
-            if (inputData != null && !string.IsNullOrEmpty(inputData.filePath) && System.IO.File.Exists(inputData.filePath) && inputData.fileType == FileAttachmentTypes.IMAGE)
+            if (inputData != null && !string.IsNullOrEmpty(inputData.filePath) && System.IO.File.Exists(inputData.filePath) && inputData.fileType == FileAttachmentTypes.PHOTO)
             {
                 btnRotate.IsEnabled = false;
                 string newFile = MediaUtility.RotateRightImage(inputData.filePath);

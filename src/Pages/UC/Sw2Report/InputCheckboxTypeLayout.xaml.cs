@@ -1,6 +1,5 @@
 using CyvoBex.Models;
 using CyvoBex.Pages.UC.Sw2Report;
-using Zenvilix.Libs.ViewModels;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 namespace CyvoBex.Pages.UC.Sw2Report {
     
     
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Pages/UC/Sw2Report/InputFileGroupView.xaml")]
     public partial class InputFileGroupView : global::CyvoBex.Pages.UC.UCBase {
         
         private string _groupTitle;

@@ -200,7 +200,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
             }
 
             pos.Children.Add(new InputPartsInfoSubLayout(item, this.failureOccurDate, this.failureOccurTime, this.reportIndex
-                                                            ,mode:this.mode ,_inputInvalidAction:this.inputInvalidAction, itemSource: itemSource));
+                                                            ,_mode:this.mode ,_invalidEventCallback:this.inputInvalidAction, _itemSource: itemSource));
 
             // Only the button bar (row 0) exists before the first row is added, so the parts
             // StackLayout is placed into grid row 1 exactly once.

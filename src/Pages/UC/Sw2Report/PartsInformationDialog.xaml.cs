@@ -8,7 +8,6 @@ using CyvoBex.Resources;
 using CyvoBex.Services;
 using CyvoBex.Services.Sw2;
 using Zenvilix.Libs.Controllers;
-using Y_ReturnWorksApp.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -382,22 +381,22 @@ namespace CyvoBex.Pages.UC.Sw2Report
         {
             if (this.partsInfoItem.partsNumberItem.data == null && this.partsInfoItem.partsNumberItem.isEnable)
             {
-                MessageBox.Show(title: "", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + this.partsInfoItem.partsNumberItem.title + " ]",
-                     buttonType: MessageBox.ButtonType.OK, messageType: MessageBox.MessageTypes.QuestionDialog);
+                MessageBox.Show(Title: "", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + this.partsInfoItem.partsNumberItem.title + " ]",
+                     Type: MessageBox.ButtonType.OK, align: MessageBox.MessageTypes.QuestionDialog);
                 return false;
             }
 
             if (this.failureOccurDate.data == null && this.failureOccurDate.isEnable)
             {
-                MessageBox.Show(title: "", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + this.failureOccurDate.title + " ]",
-                             buttonType: MessageBox.ButtonType.OK, messageType: MessageBox.MessageTypes.QuestionDialog);
+                MessageBox.Show(Title: "", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + this.failureOccurDate.title + " ]",
+                             Type: MessageBox.ButtonType.OK, align: MessageBox.MessageTypes.QuestionDialog);
                 return false;
             }
 
             if ((this.partsInfoItem.entryQtyItem.data == null || string.IsNullOrEmpty(this.partsInfoItem.entryQtyItem.data.ToString())) && this.partsInfoItem.entryQtyItem.isEnable)
             {
-                MessageBox.Show(title: "", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + this.partsInfoItem.entryQtyItem.title + " ]",
-                        buttonType: MessageBox.ButtonType.OK, messageType: MessageBox.MessageTypes.QuestionDialog);
+                MessageBox.Show(Title: "", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + this.partsInfoItem.entryQtyItem.title + " ]",
+                        Type: MessageBox.ButtonType.OK, align: MessageBox.MessageTypes.QuestionDialog);
                 return false;
             }
 
@@ -486,13 +485,13 @@ namespace CyvoBex.Pages.UC.Sw2Report
         {
             if (this.partsInfoItem.partsNumberItem.data == null || this.partsInfoItem.partsNumberItem.data.ToString().Length == 0)
             {
-                MessageBox.Show(title: null, AppResources.Sw2_Parts_No_Null_Msg, buttonType: MessageBox.ButtonType.OK, messageType: MessageBox.MessageTypes.QuestionDialog);
+                MessageBox.Show(Title: null, AppResources.Sw2_Parts_No_Null_Msg, Type: MessageBox.ButtonType.OK, align: MessageBox.MessageTypes.QuestionDialog);
                 return false;
             }
             if (this.failureOccurDate.data == null)
             {
                 string caption = (this.failureOccurDate.title == AppResources.Sw2_Failure_Date) ? AppResources.Sw2_Failure_Occur_Date_Null_Msg : AppResources.Sw2_Failure_Inspection_Date_Null_Msg;
-                MessageBox.Show(title: null, caption, buttonType: MessageBox.ButtonType.OK, messageType: MessageBox.MessageTypes.QuestionDialog);
+                MessageBox.Show(Title: null, caption, Type: MessageBox.ButtonType.OK, align: MessageBox.MessageTypes.QuestionDialog);
                 return false;
             }
             return true;
@@ -511,7 +510,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 this.svc.Cancel();
             }
             this.svc = new PartsNameGetterService();
-            this.svc.GetResult(returnFunc: (senderSrv, errorCode, returnObject) =>
+            this.svc.GetResult(callback: (senderSrv, errorCode, returnObject) =>
             {
                 if (errorCode == ErrorCode.OK)
                 {
@@ -525,7 +524,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                         this.partsInfoItem.listPriceItem.data = this.svc.price;
                     }
                 }
-            }, dataObject: this.svc.BuildParameters(GlobalData.Sw2UserId, GlobalData.Sw2Token, this.partsInfoItem.machineId, this.partsInfoItem.partsNumberItem.data.ToString(), (DateTime?)this.failureOccurDate.data, (int)GlobalData.DeviceLanguage));
+            }, parameters: this.svc.BuildParameters(GlobalData.Sw2UserId, GlobalData.Sw2Token, this.partsInfoItem.machineId, this.partsInfoItem.partsNumberItem.data.ToString(), (DateTime?)this.failureOccurDate.data, (int)GlobalData.DeviceLanguage));
 
         }
         #endregion
