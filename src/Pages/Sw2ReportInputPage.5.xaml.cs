@@ -2113,16 +2113,16 @@ namespace CyvoBex.Pages
                             });
                         }
 
-                        // The entry is matched to the stored file by file number. The null-guarded
-                        // checks that follow dereference this match.
+                        // The entry is matched to the stored file by file number; a slot the page
+                        // made empty has no stored match.
                         var wkReportDetailA = reportDetail.appFileList.FirstOrDefault(o => o.fileNo.Equals(item.fileIndex));
                         // In diff mode, an item is reported when its file changed, when a stored
                         // file was deleted, or when its comment changed. In other modes, any item
                         // with a path, a pending download or a comment is reported.
                         if (saveFlg == "5" &&
                             ((item.fileEditStatus == FileEditAction.EDITED
-                            || (item.fileEditStatus == FileEditAction.DELETE && !string.IsNullOrEmpty(wkReportDetailA.appFilePath)))
-                            || item.comment != wkReportDetailA.appFileComment)
+                            || (item.fileEditStatus == FileEditAction.DELETE && !string.IsNullOrEmpty(wkReportDetailA?.appFilePath)))
+                            || item.comment != wkReportDetailA?.appFileComment)
                             || saveFlg != "5" && (!string.IsNullOrEmpty(item.filePath) || item.IsDownloading || !string.IsNullOrEmpty(item.comment)))
                         {
                             string logisticsSynchronizationInformationFlg = null, uuid = null;
@@ -2137,7 +2137,7 @@ namespace CyvoBex.Pages
                                 }
                                 else if (item.fileEditStatus == FileEditAction.EDITED)
                                 {
-                                    if (!string.IsNullOrEmpty(wkReportDetailA.appFilePath))
+                                    if (!string.IsNullOrEmpty(wkReportDetailA?.appFilePath))
                                     {
                                         logisticsSynchronizationInformationFlg = "2";
                                     }
