@@ -250,9 +250,7 @@ namespace CyvoBex.Pages
                 if (errorCode == ErrorCode.OK)
                 {
                     btn.inputData.itemSource = returnObject;
-#if APPLY_HISTORY_DIALOG // waits for the SW2 lists (issue 16)
                     ApplyHistoryDialog.Show(btn.inputData);
-#endif
 
                     btn.IsEnabled = true;
                 }
