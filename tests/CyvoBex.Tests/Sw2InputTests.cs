@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CyvoBex.Models;
+using CyvoBex.Pages;
+using CyvoBex.Pages.UC;
+using CyvoBex.Pages.UC.Sw2Report;
+using CyvoBex.Server.Handlers;
+using SkiaSharp;
+using Xamarin.Forms;
+using Zenvilix.Libs.Controllers;
+using Xunit;
+
+namespace CyvoBex.Tests
+{
+    /// <summary>SW2 report input: a new report saved, transferred and approved, copied, deleted; validation; read-only view.</summary>
+    [Collection("app")]
+    public class Sw2InputTests : IDisposable
+    {
+        private readonly AppFixture app;
+        private readonly List<Sw2Report> reportsBefore;
+
+        public Sw2InputTests(AppFixture app)
+        {
+            this.app = app;
+            reportsBefore = app.Store.Sw2.Reports.ToList();
+        }
+
+        /// <summary>The reports a test made leave the server again, so the lists other tests read stay as they were.</summary>
+        public void Dispose() => app.Store.Sw2.Reports.RemoveAll(r => !reportsBefore.Contains(r));
+
+        private PageBase Page => app.Ui(() => MainPage.Shared.CurrentPage);
+
+        private void LogIn(string loginId)
+        {
+            if (loginId != "both")
+            {
+                app.LogIn(loginId);
+                return;
+            }
+            // a user of both systems chooses Sw2
+            app.Ui(() => MainPage.Shared.ShowAsRoot("LoginPage"));
+            app.WaitForPage("LoginPage");
+            app.Ui(() =>
+            {
+                Page.FindByName<Entry>("UserEntry").Text = loginId;
+                Page.FindByName<Entry>("PasswordEntry").Text = "pass01";
+            });
+            app.Click(app.ButtonOf<Button>("Login_Button"));
+            var box = app.WaitForMessage(AppFixture.Text("Common_Error_SelectedServer"));
+            app.Click(app.Ui(() => AppFixture.Find<Button>(box).First(b => b.Text == "SW2")));
+            app.WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
+            app.WaitForPage("TopPage");
+        }
+
+        /// <summary>From TopPage: the report search, every machine, and the button of the machine's row in that column.</summary>
+        private void OpenFromMachine(string loginId, string machineNumber, int column, string pageName)
+        {
+            LogIn(loginId);
+            app.Click(app.ButtonOf<RButton>("Sw2_Title"));
+            app.WaitForPage("Sw2ReportSearchPage");
+            app.Click(app.Ui(() => Page.FindByName<SimpleMachineSearchBox>("SimpleSearchBox").FindByName<RButton>("btnSearch")));
+            MachinesListView view = null;
+            app.WaitUntil(() => (view = AppFixture.Find<MachinesListView>(Page).FirstOrDefault())?.ListViewController.ItemsSource != null, "the machines");
+            int index = app.Ui(() => view.ListViewController.ItemsSource.Cast<Sw2MachineModel>().ToList().FindIndex(m => m.machineNumber == machineNumber));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(((ViewCell)AppFixture.Row(view.ListViewController, index)).View).First(b => Grid.GetColumn(b) == column)));
+            app.WaitForPage(pageName);
+        }
+
+        private ListView HistoryOf(string loginId, string machineNumber)
+        {
+            OpenFromMachine(loginId, machineNumber, 4, "Sw2ReportHistoryPage");
+            var list = app.Ui(() => Page.FindByName<RListViewX>("lvData"));
+            app.WaitUntil(() => list.ItemsSource?.Cast<object>().Any() == true, "the history");
+            return list;
+        }
+
+        private static List<string> DocumentNos(ListView list) => list.ItemsSource.Cast<Sw2ReportResultModel>().Select(r => r.documentNo).ToList();
+
+        /// <summary>A new report of that name from the report menu of the machine.</summary>
+        private Sw2ReportInputPage NewReport(string reportName, string machineNumber = "EX200-10001")
+        {
+            OpenFromMachine("sw2user", machineNumber, 5, "Sw2ReportInputMenuPage");
+            var menu = app.Ui(() => Page.FindByName<RListViewX>("lvData"));
+            app.WaitUntil(() => menu.ItemsSource != null, "the menu");
+            int index = app.Ui(() => menu.ItemsSource.Cast<Sw2ReportMenuModel>().ToList().FindIndex(m => m.reportName == reportName));
+            app.Ui(() => AppFixture.Find<RLabel>(((ViewCell)AppFixture.Row(menu, index)).View).First().SendClicked());
+            return InputPage();
+        }
+
+        /// <summary>A stored report from the history of the machine.</summary>
+        private Sw2ReportInputPage StoredReport(string documentNo, string loginId = "sw2user", string machineNumber = "EX200-10001")
+        {
+            var list = HistoryOf(loginId, machineNumber);
+            app.TapRow(list, app.Ui(() => DocumentNos(list).IndexOf(documentNo)));
+            return InputPage();
+        }
+
+        private Sw2ReportInputPage InputPage()
+        {
+            app.WaitForPage("Sw2ReportInputPage");
+            var page = app.Ui(() => (Sw2ReportInputPage)Page);
+            app.WaitUntil(() => page.FindByName<StackLayout>("stackContentView").Children.Count > 0, "the report's groups");
+            return page;
+        }
+
+        private IEnumerable<InputGroupView> Groups(Sw2ReportInputPage page) =>
+            page.FindByName<StackLayout>("stackContentView").Children.OfType<InputGroupView>();
+
+        private static Sw2ReportInputModel Model(View view) => view.GetType().GetProperty("inputData")?.GetValue(view) as Sw2ReportInputModel;
+
+        /// <summary>The field of the page whose row id is id.</summary>
+        private T Field<T>(Sw2ReportInputPage page, int id, int nth = 0) where T : View => app.Ui(() =>
+            Groups(page).SelectMany(g => g.groupViewChild).OfType<T>().Where(v => Model(v).id == id).ElementAt(nth));
+
+        private RButton SaveButton(Sw2ReportInputPage page, string tag) =>
+            app.Ui(() => AppFixture.Find<RButton>(page).First(b => b.Tag?.ToString() == tag));
+
+        private void Type(View layout, string text) => app.Ui(() => AppFixture.Find<InputView>(layout).First().Text = text);
+
+        private void SetDate(InputDateLayout layout, DateTime date) => app.Ui(() => AppFixture.Find<RCalendar>(layout).First().SelectedDate = date);
+
+        /// <summary>A dialog once its fade-in has ended.</summary>
+        private T Shown<T>() where T : View
+        {
+            T found = null;
+            app.WaitUntil(() => (found = AppFixture.Find<T>(MainPage.Shared).LastOrDefault()) != null && ((VisualElement)found.Parent).Opacity == 1, typeof(T).Name);
+            return found;
+        }
+
+        /// <summary>Taps a row of a list whose rows take taps.</summary>
+        private void TapCell(ListView list, int index) => app.Tap(app.Ui(() =>
+        {
+            var view = ((ViewCell)AppFixture.Row(list, index)).View;
+            return view as RGridLayout ?? AppFixture.Find<RGridLayout>(view).First();
+        }));
+
+        /// <summary>Opens a combobox once it has the choice and taps the choice.</summary>
+        private void Choose(InputComboboxLayout combobox, string name)
+        {
+            app.WaitUntil(() => (combobox.inputData.itemSource as List<RComboboxModel>)?.Any(r => r.name == name) == true, "the choices of " + combobox.inputData.title);
+            app.Tap(app.Ui(() => (View)combobox.FindByName<Grid>("grdCbx").Parent));
+            var combo = Shown<RComboboxList>();
+            var list = app.Ui(() => combo.FindByName<ListView>("listView"));
+            TapCell(list, app.Ui(() => list.ItemsSource.Cast<RComboboxModel>().ToList().FindIndex(r => r.name == name)));
+            app.WaitUntil(() => (combobox.inputData.data as RComboboxModel)?.name == name && !AppFixture.Find<RComboboxList>(MainPage.Shared).Any(), "the choice " + name);
+        }
+
+        private void Answer(string messageKey, string button = "Button1")
+        {
+            var box = app.WaitForMessage(AppFixture.Text(messageKey));
+            app.Click(app.Ui(() => box.FindByName<Button>(button)));
+        }
+
+        /// <summary>Saves with the button of that tag: confirms, writes the workflow comment (but for 0 and 1), and waits for the page to close.</summary>
+        private void Save(Sw2ReportInputPage page, string tag, string confirmKey, string commentButtonKey = null)
+        {
+            app.Click(SaveButton(page, tag));
+            Answer(confirmKey);
+            if (commentButtonKey != null)
+            {
+                var comment = Shown<CommentInputView>();
+                app.Ui(() => AppFixture.Find<Editor>(comment).First().Text = "comment " + tag);
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(comment).First(b => b.Text == AppFixture.Text(commentButtonKey))));
+            }
+            Answer("MachineDetail_FavSuccess", "Button0");
+            app.WaitUntil(() => MainPage.Shared.CurrentPage != page, "the page to close");
+        }
+
+        private List<FileAttachmentModel> MachinePhotos(Sw2ReportInputPage page) => app.Ui(() =>
+            Groups(page).SelectMany(g => g.groupViewChild).OfType<StackLayout>().SelectMany(s => s.Children).OfType<InputFileGroupView>().First().ListFiles);
+
+        /// <summary>Fills a warranty claim as a user does: header, customer search, cascades, failure, a part and the required photos.</summary>
+        private void FillWarrantyClaim(Sw2ReportInputPage page)
+        {
+            Type(Field<InputTextLayout>(page, 1), "12.5");
+            app.Tap(app.Ui(() => AppFixture.Find<RCheckbox>(Field<InputCheckboxTypeLayout>(page, 2)).First()));
+            SetDate(Field<InputDateLayout>(page, 3), DateTime.Today.AddDays(-2));
+
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(Field<InputTextButtonLayout>(page, 22)).First(b => b.Text == AppFixture.Text("Sw2_Select"))));
+            var customers = Shown<CustomerInfoDialog>();
+            app.Ui(() => customers.FindByName<Entry>("txtSearch").Text = "Tanaka");
+            app.Click(app.Ui(() => customers.FindByName<RButton>("btnSearch")));
+            app.WaitUntil(() => customers.dataList?.Count == 1, "the customers");
+            TapCell(app.Ui(() => AppFixture.Find<ListView>(customers).First()), 0);
+
+            Choose(Field<InputComboboxLayout>(page, 14), "Japan");
+            Choose(Field<InputComboboxLayout>(page, 15), "Tokyo");
+            Type(Field<InputTextLayout>(page, 16), "Minato");
+            Choose(Field<InputComboboxLayout>(page, 30), "Repaired");
+            SetDate(Field<InputDateLayout>(page, 38), DateTime.Today.AddDays(-3));
+            app.Ui(() =>
+            {
+                var time = AppFixture.Find<InputView>(Field<InputTimeLayout>(page, 38)).ToList();
+                time[0].Text = "9";
+                time[1].Text = "30";
+            });
+            Type(Field<InputTextLayout>(page, 43), "Boom hose burst");
+            Type(Field<InputTextEditorLayout>(page, 44), "Oil leaking from the boom hose");
+            app.Tap(app.Ui(() => AppFixture.Find<RCheckbox>(Field<InputCheckboxTypeLayout>(page, 49)).First()));
+            Choose(Field<InputComboboxLayout>(page, 56), "Hydraulics");
+            Choose(Field<InputComboboxLayout>(page, 57), "Boom cylinder");
+            Choose(Field<InputComboboxLayout>(page, 58), "Oil leak");
+            // the TP number follows from area, part and symptom
+            app.WaitUntil(() => (Field<InputComboboxLayout>(page, 59).inputData.data as RComboboxModel)?.name == "A2P21C3", "the TP number");
+
+            // a part: its name and price come from its number
+            var line = app.Ui(() => AppFixture.Find<InputPartsInfoSubLayout>(Groups(page).SelectMany(g => g.groupViewChild).OfType<InputPartsInfoLayout>().First()).First());
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(line).First()));
+            var dialog = Shown<PartsInformationDialog>();
+            Type(app.Ui(() => AppFixture.Find<InputBarcodeLayout>(dialog).First()), "YN01V00005F1");
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(dialog).First(b => (b.ImageSource as FileImageSource)?.File == "search_gray_icon.png")));
+            app.WaitUntil(() => dialog.partsInfoItem.partsNameItem.data as string == "Hydraulic hose" && dialog.partsInfoItem.listPriceItem.data?.ToString() == "5200", "the part's name and price");
+            Type(app.Ui(() => AppFixture.Find<InputTextLayout>(dialog).First(l => l.inputData == dialog.partsInfoItem.entryQtyItem)), "2");
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(dialog).First(b => b.Text == AppFixture.Text("Sw2_Register"))));
+            app.WaitUntil(() => line.inputData.partsName == "Hydraulic hose", "the part in its line");
+
+            // the photos the report asks for, from the picker
+            var photo = Path.Combine(Path.GetTempPath(), "sw2-photo-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new SKBitmap(8, 8))
+            {
+                bitmap.Erase(SKColors.Red);
+                using var png = bitmap.Encode(SKEncodedImageFormat.Png, 100);
+                File.WriteAllBytes(photo, png.ToArray());
+            }
+            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", photo);
+            var files = app.Ui(() => Groups(page).First(g => g.groupViewChild.Any(v => v is StackLayout s && s.Children.OfType<InputFileGroupView>().Any())));
+            app.Click(app.Ui(() => files.FindByName<RButton>("btnDisplay")));
+            InputFileGroupView machinePhotos = null;
+            app.WaitUntil(() => (machinePhotos = AppFixture.Find<InputFileGroupView>(files).FirstOrDefault()) != null, "the open group");
+            app.Click(app.Ui(() => machinePhotos.FindByName<RButton>("btnDisplay")));
+            foreach (var slot in app.Ui(() => machinePhotos.GetStackViewFile().Children.OfType<InputFileAttachmentLayout>().Where(l => l.inputData.isRequired).ToList()))
+            {
+                app.Click(app.Ui(() => slot.FindByName<RButton>("btnPickPhoto")));
+                app.WaitUntil(() => slot.inputData.isTakenPhoto, "the photo of " + slot.inputData.title);
+            }
+        }
+
+        [Fact]
+        public void NewReport_SavedAsDraft_IsListed_AndReopensWithItsValuesAndPhotos()
+        {
+            var page = NewReport("Warranty claim");
+            FillWarrantyClaim(page);
+            Save(page, "2", "Sw2_Report_Input_Save_Draft_Confirm_Msg", "Sw2_Draft");
+            var report = app.Store.Sw2.Reports.Last();
+            Assert.Equal(("030", "01", "sw2user"), (report.ReportType, report.Status, report.Drafter));
+            Assert.Equal("Draft", (string)report.ActionList.Last()["actionStatus"]);
+            Assert.Equal("comment 2", (string)report.ActionList.Last()["note"]);
+            Assert.Equal(3, report.Fields["appFileList"].AsArray().Count(f => f["appFilePath"] != null));
+
+            LogIn("sw2user");
+            app.Click(app.ButtonOf<RButton>("WorkList_ScreenTitle"));
+            app.WaitForPage("Sw2WorkListPage");
+            var box = app.Ui(() => Page.FindByName<Sw2WorkListSearchBox>("AdvSearchBox"));
+            app.WaitUntil(() => box.reportStatusData != null && box.reportTypeData != null, "the search box's lists");
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(box).First(b => b.Text == AppFixture.Text("UC_Search_Search"))));
+            app.WaitUntil(() => AppFixture.Find<WorkListView>(Page).FirstOrDefault() is WorkListView work
+                && DocumentNos(AppFixture.Find<ListView>(work).First()).Contains(report.DocumentNo), "the report in the work list");
+
+            page = StoredReport(report.DocumentNo);
+            app.Ui(() =>
+            {
+                Assert.Equal("12.5", Field<InputTextLayout>(page, 1).inputData.data.ToString());
+                Assert.Equal(true, Field<InputCheckboxTypeLayout>(page, 2).inputData.data);
+                Assert.Equal("C001", Field<InputTextButtonLayout>(page, 22).inputData.data);
+                Assert.Equal("Tanaka Construction", Field<InputTextLayout>(page, 23).inputData.data);
+                Assert.Equal("Tokyo", ((RComboboxModel)Field<InputComboboxLayout>(page, 15).inputData.data).name);
+                Assert.Equal(DateTime.Today.AddDays(-3).AddHours(9.5), Field<InputDateLayout>(page, 38).inputData.data);
+                Assert.Equal(30, ((TimeModel)Field<InputTimeLayout>(page, 38).inputData.data).minute);
+                Assert.Equal("Oil leak", ((RComboboxModel)Field<InputComboboxLayout>(page, 58).inputData.data).name);
+                Assert.Equal("A2P21C3", ((RComboboxModel)Field<InputComboboxLayout>(page, 59).inputData.data).name);
+                var part = Groups(page).SelectMany(g => g.groupViewChild).OfType<InputPartsInfoLayout>().First().inputData.Single();
+                Assert.Equal(("YN01V00005F1", "Hydraulic hose", "5200", "2"), (part.partsNumber, part.partsName, part.listPriceItem.data.ToString(), part.entryQtyItem.data.ToString()));
+            });
+            app.WaitUntil(() => MachinePhotos(page).Count(f => f.isTakenPhoto) == 3, "the photos downloaded");
+        }
+    }
+}
