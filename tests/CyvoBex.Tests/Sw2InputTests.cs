@@ -275,5 +275,135 @@ namespace CyvoBex.Tests
             });
             app.WaitUntil(() => MachinePhotos(page).Count(f => f.isTakenPhoto) == 3, "the photos downloaded");
         }
+
+        [Fact]
+        public void Transfer_ThenApproval_MoveTheReportThroughTheWorkflow()
+        {
+            var page = NewReport("Warranty claim");
+            FillWarrantyClaim(page);
+            Save(page, "1", "Sw2_Report_Input_Save_DraftTransfer_Confirm_Msg");
+            var report = app.Store.Sw2.Reports.Last();
+            Assert.Equal("03", report.Status);
+
+            // the service center's step: the drafter's files come back, the transfer registers the edits
+            page = StoredReport(report.DocumentNo, "linked");
+            app.WaitUntil(() => MachinePhotos(page).Count(f => f.isTakenPhoto) == 3, "the photos");
+            Assert.False(app.Ui(() => SaveButton(page, "6").IsVisible));
+            Save(page, "3", "Sw2_Report_Input_Save_Transfer_Confirm_Msg", "Sw2_Transfer");
+            Assert.Equal(("06", "Edit and transfer", "comment 3"), (report.Status, (string)report.ActionList.Last()["actionStatus"], (string)report.ActionList.Last()["note"]));
+
+            page = StoredReport(report.DocumentNo, "both");
+            app.WaitUntil(() => MachinePhotos(page).Count(f => f.isTakenPhoto) == 3, "the photos");
+            Assert.False(app.Ui(() => SaveButton(page, "3").IsVisible));
+            Save(page, "6", "Sw2_Report_Input_Save_Approval_Confirm_Msg", "Sw2_approval");
+            Assert.Equal(("99", "Approve"), (report.Status, (string)report.ActionList.Last()["actionStatus"]));
+        }
+
+        [Fact]
+        public void Copy_OfAStoredCampaignReport_IsSavedAsANewReport()
+        {
+            var original = app.Store.Sw2.Report("D000005");
+            var page = StoredReport("D000005");
+            var copy = app.Ui(() => AppFixture.Find<RButton>(page).First(b => (b.ImageSource as FileImageSource)?.File == "copy_icon.png"));
+            Assert.True(app.Ui(() => copy.IsVisible && !SaveButton(page, "0").IsVisible));
+            app.Click(copy);
+            Answer("Sw2_Report_Copy_Report_Confirm_Msg");
+            app.WaitUntil(() => SaveButton(page, "0").IsVisible, "the copy to edit");
+            Assert.Equal("3", app.Ui(() => Field<InputTextLayout>(page, 1).inputData.data.ToString()));
+            Type(Field<InputTextLayout>(page, 43), "Seal replaced again");
+            Save(page, "0", "Sw2_Report_Input_Save_Temp_Confirm_Msg");
+
+            var report = app.Store.Sw2.Reports.Last();
+            Assert.NotSame(original, report);
+            Assert.Equal(("060", "00", "Seal replaced again", 3), (report.ReportType, report.Status, (string)report.Fields["matterName"], (int)report.Fields["hours"]));
+            Assert.Equal("Seal replacement", (string)original.Fields["matterName"]);
+        }
+
+        [Fact]
+        public void Delete_OfATemporarilySavedReport_TakesItOutOfTheHistory()
+        {
+            var page = NewReport("Free patrol");
+            Type(Field<InputTextLayout>(page, 43), "Patrol");
+            Save(page, "0", "Sw2_Report_Input_Save_Temp_Confirm_Msg");
+            var report = app.Store.Sw2.Reports.Last();
+
+            page = StoredReport(report.DocumentNo);
+            var trash = app.Ui(() => page.FindByName<RButton>("btnDeleteReport"));
+            Assert.True(app.Ui(() => trash.IsVisible));
+            app.Click(trash);
+            Answer("Sw2_report_delete_confirm_msg");
+            app.WaitUntil(() => MainPage.Shared.CurrentPage != page, "the page to close");
+            Assert.DoesNotContain(report, app.Store.Sw2.Reports);
+            var history = HistoryOf("sw2user", "EX200-10001");
+            Assert.DoesNotContain(report.DocumentNo, app.Ui(() => DocumentNos(history)));
+        }
+
+        [Fact]
+        public void Save_WithARequiredFieldEmpty_NamesIt_ScrollsToIt_AndRegistersNothing()
+        {
+            var page = NewReport("Warranty claim");
+            Type(Field<InputTextLayout>(page, 1), "3");
+            var scrolledTo = new List<double>();
+            app.Ui(() => ((IScrollViewController)page.FindByName<ScrollView>("RootScroller")).ScrollToRequested += (s, e) => scrolledTo.Add(e.ScrollY));
+            int reports = app.Store.Sw2.Reports.Count;
+
+            app.Click(SaveButton(page, "2"));
+            app.WaitForMessage(AppFixture.Text("Anketo_validate_question") + Environment.NewLine
+                + "[ " + AppFixture.Text("Sw2_Machine_Info") + " " + AppFixture.Text("Sw2_Inspection_Date") + " ]");
+            // the field's group is closed: the page scrolls to the group
+            Assert.Equal(new[] { app.Ui(() => Groups(page).First().Y) }, scrolledTo);
+            Assert.Equal(reports, app.Store.Sw2.Reports.Count);
+        }
+
+        [Fact]
+        public void StoredReport_OfAnotherStep_IsReadOnly_WithItsInspectionResults()
+        {
+            var page = StoredReport("D000001");
+            app.Ui(() =>
+            {
+                Assert.DoesNotContain(AppFixture.Find<RButton>(page), b => b.IsVisible && (b.Tag != null
+                    || new[] { "copy_icon.png", "trash_icon.png" }.Contains((b.ImageSource as FileImageSource)?.File)));
+                var fields = Groups(page).SelectMany(g => g.groupViewChild).Select(Model).Where(m => m != null).ToList();
+                Assert.Equal(new[] { 25 }, fields.Where(m => m.isEnable).Select(m => m.id));
+                Assert.Equal("2.5", fields.First(m => m.id == 1).data.ToString());
+                Assert.Equal("Tanaka Construction", fields.First(m => m.id == 23).data);
+                var results = AppFixture.Find<InputComboboxLayout>(Groups(page).SelectMany(g => g.groupViewChild).OfType<InputCheckboxListLayout>().Single())
+                    .Select(c => (c.inputData.title, ((RComboboxModel)c.inputData.data).name, c.inputData.isEnable));
+                Assert.Equal(new[] { ("Engine oil level", "OK", false), ("Coolant level", "OK", false), ("Hydraulic oil level", "NG", false), ("Hose condition", "OK", false) }, results);
+            });
+        }
+
+        [Fact]
+        public void Save_OfAReportChangedMeanwhile_IsRefused_AndKeepsTheStoredValues()
+        {
+            var page = NewReport("Free patrol");
+            Type(Field<InputTextLayout>(page, 43), "Patrol");
+            Save(page, "0", "Sw2_Report_Input_Save_Temp_Confirm_Msg");
+            var report = app.Store.Sw2.Reports.Last();
+
+            page = StoredReport(report.DocumentNo);
+            Type(Field<InputTextLayout>(page, 43), "Second patrol");
+            report.LastUpdateDate = report.LastUpdateDate.AddSeconds(1); // another save meanwhile
+            app.Click(SaveButton(page, "0"));
+            Answer("Sw2_Report_Input_Save_Temp_Confirm_Msg");
+            app.WaitForMessage(AppFixture.Text("Sw2_Error_Data_Changed"));
+            Assert.Equal("Patrol", (string)report.Fields["matterName"]);
+            Assert.Same(page, app.Ui(() => MainPage.Shared.CurrentPage));
+        }
+
+        [Fact]
+        public void Campaign_Chosen_FillsItsReason_AndAsksForItsFiles()
+        {
+            var page = NewReport(AppFixture.Text("Sw2_CMP_SWC"));
+            Assert.Equal(new[] { "Machine plate", "Hour meter" }, MachinePhotos(page).Select(f => f.title));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(Field<InputTextButtonLayout>(page, 36)).First(b => b.Text == AppFixture.Text("Sw2_Select"))));
+            var dialog = Shown<CampaignDialog>();
+            TapCell(app.Ui(() => AppFixture.Find<ListView>(dialog).First()), 0);
+            app.WaitUntil(() => Field<InputTextButtonLayout>(page, 36).inputData.data as string == "C-2024-02", "the campaign");
+            Assert.Equal("Update controller software", app.Ui(() => Field<InputTextLayout>(page, 37).inputData.data));
+            // the campaign's own files: its second photo is required
+            app.WaitUntil(() => MachinePhotos(page)[1].title == "Controller version screen", "the campaign's files");
+            Assert.True(app.Ui(() => MachinePhotos(page)[1].isRequired));
+        }
     }
 }
