@@ -237,6 +237,15 @@ namespace CyvoBex.Tests
             }
         }
 
+        /// <summary>A free patrol report saved temporarily: its drafter may still edit or delete it.</summary>
+        private Sw2Report TemporarilySavedPatrol()
+        {
+            var page = NewReport("Free patrol");
+            Type(Field<InputTextLayout>(page, 43), "Patrol");
+            Save(page, "0", "Sw2_Report_Input_Save_Temp_Confirm_Msg");
+            return app.Store.Sw2.Reports.Last();
+        }
+
         [Fact]
         public void NewReport_SavedAsDraft_IsListed_AndReopensWithItsValuesAndPhotos()
         {
@@ -322,12 +331,8 @@ namespace CyvoBex.Tests
         [Fact]
         public void Delete_OfATemporarilySavedReport_TakesItOutOfTheHistory()
         {
-            var page = NewReport("Free patrol");
-            Type(Field<InputTextLayout>(page, 43), "Patrol");
-            Save(page, "0", "Sw2_Report_Input_Save_Temp_Confirm_Msg");
-            var report = app.Store.Sw2.Reports.Last();
-
-            page = StoredReport(report.DocumentNo);
+            var report = TemporarilySavedPatrol();
+            var page = StoredReport(report.DocumentNo);
             var trash = app.Ui(() => page.FindByName<RButton>("btnDeleteReport"));
             Assert.True(app.Ui(() => trash.IsVisible));
             app.Click(trash);
@@ -376,12 +381,8 @@ namespace CyvoBex.Tests
         [Fact]
         public void Save_OfAReportChangedMeanwhile_IsRefused_AndKeepsTheStoredValues()
         {
-            var page = NewReport("Free patrol");
-            Type(Field<InputTextLayout>(page, 43), "Patrol");
-            Save(page, "0", "Sw2_Report_Input_Save_Temp_Confirm_Msg");
-            var report = app.Store.Sw2.Reports.Last();
-
-            page = StoredReport(report.DocumentNo);
+            var report = TemporarilySavedPatrol();
+            var page = StoredReport(report.DocumentNo);
             Type(Field<InputTextLayout>(page, 43), "Second patrol");
             report.LastUpdateDate = report.LastUpdateDate.AddSeconds(1); // another save meanwhile
             app.Click(SaveButton(page, "0"));
