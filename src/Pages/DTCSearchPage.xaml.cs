@@ -102,6 +102,7 @@ namespace CyvoBex.Pages
                 lvData = new RListViewX();
             }
             InitializeComponent();
+            lvData.ItemTemplate = new DataTemplate(CreateDtcCell);
             // The handler is attached after InitializeComponent because that call assigns the
             // XAML-named lvData field.
             lvData.LoadMoreEvent += LvData_LoadMoreEvent;
