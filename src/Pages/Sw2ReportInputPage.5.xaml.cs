@@ -1,16 +1,7 @@
 using CyvoBex.Commons;
-using CyvoBex.DatabaseAccess;
 using CyvoBex.Models;
 using CyvoBex.Services.Sw2;
-using CyvoBex.Services.Sw2.MReportResponseRetList;
-using Zenvilix.Libs.Commons;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Services;
-using Zenvilix.Libs.Services.Common;
-using Zenvilix.Libs.Services.Common.GetModel;
-using Zenvilix.Libs.Services.Common.PostModel;
-using Zenvilix.Libs.ViewModels;
-using Melveza.Commons;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,6 +18,8 @@ namespace CyvoBex.Pages
     {
         private bool SaveData(string saveFlg)
         {
+            // ResultCallback moves the workflow with the flag registered here.
+            registerSaveFlg = saveFlg;
             // Cancels any save still in flight so that only the most recent one can reach
             // ResultCallback, and replaces the service so that the parameters below are built on a
             // clean instance.
@@ -2120,16 +2113,16 @@ namespace CyvoBex.Pages
                             });
                         }
 
-                        // The entry is matched to the stored file by file number. The null-guarded
-                        // checks that follow dereference this match.
+                        // The entry is matched to the stored file by file number; a slot the page
+                        // made empty has no stored match.
                         var wkReportDetailA = reportDetail.appFileList.FirstOrDefault(o => o.fileNo.Equals(item.fileIndex));
                         // In diff mode, an item is reported when its file changed, when a stored
                         // file was deleted, or when its comment changed. In other modes, any item
                         // with a path, a pending download or a comment is reported.
                         if (saveFlg == "5" &&
                             ((item.fileEditStatus == FileEditAction.EDITED
-                            || (item.fileEditStatus == FileEditAction.DELETE && !string.IsNullOrEmpty(wkReportDetailA.appFilePath)))
-                            || item.comment != wkReportDetailA.appFileComment)
+                            || (item.fileEditStatus == FileEditAction.DELETE && !string.IsNullOrEmpty(wkReportDetailA?.appFilePath)))
+                            || item.comment != wkReportDetailA?.appFileComment)
                             || saveFlg != "5" && (!string.IsNullOrEmpty(item.filePath) || item.IsDownloading || !string.IsNullOrEmpty(item.comment)))
                         {
                             string logisticsSynchronizationInformationFlg = null, uuid = null;
@@ -2144,7 +2137,7 @@ namespace CyvoBex.Pages
                                 }
                                 else if (item.fileEditStatus == FileEditAction.EDITED)
                                 {
-                                    if (!string.IsNullOrEmpty(wkReportDetailA.appFilePath))
+                                    if (!string.IsNullOrEmpty(wkReportDetailA?.appFilePath))
                                     {
                                         logisticsSynchronizationInformationFlg = "2";
                                     }

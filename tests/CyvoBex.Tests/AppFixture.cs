@@ -99,7 +99,7 @@ namespace CyvoBex.Tests
 
         /// <summary>
         /// Logs in from a fresh LoginPage as a user would: types the ID and password and presses Login,
-        /// then waits until the app holds the login.
+        /// then waits until the app holds the login and has left LoginPage.
         /// </summary>
         public void LogIn(string loginId, string password = "pass01")
         {
@@ -113,7 +113,9 @@ namespace CyvoBex.Tests
             });
             Click(ButtonOf<Button>("Login_Button"));
             WaitUntil(() => GlobalData.IsLogined && GlobalData.LoginID == loginId, "the login of " + loginId);
-            WaitForPage("TopPage");
+            // TopPage, or the page the app goes on to from there (a report a notification asked for)
+            WaitUntil(() => MainPage.Shared.CurrentPage is var page && page.GetType().Name != "LoginPage" && page.Opacity == 1 && page.IsEnabled,
+                "the page after the login");
         }
 
         /// <summary>A list's row cell, made from its template as the list makes it on screen.</summary>
