@@ -13,7 +13,6 @@ using CyvoBex.Resources;
 using CyvoBex.Services;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
-using Zenvilix.Controls;
 using Zenvilix.Libs;
 using Zenvilix.Libs.Controllers;
 using SkiaSharp;
@@ -312,7 +311,7 @@ namespace CyvoBex.Pages
                         // Extension screws are stored as a comma-separated list of names, not ids,
                         // so entries are matched by InfoName and several may be selected.
                         var arrRst = ConstructionDetail.ExtensionScrew.Split(',');
-                        foreach (var item in DataExtensionScrew)
+                        foreach (ComboboxModel item in DataExtensionScrew)
                         {
                             if (arrRst.Contains(item.InfoName))
                             {
@@ -539,12 +538,12 @@ namespace CyvoBex.Pages
             // marked unchanged, which clears it without uploading.
             foreach (var img in ConstructionDetail.ReportPhotoList.Where(q => q.HasChanged))
             {
-                img_upload_tasks.Add(Task.Run(() =>
+                img_upload_tasks.Add(Task.Run(async () =>
                 {
                     if (img.ImageByte != null)
                     {
                         CyvoBex.Services.ImageUploaderService service = new ImageUploaderService();
-                        service.UploadImageService(2, img.ImageBase64, ConstructionDetail.ConstructionResultId, img.PhotoNo);
+                        await service.UploadImageService(2, img.ImageBase64, ConstructionDetail.ConstructionResultId, img.PhotoNo);
                     }
                     img.HasChanged = false;
                     if (img.PhotoNo == 0)

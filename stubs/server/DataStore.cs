@@ -37,6 +37,7 @@ public sealed class DataStore : IDisposable
         Notices = Load<Handlers.NoticeData>("notices.json");
         News = Load<List<Handlers.NewsItem>>("news.json");
         Documents = Load<List<Handlers.DocumentItem>>("documents.json");
+        Constructions = Load<Handlers.ConstructionData>("constructions.json");
         Returns = Load<Handlers.ReturnData>("returns.json");
     }
 
@@ -74,9 +75,11 @@ public sealed class DataStore : IDisposable
     /// <summary>The logs the app sent (appLogList), oldest first.</summary>
     public List<Handlers.AppLog> AppLogs { get; } = new();
 
+    /// <summary>The construction reports and their choice lists (data/constructions.json).</summary>
+    public Handlers.ConstructionData Constructions { get; }
+
     /// <summary>Returned machines, each user's return targets and areas, the companies' addresses (data/returns.json).</summary>
     public Handlers.ReturnData Returns { get; }
-
     public User FindUser(string loginId) =>
         loginId == null ? null : Users.FirstOrDefault(u => u.LoginId == loginId);
 
