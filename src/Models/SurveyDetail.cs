@@ -45,6 +45,14 @@ namespace CyvoBex.Models
             }
         }
 
+        /// <summary>
+        /// The history's input status column (its sort codes 6/7): the saveFlg, 0 temporary and 1 final.
+        /// </summary>
+        public int Status
+        {
+            get { return isTempSave ? 0 : 1; }
+        }
+
         public double? SurveyId
         {
             get { return _SurveyId; }

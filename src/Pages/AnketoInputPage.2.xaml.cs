@@ -1,11 +1,5 @@
 using CyvoBex.Commons;
-using CyvoBex.Commons.DependencyInterfaces;
-using CyvoBex.Commons.Exceptions;
-using CyvoBex.Logs;
 using CyvoBex.Models;
-using CyvoBex.Models.Consts;
-using CyvoBex.Models.Request;
-using CyvoBex.Models.Response;
 using CyvoBex.Pages.UC;
 using CyvoBex.Resources;
 using CyvoBex.Services;
@@ -19,7 +13,6 @@ using System.Linq;
 using TMPermissions = Plugin.Permissions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static CyvoBex.Commons.DependencyInterfaces.ISimpleDataStore;
 
 namespace CyvoBex.Pages
 {
@@ -131,7 +124,7 @@ namespace CyvoBex.Pages
 
                     // Only children under a choice the user actually selected are checked.
                     // Children under unselected choices may stay empty.
-                    foreach (QuestionModel childQuestion in parentQuestion.ChildList.Where(e => e.ChoiceId == question.ChoiceId).ToList())
+                    foreach (QuestionModel childQuestion in parentQuestion.ChildList.Where(e => e.ParentChoiceId == question.ChoiceId).ToList())
                     {
                         if (childQuestion != null)
                         {
@@ -145,7 +138,7 @@ namespace CyvoBex.Pages
 
                                 // Only the first grandchild per choice is checked; further
                                 // grandchildren with the same ChoiceId are not validated.
-                                QuestionModel grandChildQuestion = childQuestion.ChildList.FirstOrDefault(e => e.ChoiceId == childChoice.ChoiceId);
+                                QuestionModel grandChildQuestion = childQuestion.ChildList.FirstOrDefault(e => e.ParentChoiceId == childChoice.ChoiceId);
                                 if (grandChildQuestion != null)
                                 {
                                     validError = this.ValidInputPattern(grandChildQuestion, childChoice.ChoiceId);

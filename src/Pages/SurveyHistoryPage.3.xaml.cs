@@ -1,14 +1,5 @@
-using CyvoBex.DB;
-using Zenvilix.Libs.Models.Requests;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Views;
-using Zenvilix.Libs.Utilities;
-using Xamarin.Forms;
-using Zenvilix.Libs.UC;
-using Zenvilix.Libs.Models;
 using Zenvilix.Libs;
-using Zenvilix.Libs.Resources;
-using CyvoBex.Classes;
 using CyvoBex.Resources;
 
 namespace CyvoBex.Pages

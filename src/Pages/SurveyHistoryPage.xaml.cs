@@ -13,7 +13,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
-using CyvoBex.Location;
 using Xamarin.Essentials;
 
 namespace CyvoBex.Pages
@@ -37,7 +36,6 @@ namespace CyvoBex.Pages
         private int SurveyCount = 0;
         SurveyHistoryListService svc;
 
-        static string Dtc_Date_Format;
 
         public SurveyHistoryPage()
         {
@@ -434,7 +432,7 @@ namespace CyvoBex.Pages
             Log.WriteAction(Log.ActionName.Method, "GotoDetail");
             if (Machine != null)
             {
-                CyvoBex.Pages.MainPage.Shared.Show("Sw2MachineDetail", MainPage.AnimationType.FaceInFaceOut, true, Machine);
+                CyvoBex.MainPage.Shared.Show("Sw2MachineDetail", MainPage.AnimationType.FaceInFaceOut, true, Machine);
             }
         }
 

@@ -71,8 +71,8 @@ namespace CyvoBex.Pages
                     // the bars. It gets the shared route action bar, and the location button is
                     // hidden while the blue dot stays on.
                     _MapView = new UC.MapView();
-                    Grid.SetRow(_MapView, rowIndex: 0);
-                    Grid.SetRowSpan(_MapView, rowSpan: 4);
+                    Grid.SetRow(_MapView, 0);
+                    Grid.SetRowSpan(_MapView, 4);
                     _MapView.HorizontalOptions = LayoutOptions.Fill;
                     _MapView.VerticalOptions = LayoutOptions.Fill;
                     _MapView.ActionBar = grdRouteTop;
@@ -95,8 +95,8 @@ namespace CyvoBex.Pages
                     _ListView = new UC.Survey.MachinesListView();
                     // The list sits in rows 1–2, between the top bar and the bottom bar. It is
                     // created lazily, and its sort and load-more events drive new server requests.
-                    Grid.SetRow(_ListView, rowIndex: 1);
-                    Grid.SetRowSpan(_ListView, rowSpan: 2);
+                    Grid.SetRow(_ListView, 1);
+                    Grid.SetRowSpan(_ListView, 2);
                     _ListView.HorizontalOptions = LayoutOptions.Fill;
                     _ListView.VerticalOptions = LayoutOptions.Fill;
                     _ListView.DataSorting.SortChanged += DataSorting_SortChanged;
@@ -118,9 +118,9 @@ namespace CyvoBex.Pages
         void SaveFavorites()
         {
             UC.MessageBox.Show(
-                message: AppResources.MachineSearch_SaveFavorite_Message,
-                buttons: UC.MessageBox.ButtonType.OkCancel,
-                callback: (instance, result) =>
+                Title: "", Message: AppResources.MachineSearch_SaveFavorite_Message,
+                Type: UC.MessageBox.ButtonType.OkCancel,
+                Callback: (instance, result) =>
                 {
                     if (result == UC.MessageBox.MessageResult.OK)
                     {
@@ -153,9 +153,9 @@ namespace CyvoBex.Pages
                     if (errorCode == ErrorCode.OK)
                     {
                         UC.MessageBox.Show(
-                            message: AppResources.UpdateComplete,
-                            buttons: UC.MessageBox.ButtonType.OK,
-                            callback: (instance, result) =>
+                            Title: "", Message: AppResources.UpdateComplete,
+                            Type: UC.MessageBox.ButtonType.OK,
+                            Callback: (instance, result) =>
                             {
                                 if (result == UC.MessageBox.MessageResult.OK)
                                 {
@@ -177,7 +177,7 @@ namespace CyvoBex.Pages
         {
 			// The locale has to be set before InitializeComponent so that resource strings load in
 			// the right language.
-			PlatformCulture.SetAppLocateBySw2(SW2Flag: true);
+			PlatformCulture.SetAppLocateBySw2(isSurveyInputPage: true);
 
             BindingContext = this;
 
@@ -500,14 +500,14 @@ namespace CyvoBex.Pages
                                     }
                                     else
                                     {
-                                        UC.MessageBox.Show(message: AppResources.Common_GPS_Disabled);
+                                        UC.MessageBox.Show(Title: "", Message: AppResources.Common_GPS_Disabled);
                                         return;
                                     }
                                 }
                                 catch
                                 {
                                     MainPage.Shared.SetEnableInteraction(true);
-                                    UC.MessageBox.Show(message: AppResources.Common_GPS_Disabled);
+                                    UC.MessageBox.Show(Title: "", Message: AppResources.Common_GPS_Disabled);
                                     return;
                                 }
 
@@ -516,7 +516,7 @@ namespace CyvoBex.Pages
                             {
                                 // deny to access location
                                 MainPage.Shared.SetEnableInteraction(true);
-                                UC.MessageBox.Show(message: AppResources.Common_GPS_Disabled);
+                                UC.MessageBox.Show(Title: "", Message: AppResources.Common_GPS_Disabled);
                                 return;
                             }
                         }
@@ -567,36 +567,35 @@ namespace CyvoBex.Pages
                 {
                     machineTyoe = AdvSearchBox.ExcavatorChecked ? "0" : (AdvSearchBox.RoadMachineChecked ? "1" : null);
                 }
-                param = svc.BuildParameter(matchType: (int)SimpleSearchBox.MatchType,
-                                           sort: sort,
-                                           searchSetting: (int)GlobalData.SearchSetting,
+                param = svc.BuildParameter(searchFlg: (int)SimpleSearchBox.MatchType,
+                                           sortFlg: sort,
+                                           kibanSelect: (int)GlobalData.SearchSetting,
                                            customerNamePriority: GlobalData.CustomerNamePrioritySetting,
-                                           keyword: SimpleSearchBox.Keyword,
+                                           kibanInput: SimpleSearchBox.Keyword,
                         
-                                           latitude: null,
-                                           bodyNoFrom: AdvSearchBox.ManufacturerSNFrom, bodyNoTo: AdvSearchBox.ManufacturerSNTo,
-                                           customerManagerNoFrom: AdvSearchBox.CustomerManagerNoFrom, customerManagerNoTo: AdvSearchBox.CustomerManagerNoTo,
+                                           manufacturerSerialNumberFrom: AdvSearchBox.ManufacturerSNFrom, manufacturerSerialNumberTo: AdvSearchBox.ManufacturerSNTo,
+                                           customerManegementNoFrom: AdvSearchBox.CustomerManagerNoFrom, customerManegementNoTo: AdvSearchBox.CustomerManagerNoTo,
                                            machineType: machineTyoe, scmModel: AdvSearchBox.ScmModel,
         
                                            customerName: AdvSearchBox.customerName,
-                                           machinePriority: AdvSearchBox.WarningLevelSelected.InfoId,
+                                           warningLevel: AdvSearchBox.WarningLevelSelected.InfoId,
                                            warningDateFrom: AdvSearchBox.WarningDateFrom, warningDateTo: AdvSearchBox.WarningDateTo,
-                                           favorite: AdvSearchBox.IsFavorite,
+                                           favoriteFlg: AdvSearchBox.IsFavorite,
                                            hourMeterFrom: AdvSearchBox.HourMeterFrom, hourMeterTo: AdvSearchBox.HourMeterTo,
                                            dealerCd: AdvSearchBox.DealerSelected.InfoId,
         
                                            fuelLevel: AdvSearchBox.FuelLevelSelected.InfoId,
                                            defLevel: AdvSearchBox.DefLevelSelected.InfoId,
-                                           tokutai: AdvSearchBox.ToukatsubuSelected.InfoId,
-                                           kyoten: AdvSearchBox.KyotenSelected.InfoId,
-                                           serviceKoujyou: AdvSearchBox.ServiceKoujyouSelected.InfoId,
+                                           tokatsubuCd: AdvSearchBox.ToukatsubuSelected.InfoId,
+                                           kyotenCd: AdvSearchBox.KyotenSelected.InfoId,
+                                           serviceKoujyouCd: AdvSearchBox.ServiceKoujyouSelected.InfoId,
         
-                                           searchRangeType: rangeSearchType, searchRangeLatitude: latitude, searchRangeLongitude: longitude,
-                                           searchRangeKiban: radiusKiban, searchRangeKm: distanceSearchRange,
+                                           searchRangeUnit: rangeSearchType, searchRangeFromIdo: latitude, searchRangeFromKeido: longitude,
+                                           searchKibanInput: radiusKiban, searchRangeDistance: distanceSearchRange,
         
-                                           surveyFlag: AdvSearchBox.IsCompletedSurvey,
-                                           surveyInputDateFrom: AdvSearchBox.SurveyInputDateFrom, surveyInputDateTo: AdvSearchBox.SurveyInputDateTo,
-                                           limitRange: 1, language: (int)GlobalData.DeviceLanguage);
+                                           isSurveyFlg: AdvSearchBox.IsCompletedSurvey,
+                                           inputDateFrom: AdvSearchBox.SurveyInputDateFrom, inputDateTo: AdvSearchBox.SurveyInputDateTo,
+                                           startRecord: 1, deviceLanguage: (int)GlobalData.DeviceLanguage);
             }
             else if (loadMore)
             {
@@ -687,7 +686,7 @@ namespace CyvoBex.Pages
 
                         Machines = new ObservableCollection<object>();
                         topBar.ScreenTitle = AppResources.Survey_ScreenTitle;
-                        UC.MessageBox.Show(message: AppResources.MachineSearch_No_Machine);
+                        UC.MessageBox.Show(Title: "", Message: AppResources.MachineSearch_No_Machine);
                     }
 
                     // keep the last search param, support for load more
@@ -766,7 +765,7 @@ namespace CyvoBex.Pages
 
         private void SimpleSearchClicked(object sender, EventArgs e)
         {
-            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, methodName: "Search");
+            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, "Search");
             // Clear searching pin
             if (_MapView != null && MapView.GoogleMap.SelectedPin != null)
             {
@@ -778,13 +777,13 @@ namespace CyvoBex.Pages
 
         private void TopBar_SearchClicked(object sender, EventArgs e)
         {
-            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, methodName: $"{nameof(TopBar_SearchClicked)}");
+            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, $"{nameof(TopBar_SearchClicked)}");
             SlideSimpleSearchBoxAsync();
         }
 
         private void TopBar_ViewTypeClicked(object sender, EventArgs e)
         {
-            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, methodName: $"{nameof(TopBar_ViewTypeClicked)}");
+            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, $"{nameof(TopBar_ViewTypeClicked)}");
             if (Machines == null) return;
 
             topBar.SearchState = UC.TopBar.SearchStateValues.Closed;
@@ -794,7 +793,7 @@ namespace CyvoBex.Pages
             {
                 switch (topBar.ViewType)
                 {
-                    case UC.TopBar.ViewTypeValues.List:
+                    case UC.TopBar.ViewTypeValues.Grid:
                         SwapContent(ListView);
                         break;
 
@@ -810,13 +809,13 @@ namespace CyvoBex.Pages
 
         private async void SimpleSearchBox_AdvConditionClicked(object sender, EventArgs e)
         {
-            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, methodName: $"{nameof(SimpleSearchBox_AdvConditionClicked)}");
+            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, $"{nameof(SimpleSearchBox_AdvConditionClicked)}");
             await SlideAdvSearchBoxAsync();
         }
 
         private void GoogleMap_SelectedPinChanged(object sender, SelectedPinChangedEventArgs e)
         {
-            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, methodName: $"{nameof(GoogleMap_SelectedPinChanged)}");
+            CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, $"{nameof(GoogleMap_SelectedPinChanged)}");
             Machine machine = null;
             // The pin Tag holds the serial number as a double. A selected pin clears any route
             // target and looks up its machine, while deselecting leaves machine null.

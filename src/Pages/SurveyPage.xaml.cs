@@ -283,10 +283,10 @@ namespace CyvoBex.Pages
                 {
                     // Interaction is disabled while location is checked; every exit path below
                     // re-enables it before returning or showing a message.
-                    CyvoBex.Pages.MainPage.Shared.SetEnableInteraction(false);
+                    CyvoBex.MainPage.Shared.SetEnableInteraction(false);
                     if (!await CyvoBex.Commons.Utility.CheckLocationServiceAsync())
                     {
-                        CyvoBex.Pages.MainPage.Shared.SetEnableInteraction(true);
+                        CyvoBex.MainPage.Shared.SetEnableInteraction(true);
                         return;
                     }
                     if (await CyvoBex.Commons.Utility.RequestPermissionsAsync<Permissions.LocationWhenInUse>())
@@ -298,7 +298,7 @@ namespace CyvoBex.Pages
                             // The position must be obtained within two seconds; a timeout or any
                             // exception is reported as GPS disabled and the survey is not opened.
                             var position = await locator.GetPositionAsync(TimeSpan.FromSeconds(2));
-                            CyvoBex.Pages.MainPage.Shared.SetEnableInteraction(true);
+                            CyvoBex.MainPage.Shared.SetEnableInteraction(true);
                             if (position == null)
                             {
                                 CyvoBex.Pages.UC.MessageBox.Show("", CyvoBex.Resources.AppResources.Common_GPS_Disabled, CyvoBex.Pages.UC.MessageBox.ButtonType.OK);
@@ -307,14 +307,14 @@ namespace CyvoBex.Pages
                         }
                         catch
                         {
-                            CyvoBex.Pages.MainPage.Shared.SetEnableInteraction(true);
+                            CyvoBex.MainPage.Shared.SetEnableInteraction(true);
                             CyvoBex.Pages.UC.MessageBox.Show("", CyvoBex.Resources.AppResources.Common_GPS_Disabled, CyvoBex.Pages.UC.MessageBox.ButtonType.OK);
                             return;
                         }
                     }      
                     else
                     {
-                        CyvoBex.Pages.MainPage.Shared.SetEnableInteraction(true);
+                        CyvoBex.MainPage.Shared.SetEnableInteraction(true);
                         CyvoBex.Pages.UC.MessageBox.Show("", CyvoBex.Resources.AppResources.Common_GPS_Disabled, CyvoBex.Pages.UC.MessageBox.ButtonType.OK);
                         return;
                     }
@@ -323,7 +323,7 @@ namespace CyvoBex.Pages
                 // passed as the input page's parameter.
                 Machine.SurveyId = selectItem.SurveyId;
                 Machine.SurveyName = selectItem.SurveyName;
-                CyvoBex.Pages.MainPage.Shared.Show("AnketoInputPage", CyvoBex.Pages.MainPage.AnimationType.FaceInFaceOut, true, Machine);
+                CyvoBex.MainPage.Shared.Show("AnketoInputPage", CyvoBex.MainPage.AnimationType.FaceInFaceOut, true, Machine);
             }
         }
         private void btnDetailClicked(object sender, System.EventArgs e)
@@ -331,7 +331,7 @@ namespace CyvoBex.Pages
             CyvoBex.Commons.Log.WriteAction(CyvoBex.Commons.Log.ActionName.Method, "GotoDetail");
             if (Machine != null)
             {
-                CyvoBex.Pages.MainPage.Shared.Show("Sw2MachineDetail", CyvoBex.Pages.MainPage.AnimationType.FaceInFaceOut, true, Machine);
+                CyvoBex.MainPage.Shared.Show("Sw2MachineDetail", CyvoBex.MainPage.AnimationType.FaceInFaceOut, true, Machine);
             }
         }
         private void LvData_LoadMoreEvent()

@@ -49,6 +49,7 @@ namespace CyvoBex.Services
         Center_Location_Not_Found =1601, // Center location not found
         Password_Valid_Error = 1901,
         KNav_User_Not_Found = 2001, //KNav user not found
-        KNav_Init_Error = 2011
+        KNav_Init_Error = 2011,
+        NotFound = SW2_Data_Not_Found // no data (SurveyListService, SurveyHistoryListService); not OK
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using CyvoBex.Models;
 using CyvoBex.Commons;
-using CyvoBex.Resources.Text;
 
 namespace CyvoBex.Services
 {

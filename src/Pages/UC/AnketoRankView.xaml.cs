@@ -9,7 +9,6 @@ using CyvoBex.Commons;
 using CyvoBex.Models;
 
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Libs.Cores;
 
 namespace CyvoBex.Pages.UC
 {

@@ -1,5 +1,4 @@
 using CyvoBex.Models;
-using Zenvilix.Libs.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -2,8 +2,6 @@ using FFImageLoading.Forms;
 using CyvoBex.Commons;
 using CyvoBex.Models;
 using Plugin.Geolocator;
-using Zenvilix.Libs.Net.RHelper;
-using Zenvilix.Libs.Net.RModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,5 @@
 using CyvoBex.Commons;
-using CyvoBex.DAL.Http;
 using CyvoBex.Models;
-using CyvoBex.PageModels.UC;
-using CyvoBex.Pages.UC.Services;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using System;
@@ -13,7 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Zenvilix.Libs.Controllers;
 using CyvoBex.Pages.UC;
-using CyvoBex.Pages.Models;
 using System.Threading.Tasks;
 
 namespace CyvoBex.Pages.UC.Anketo

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CyvoBex.Commons;
-using Zenvilix.Libs.Builders;
 using Zenvilix.Libs.Controllers;
 using Zenvilix.Libs.Converters;
-using Zenvilix.Libs.Entities;
 using CyvoBex.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using EntryPatternList = CyvoBex.Models.Question.SurveyPattern;
 
 namespace CyvoBex.Pages.UC.Anketo
 {
@@ -362,7 +361,7 @@ namespace CyvoBex.Pages.UC.Anketo
 					{
 						if (i.ParentChoiceId == choiceid)
 						{
-							Utility.AddSurveyQuestionInView(i, ChildArea,ScreenMode, scrollPos,displayDelBtn: true);
+							Utility.AddSurveyQuestionInView(i, ChildArea,ScreenMode, scrollPos,initShowChildItem: true);
 						}
 					}
 				}

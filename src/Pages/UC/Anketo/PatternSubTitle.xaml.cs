@@ -5,7 +5,6 @@ using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 
-using Zenvilix.Libs.Wrappers;
 using Zenvilix.Libs.Controllers;
 
 using CyvoBex.Models;

@@ -1,16 +1,13 @@
 using CyvoBex.Commons;
 using CyvoBex.Models;
 using Zenvilix.Libs.Controllers;
-using Zenvilix.Localization.Payment;
 using Zenvilix.Libs.Converters;
-using Zenvilix.Wrappers.Manager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.ObjectModel;
-using CyvoBex.Pages.UI.Components;
 
 namespace CyvoBex.Pages.UC.Anketo
 

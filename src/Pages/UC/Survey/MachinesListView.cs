@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace CyvoBex.Pages.UC.Survey
 {
-    [XamlFilePath("Pages/UC/Survey/MachinesListView.xaml")]
     public partial class MachinesListView : UC.UCBase
     {
         private Models.Machine _machineGoDetail;
