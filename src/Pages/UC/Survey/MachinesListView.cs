@@ -132,6 +132,15 @@ namespace CyvoBex.Pages.UC.Survey
                 LoadMoreEvent();
         }
 
+        /// <summary>
+        /// SurveyPage and SurveyHistoryPage read their machine as an Sw2MachineModel: machineId is the serial number
+        /// (the surveys' serialNumber), scmMachineNumber the manufacturer serial number they show.
+        /// </summary>
+        private static Sw2MachineModel SurveyMachine(Machine m)
+        {
+            return new Sw2MachineModel { machineId = (long)m.SerialNumber, scmMachineNumber = m.ManufacturerSerialNumber };
+        }
+
         private void btnHistoryClicked(object sender, EventArgs e)
         {
             Commons.Log.WriteAction(Commons.Log.ActionName.Method, "GotoHistory");
@@ -147,7 +156,7 @@ namespace CyvoBex.Pages.UC.Survey
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    MainPage.Shared.Show("SurveyHistoryPage", MainPage.AnimationType.FaceInFaceOut, true, m);
+                    MainPage.Shared.Show("SurveyHistoryPage", MainPage.AnimationType.FaceInFaceOut, true, SurveyMachine(m));
                 });
             }
         }
@@ -165,7 +174,7 @@ namespace CyvoBex.Pages.UC.Survey
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    MainPage.Shared.Show("SurveyPage", MainPage.AnimationType.FaceInFaceOut, true, m);
+                    MainPage.Shared.Show("SurveyPage", MainPage.AnimationType.FaceInFaceOut, true, SurveyMachine(m));
                 });
             }
         }
