@@ -3,7 +3,7 @@ using CyvoBex.Models;
 using CyvoBex.Resources;
 using CyvoBex.Services;
 using CyvoBex.Services.SurveyStatistics;
-using RadarChart;
+using static CyvoBex.Pages.UC.Survey.RadarChart;
 using Zenvilix.Libs.Controllers;
 using SkiaSharp;
 using System;
@@ -279,6 +279,7 @@ namespace CyvoBex.Pages.UC.Survey
             // this view from the start.
             BindingContext = this;
             InitializeComponent();
+            lvdataGrid.ItemTemplate = new DataTemplate(CreateEvaluationItemCell);
             // Chart and list start hidden, and are shown only after BuildChartDefine succeeds.
             lblNoData.IsVisible = false;
             HideAll();
@@ -308,7 +309,7 @@ namespace CyvoBex.Pages.UC.Survey
             elementDisplay.IsClippedToBounds = false;
             elementDisplay.IsClippedToBounds = true;
 
-            Point pointRootRelativeScreen = elementRoot.GetScreenCoordinates();
+            Point pointRootRelativeScreen = UIUtils.GetScreenCoordinates(elementRoot);
             double xDropdown = pointRootRelativeScreen.X - ScrollPositionX;
             double yDropdown = pointRootRelativeScreen.Y - ScrollPositionY;
             double heightDropdown;
@@ -373,7 +374,7 @@ namespace CyvoBex.Pages.UC.Survey
         {
             if (TotalItem > 0)
             {
-                Point pointRootRelativeScreen = elementRoot.GetScreenCoordinates();
+                Point pointRootRelativeScreen = UIUtils.GetScreenCoordinates(elementRoot);
 
                 double heightPage = MainPage.Shared.Bounds.Height;
                 double xPage = MainPage.Shared.getGridMain.X;
