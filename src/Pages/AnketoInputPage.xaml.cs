@@ -717,7 +717,7 @@ namespace CyvoBex.Pages
             if (list.Count != 0)
             {
                 // This call is not awaited, and the method returns a finished task at once.
-                fleUploaderService.UploadFileService(GlobalData.UserID, (int)GlobalData.DeviceLanguage, list);
+                fleUploaderService.UploadFileService(GlobalData.Sw2UserId, (int)GlobalData.DeviceLanguage, list);
             }
             return Task.CompletedTask;
         }
@@ -741,7 +741,10 @@ namespace CyvoBex.Pages
             // place.
             double? surveyResultIdAfterUpdate = ((machine.SurveyResultId != null && !srvDetail.isTempSave) || isTempSave) ? machine.SurveyResultId : null;
             // The last argument is 0 for a draft and 1 for a final save.
-            var param = srvRegister.BuildParameter(GlobalData.Sw2UserId, machine.machineId, machine.SurveyId, surveyResultIdAfterUpdate, 0, CompanyName, AnswerUser, SelectedPosition == null ? null : SelectedPosition.InfoId, positionOther, SelectedDate, hourmeter, ParentQuestionList, ido, keido, isTempSave ? 0 : 1);
+            // inputDate goes in the services' date format (yyyy-MM-dd, as sw2SurveyDetail answers surveyDate), not the
+            // one the page shows.
+            string inputDate = string.IsNullOrEmpty(SelectedDate) ? SelectedDate : DateTime.ParseExact(SelectedDate, Dtc_Date_Format, System.Globalization.CultureInfo.InvariantCulture).ToString(ServiceBase.DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+            var param = srvRegister.BuildParameter(GlobalData.Sw2UserId, machine.machineId, machine.SurveyId, surveyResultIdAfterUpdate, 0, CompanyName, AnswerUser, SelectedPosition == null ? null : SelectedPosition.InfoId, positionOther, inputDate, hourmeter, ParentQuestionList, ido, keido, isTempSave ? 0 : 1);
             srvRegister.RegisterSurveyService((async (ServiceBase baseSender, ErrorCode errorCode, object Data) =>
             {
                 if (errorCode == ErrorCode.OK)

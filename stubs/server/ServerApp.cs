@@ -84,6 +84,11 @@ public static class ServerApp
         ["returnMachineList"] = ReturnMachines.List,
         ["returnMachineRegister"] = ReturnMachines.Register,
         ["customerAddress"] = ReturnMachines.CustomerAddress,
+        ["surveyMachineList"] = SurveyInput.MachineList,
+        ["sw2SurveyList"] = SurveyInput.List,
+        ["sw2SurveyHistoryList"] = SurveyInput.HistoryList,
+        ["sw2SurveyDetail"] = SurveyInput.Detail,
+        ["sw2SurveyRegister"] = SurveyInput.Register,
     };
 
     /// <summary>

@@ -11,7 +11,8 @@ namespace CyvoBex.Server;
 /// aimed at: achievementFigures is final answers * 100 / targetCount), detailDispFlg (1: its
 /// statistics can be opened), serialNumbers (the machines it applies to) and questions.
 /// Question: questionId, questionNo, question, quetionPattern (0 parent/sub-parent, 1 combo box,
-/// 2 multi combo box, 3 child choice, 4 rank, 5 calendar, 6 date, 7 time, 8 number, 9 free input,
+/// 2 multi combo box, 3 child choice, 4 rank, 5 calendar (answered "yyyy/MM/dd"), 6 time in 10 minutes, 7 time in half
+/// hours (both answered "H:m"), 8 number, 9 free input,
 /// 10 camera, 11 subtitle), parentFlg, parentQuetionId, parentChoiceId, mustAnswerFlg,
 /// multiChoiceMax, freeInputFlg, freeInputCaption, freeInputChoiceId (the choice whose answer
 /// carries the free text), choices [choiceId, choice, score (evaluation levels), itemNo (a rank

@@ -1,5 +1,6 @@
 // Stand-in for the app's server: fileUploador (src/Services/Sw2/FileUploader.cs), the multipart upload of the
-// report input (imageType 2) and the survey screens (imageType 1), and uploadedFile, which hands a kept file back.
+// report input (imageType 2) and the survey screens (imageType 1: the answer's photo, SurveyInput.ImageUploaded), and
+// uploadedFile, which hands a kept file back.
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.AspNetCore.WebUtilities;
@@ -90,6 +91,8 @@ public static class FileUploador
             if (!string.IsNullOrEmpty(file.Comment))
                 slot["appFileComment"] = file.Comment;
         }
+        foreach (var file in kept.Where(f => f.ImageType == 1))
+            SurveyInput.ImageUploaded(r, file, $"{request.Scheme}://{request.Host}/{r.Base}/uploadedFile.php?id={file.Id}");
         return Codes.Reply(Codes.OK);
     }
 
