@@ -29,7 +29,7 @@ namespace CyvoBex.Tests
         private T Current<T>() where T : PageBase => app.Ui(() => (T)MainPage.Shared.CurrentPage);
 
         /// <summary>Logs in as sw2user, opens the survey machine search from TopPage and searches the keyword.</summary>
-        private MachinesListView Search(string keyword)
+        private MachinesListView Search(string keyword, Action<AdvMachineSearchBox> advanced = null)
         {
             app.LogIn("sw2user");
             app.Click(app.ButtonOf<RButton>("Survey_ScreenTitle"));
@@ -37,7 +37,9 @@ namespace CyvoBex.Tests
             var page = Current<SurveyMachineSearchPage>();
             var box = app.Ui(() => page.FindByName<SimpleMachineSearchBox>("SimpleSearchBox"));
             app.Ui(() => box.FindByName<Entry>("txtKeyword").Text = keyword);
-            app.Click(app.Ui(() => box.FindByName<Button>("btnSearch")));
+            var adv = app.Ui(() => page.FindByName<AdvMachineSearchBox>("AdvSearchBox"));
+            app.Ui(() => advanced?.Invoke(adv));
+            app.Click(app.Ui(() => (advanced == null ? box : (View)adv).FindByName<Button>("btnSearch")));
             app.WaitUntil(() => AppFixture.Find<MachinesListView>(page).Any(v => v.Machines.Count > 0), "the machines");
             return app.Ui(() => AppFixture.Find<MachinesListView>(page).Single());
         }
@@ -90,6 +92,27 @@ namespace CyvoBex.Tests
             app.WaitUntil(() => history.SurveyList.Count > 0, "the history");
             var row = app.Ui(() => Rows(history.SurveyList).Single());
             Assert.Equal(("Customer satisfaction survey", new DateTime(2024, 11, 3), "Owner", false), (row.SurveyName, row.InputDate.Value, row.Position, row.isTempSave));
+
+            // from today on: none
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(history).First(b => b.WidthRequest == 302)));
+            var calendar = Shown<CalendarView>();
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(calendar).First(b => b.Text == AppFixture.Text("Calendar_Today"))));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(history).First(b => (b.ImageSource as FileImageSource)?.File == "gray_search_icon.png")));
+            Press(app.WaitForMessage(AppFixture.Text("MachineSearch_No_Machine")), "Button0");
+            Assert.Empty(app.Ui(() => history.SurveyList));
+        }
+
+        [Fact]
+        public void AdvancedSearch_SurveyInputBetweenDates_KeepsTheMachinesAnsweredThen()
+        {
+            // ordered by manufacturer S/N
+            var list = Search(null, adv =>
+            {
+                adv.IsCompletedSurvey = true;
+                adv.SurveyInputDateFrom = new DateTime(2024, 8, 1);
+                adv.SurveyInputDateTo = new DateTime(2025, 3, 31);
+            });
+            Assert.Equal(new double[] { 100005, 100002, 100007, 100004 }, app.Ui(() => Serials(list)));
         }
     
         /// <summary>The view of the question, of the pattern's type.</summary>
@@ -119,6 +142,22 @@ namespace CyvoBex.Tests
         }
 
         private void Press(MessageBox box, string button) => app.Click(app.Ui(() => box.FindByName<Button>(button)));
+
+        /// <summary>Types the number question's answer on its keypad.</summary>
+        private void Keypad(AnketoInputPage page, int questionId, params string[] keys)
+        {
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(View<NumberPattern>(page, questionId)).First(b => b.ImageSource == null)));
+            var keypad = Shown<NumberView>();
+            foreach (var key in keys.Append("OK"))
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(keypad).First(b => b.Text == key)));
+        }
+
+        /// <summary>Presses the final save and closes the message that names the first required answer left empty.</summary>
+        private void Missing(AnketoInputPage page, string caption)
+        {
+            app.Click(app.Ui(() => page.FindByName<Button>("btnRegister")));
+            Press(app.WaitForMessage(AppFixture.Text("Anketo_validate_question") + Environment.NewLine + "[ " + caption + " ]"), "Button0");
+        }
 
         /// <summary>Presses the save button and answers the confirmation and the success message with OK.</summary>
         private void Save(AnketoInputPage page, string button, string confirm, string done)
@@ -158,11 +197,7 @@ namespace CyvoBex.Tests
             Pick(app.Ui(() => page.FindByName<Button>("btnPosition")), "Other");
             app.Ui(() => page.FindByName<Entry>("entryPositionOther").Text = "Site foreman");
 
-            // number (required): the keypad
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(View<NumberPattern>(page, 12)).First(b => b.ImageSource == null)));
-            var keypad = Shown<NumberView>();
-            foreach (var key in new[] { "1", "5", "0", "0", "OK" })
-                app.Click(app.Ui(() => AppFixture.Find<RButton>(keypad).First(b => b.Text == key)));
+            Keypad(page, 12, "1", "5", "0", "0");
             // times: hour and minute lists (half hours, ten minutes)
             Pick(app.Ui(() => View<PatternTime>(page, 13).FindByName<View>("HourCbox")), "8");
             Pick(app.Ui(() => View<PatternTime>(page, 13).FindByName<View>("MinuteCbox")), "30");
@@ -194,6 +229,7 @@ namespace CyvoBex.Tests
 
             Save(page, "btnTempRegister", "Sw2_Survey_Input_Save_Temp_Confirm_Msg", "Anketo_temp_save_success");
             app.WaitForPage("SurveyPage");
+            // the page's survey date goes as yyyy-MM-dd (the server refuses the display format)
             var stored = Stored(100003);
             Assert.Equal((0, "Kanto Works", "Jun Ito", 9, "Site foreman", 1234.5, DateTime.Today.ToString("yyyy-MM-dd")),
                 (stored.SaveFlg, stored.KigyoName, stored.AnswerUser, stored.Position, stored.PositionOther, stored.HourMeter, stored.InputDate));
@@ -228,6 +264,31 @@ namespace CyvoBex.Tests
             var final = Stored(100003);
             Assert.Equal((stored.SurveyResultId, 1, "Fine, thanks", stored.Answer(95).AnswerImageUrl),
                 (final.SurveyResultId, final.SaveFlg, final.Answer(90).AnswerFreeinput, final.Answer(95).AnswerImageUrl));
+        }
+    
+        [Fact]
+        public void FinalSave_StopsAtTheFirstRequiredAnswerLeftEmpty()
+        {
+            var page = OpenSurvey("SK75", 100012);
+            Missing(page, AppFixture.Text("Anketo_input_companyName"));
+            app.Ui(() =>
+            {
+                page.FindByName<Entry>("entryCompanyName").Text = "Kanto Works";
+                page.FindByName<Entry>("entryAnswerUser").Text = "Jun Ito";
+                page.FindByName<Entry>("entryHourmeter").Text = "800";
+            });
+            Pick(app.Ui(() => page.FindByName<Button>("btnPosition")), "Owner");
+            Missing(page, "Up to how many hours should our service cover the machine?");
+            Keypad(page, 12, "7");
+
+            // a required question under a choice counts only while that choice is picked
+            Pick(app.Ui(() => View<PatternComboBox>(page, 65).FindByName<View>("CboxArea")), "Own staff");
+            Missing(page, "How many mechanics do you have?");
+            Pick(app.Ui(() => View<PatternComboBox>(page, 65).FindByName<View>("CboxArea")), "CyvoBex dealer");
+            app.Click(app.Ui(() => page.FindByName<Button>("btnRegister")));
+            Press(app.WaitForMessage(AppFixture.Text("Anketo_save_confirm")), "Button2");
+            lock (app.Store)
+                Assert.DoesNotContain(app.Store.Surveys.Results, x => x.SerialNumber == 100012);
         }
     }
 }
