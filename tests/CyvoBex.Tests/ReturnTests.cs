@@ -68,7 +68,8 @@ namespace CyvoBex.Tests
 
             var serial = app.Ui(() => AppFixture.Find<RLabel>((ViewCell)AppFixture.Row(list, 1)).First(l => l.EnableTap));
             app.Tap(serial);
-            app.WaitUntil(() => FirebaseLog.Events.Any(e => e.Contains("enter_screen") && e.Contains("MachineDetail") && e.Contains("SK75-E001")), "the request for MachineDetail");
+            app.WaitForPage("MachineDetail");
+            Assert.Equal(100008, app.Ui(() => ((Machine)MainPage.Shared.CurrentPage.InputParameter).SerialNumber));
         }
 
         /// <summary>Opens the area screen by the returned-machine screen's area button.</summary>

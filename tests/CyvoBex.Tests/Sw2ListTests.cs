@@ -31,26 +31,13 @@ namespace CyvoBex.Tests
 
         private List<string> DocumentNos(ListView list) => Items<Sw2ReportResultModel>(list).Select(r => r.documentNo).ToList();
 
-        /// <summary>
-        /// Runs the action and checks that the app asked to open the report input page for the report:
-        /// once that page exists (issue 17), the page on top and its parameter; before, the screen the app logs.
-        /// </summary>
+        /// <summary>Runs the action and checks that the report input page opens with the report.</summary>
         private void AssertOpensReport(string reportType, string documentNo, Action act)
         {
-            int before = FirebaseLog.Events.Count;
             act();
-            if (typeof(App).Assembly.GetType("CyvoBex.Pages.Sw2ReportInputPage") == null)
-            {
-                Func<int> asked = () => FirebaseLog.Events.Skip(before).Count(e => e.Contains("[screen_name, Sw2ReportInputPage]"));
-                app.WaitUntil(() => asked() > 0, "the report input page asked for");
-                Assert.Equal(1, asked());
-            }
-            else
-            {
-                app.WaitForPage("Sw2ReportInputPage");
-                var report = (Sw2RegisterReportInputParam)Page.InputParameter;
-                Assert.Equal((reportType, documentNo), (report.ReportType, report.DocumentNo));
-            }
+            app.WaitForPage("Sw2ReportInputPage");
+            var report = (Sw2RegisterReportInputParam)Page.InputParameter;
+            Assert.Equal((reportType, documentNo), (report.ReportType, report.DocumentNo));
         }
 
         private T Named<T>(Element root, string name) => app.Ui(() => root.FindByName<T>(name));

@@ -1,5 +1,6 @@
 using System.Linq;
 using CyvoBex.Host;
+using CyvoBex.Models;
 using CyvoBex.Pages;
 using CyvoBex.Pages.UC;
 using Xamarin.Forms;
@@ -104,13 +105,13 @@ namespace CyvoBex.Tests
             Assert.Equal(GlobalData.SystemFlgs.CyvoBex, GlobalData.SystemFlg);
         }
 
-        /// <summary>MachineDetail is another issue's page: until it is in, the request to show it is what can be seen.</summary>
         [Fact]
-        public void TopPage_NoticeRow_AsksForMachineDetailOfItsMachine()
+        public void TopPage_NoticeRow_OpensMachineDetailOfItsMachine()
         {
             var page = OpenTop();
             app.TapRow(Named<RListViewX>(page, "lvNotices"), 0);
-            app.WaitUntil(() => FirebaseLog.Events.Any(e => e.Contains("enter_screen") && e.Contains("MachineDetail") && e.Contains("SK200-A002")), "the request for MachineDetail");
+            app.WaitForPage("MachineDetail");
+            Assert.Equal("SK200-A002", app.Ui(() => ((Machine)MainPage.Shared.CurrentPage.InputParameter).ManufacturerSerialNumber));
             Assert.Null(app.Ui(() => Named<RListViewX>(page, "lvNotices").SelectedItem));
         }
 
