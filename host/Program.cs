@@ -1,3 +1,4 @@
+// Stands in for the phone's platform project (Android/iOS), headless: see README "Stand-ins".
 using System;
 using System.Threading;
 
