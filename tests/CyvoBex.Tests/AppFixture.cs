@@ -9,6 +9,8 @@ using CyvoBex.Pages.UC;
 using CyvoBex.Server;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xunit;
 
@@ -126,6 +128,42 @@ namespace CyvoBex.Tests
 
         /// <summary>Taps a list's row as a finger does: it is selected and ItemTapped is raised.</summary>
         public void TapRow(ListView list, int index) => Ui(() => ((IListViewController)list).NotifyRowTapped(index, Row(list, index)));
+
+        /// <summary>A JPEG of one colour, in the temporary folder.</summary>
+        public static string Jpeg(SKColor color, int width, int height)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "cyvobex-photo-" + Guid.NewGuid().ToString("N") + ".jpg");
+            using (var bitmap = new SKBitmap(width, height))
+            {
+                bitmap.Erase(color);
+                using (var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90))
+                    File.WriteAllBytes(path, data.ToArray());
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// Lays the view's canvases out at its requested size, as the phone's renderer would (the host lays
+        /// out nothing); returns the last, the one on top that takes the touches.
+        /// </summary>
+        public SKCanvasView LayOut(View view, params string[] canvases) => Ui(() =>
+        {
+            var size = new Rectangle(0, 0, view.WidthRequest, view.HeightRequest);
+            view.Layout(size);
+            SKCanvasView canvas = null;
+            foreach (var name in canvases)
+                (canvas = view.FindByName<SKCanvasView>(name)).Layout(size);
+            return canvas;
+        });
+
+        /// <summary>A finger's stroke through the points on the canvas.</summary>
+        public void Stroke(SKCanvasView canvas, params SKPoint[] points) => Ui(() =>
+        {
+            canvas.SendTouch(new SKTouchEventArgs(1, SKTouchAction.Pressed, points[0], true));
+            foreach (var point in points.Skip(1))
+                canvas.SendTouch(new SKTouchEventArgs(1, SKTouchAction.Moved, point, true));
+            canvas.SendTouch(new SKTouchEventArgs(1, SKTouchAction.Released, points.Last(), false));
+        });
 
         public void Dispose()
         {

@@ -9,7 +9,6 @@ using CyvoBex.Pages.UC.Construction;
 using CyvoBex.Server.Handlers;
 using CyvoBex.Services;
 using SkiaSharp;
-using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Zenvilix.Libs.Controllers;
 using Xunit;
@@ -135,50 +134,15 @@ namespace CyvoBex.Tests
             app.WaitForMessage(AppFixture.Text("Construction_Save_Success_Message"));
         }
 
-        /// <summary>A JPEG of one colour, in the temporary folder.</summary>
-        private static string Jpeg(SKColor color, int width, int height)
-        {
-            var path = Path.Combine(Path.GetTempPath(), "cyvobex-photo-" + Guid.NewGuid().ToString("N") + ".jpg");
-            using (var bitmap = new SKBitmap(width, height))
-            {
-                bitmap.Erase(color);
-                using (var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90))
-                    File.WriteAllBytes(path, data.ToArray());
-            }
-            return path;
-        }
-
         /// <summary>Picks the gallery's photo for the photo number on the photo tab.</summary>
         private ReportPhoto PickPhoto(ConstructionInputPage page, int photoNo)
         {
-            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", Jpeg(SKColors.Green, 40, 30));
+            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", AppFixture.Jpeg(SKColors.Green, 40, 30));
             Tab(page, "tab3");
             var view = app.Ui(() => AppFixture.Find<TakeImageView>(page).Single(v => v.Photo.PhotoNo == photoNo));
             app.Click(app.Ui(() => AppFixture.Find<RButton>(view).Single(b => (string)b.Tag == "album")));
             app.WaitUntil(() => view.Photo.HasChanged && view.Photo.HasImage, "the picked photo");
             return view.Photo;
-        }
-
-        /// <summary>
-        /// Lays the view's canvases out at its requested size, as the phone's renderer would (the host lays
-        /// out nothing); returns the last, the one on top that takes the touches.
-        /// </summary>
-        private SKCanvasView LayOut(View view, params string[] canvases) => app.Ui(() =>
-        {
-            var size = new Rectangle(0, 0, view.WidthRequest, view.HeightRequest);
-            view.Layout(size);
-            SKCanvasView canvas = null;
-            foreach (var name in canvases)
-                (canvas = view.FindByName<SKCanvasView>(name)).Layout(size);
-            return canvas;
-        });
-
-        private static void Stroke(SKCanvasView canvas, params SKPoint[] points)
-        {
-            canvas.SendTouch(new SKTouchEventArgs(1, SKTouchAction.Pressed, points[0], true));
-            foreach (var point in points.Skip(1))
-                canvas.SendTouch(new SKTouchEventArgs(1, SKTouchAction.Moved, point, true));
-            canvas.SendTouch(new SKTouchEventArgs(1, SKTouchAction.Released, points.Last(), false));
         }
 
         private byte[] Upload(ConstructionRecord record, int photoNo) =>
@@ -240,8 +204,8 @@ namespace CyvoBex.Tests
             PickPhoto(page, 1);
             Tab(page, "tab2");
             var paint = app.Ui(() => page.FindByName<PaintView>("paint"));
-            var canvas = LayOut(paint, "canvasDisplay", "canvasDrawing");
-            app.Ui(() => Stroke(canvas, new SKPoint(50, 50), new SKPoint(300, 300)));
+            var canvas = app.LayOut(paint, "canvasDisplay", "canvasDrawing");
+            app.Stroke(canvas, new SKPoint(50, 50), new SKPoint(300, 300));
             Save(page);
             Confirm("Construction_Save_Success_Message");
             app.WaitForPage("ConstructionPage");
@@ -333,110 +297,6 @@ namespace CyvoBex.Tests
             Assert.True(Record(1).Photos.ContainsKey(2));
             Assert.False(photo.HasChanged);
             held.Join();
-        }
-
-        // ImageEditorPage and SignViewer are opened by the Sw2 report input's layouts (ImageViewDialog,
-        // InputFileAttachmentLayout, InputSignLayout) with MainPage.Shared.Show and the file; until that
-        // screen is joined, the tests open them the same way.
-        private T ShowWith<T>(FileAttachmentModel file) where T : PageBase
-        {
-            app.LogIn("user01");
-            app.Ui(() => MainPage.Shared.Show(typeof(T).Name, MainPage.AnimationType.FaceInFaceOut, false, file));
-            return Current<T>();
-        }
-
-        private static bool Near(SKColor c, int r, int g, int b) => Math.Abs(c.Red - r) < 60 && Math.Abs(c.Green - g) < 60 && Math.Abs(c.Blue - b) < 60;
-
-        /// <summary>The shown button (its whole branch visible) with the text or tag.</summary>
-        private T Shown<T>(Element root, Func<T, bool> match) where T : View => app.Ui(() => AppFixture.Find<T>(root).First(v =>
-        {
-            for (Element e = v; e != null && e != root; e = e.Parent)
-                if (e is VisualElement ve && !ve.IsVisible)
-                    return false;
-            return match(v);
-        }));
-
-        private void Press(View button) => app.Ui(() => ((IButtonController)button).SendClicked());
-
-        /// <summary>A finger's drag on the editor (view units), as its touch effect reports it.</summary>
-        private void Drag(Grid host, Point from, Point to) => app.Ui(() =>
-        {
-            var effect = host.Effects.OfType<CyvoBex.Commons.TouchTracking.TouchEffect>().Single();
-            foreach (var (type, at) in new[] { (CyvoBex.Commons.TouchTracking.TouchActionType.Pressed, from),
-                (CyvoBex.Commons.TouchTracking.TouchActionType.Moved, to), (CyvoBex.Commons.TouchTracking.TouchActionType.Released, to) })
-                effect.OnTouchAction(host, new CyvoBex.Commons.TouchTracking.TouchActionEventArgs(7, type, at, true));
-        });
-
-        [Fact]
-        public void ImageEditor_PaintAndText_AreSavedAsAnEditedJpeg()
-        {
-            // larger than the screen, so the editor fits it into the canvas, centred
-            var original = Jpeg(SKColors.White, 2000, 1500);
-            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.PHOTO, filePath = original, filePathRoot = original };
-            var page = ShowWith<ImageEditorPage>(file);
-            var host = app.Ui(() => page.FindByName<Grid>("canvasMainViewHost"));
-            var size = app.Ui(() => host.Bounds.Size);
-
-            // a red line (the first colour) across the middle of the photo
-            Press(Shown<RImageButton>(page, b => (string)b.Tag == "paint"));
-            Drag(host, new Point(0, size.Height / 2), new Point(size.Width, size.Height / 2));
-            Press(Shown<Button>(page, b => b.Text == AppFixture.Text("Common_Ok")));
-            // a blue text in the middle
-            Press(Shown<RImageButton>(page, b => (string)b.Tag == "text"));
-            app.Ui(() => page.FindByName<Editor>("textEditor").Text = "AB");
-            Press(Shown<Button>(page, b => b.BackgroundColor == Color.Blue));
-            Press(Shown<Button>(page, b => b.Text == AppFixture.Text("Common_Ok")));
-            Press(Shown<Button>(page, b => b.Text == AppFixture.Text("Common_Save")));
-
-            app.WaitUntil(() => file.fileEditStatus == FileEditAction.EDITED && MainPage.Shared.CurrentPage != page, "the saved image");
-            Assert.NotEqual(original, file.filePath);
-            using (var edited = SKBitmap.Decode(file.filePath))
-            {
-                // at the editor's output width, in the photo's proportions
-                Assert.Equal(edited.Width * 3, edited.Height * 4);
-                var pixels = Enumerable.Range(0, 200).SelectMany(x => Enumerable.Range(0, 150).Select(y => edited.GetPixel(x * edited.Width / 200, y * edited.Height / 150))).ToList();
-                Assert.Contains(pixels, c => Near(c, 255, 0, 0));
-                Assert.Contains(pixels, c => Near(c, 0, 0, 255));
-                Assert.True(Near(edited.GetPixel(20, 20), 255, 255, 255));
-            }
-        }
-
-        private const string Pen = "sign_paint_icon.png", Eraser = "sign_paint_eraser_icon.png";
-
-        /// <summary>Signs on SignViewer: each stroke with its tool (the button of that icon), then Save; the saved file.</summary>
-        private SKBitmap Sign(params (string tool, SKPoint from, SKPoint to)[] strokes)
-        {
-            var file = new FileAttachmentModel { fileType = FileAttachmentTypes.SIGN, isEnableEditFile = true };
-            var page = ShowWith<SignViewer>(file);
-            var canvas = LayOut(app.Ui(() => page.FindByName<PaintViewer>("paint")), "canvasDisplay", "canvasDrawing");
-            foreach (var (tool, from, to) in strokes)
-            {
-                app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == tool)));
-                app.Ui(() => Stroke(canvas, from, to));
-            }
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => b.Text == AppFixture.Text("Sw2_Save"))));
-            app.WaitUntil(() => file.fileEditStatus == FileEditAction.EDITED && MainPage.Shared.CurrentPage != page, "the saved signature");
-            return SKBitmap.Decode(file.filePath);
-        }
-
-        [Fact]
-        public void Signature_DrawnAndSaved_TheFileHoldsTheDrawing()
-        {
-            using (var saved = Sign((Pen, new SKPoint(100, 100), new SKPoint(700, 700))))
-            {
-                Assert.True(Near(saved.GetPixel(400, 400), 0, 0, 0));
-                Assert.True(Near(saved.GetPixel(1000, 100), 255, 255, 255));
-            }
-        }
-
-        [Fact]
-        public void Signature_TheEraserPaintsWhiteOverTheDrawing()
-        {
-            using (var saved = Sign((Pen, new SKPoint(100, 400), new SKPoint(900, 400)), (Eraser, new SKPoint(500, 100), new SKPoint(500, 700))))
-            {
-                Assert.True(Near(saved.GetPixel(300, 400), 0, 0, 0));
-                Assert.True(Near(saved.GetPixel(500, 400), 255, 255, 255));
-            }
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using CyvoBex.Models;
 using CyvoBex.Pages;
@@ -14,7 +13,7 @@ using Xunit;
 
 namespace CyvoBex.Tests
 {
-    /// <summary>SW2 report input: a new report saved, transferred and approved, copied, deleted; validation; read-only view.</summary>
+    /// <summary>SW2 report input: a new report saved, transferred and approved, copied, deleted; validation; read-only view; a photo edited, a signature drawn.</summary>
     [Collection("app")]
     public class Sw2InputTests : IDisposable
     {
@@ -217,23 +216,42 @@ namespace CyvoBex.Tests
             app.WaitUntil(() => line.inputData.partsName == "Hydraulic hose", "the part in its line");
 
             // the photos the report asks for, from the picker
-            var photo = Path.Combine(Path.GetTempPath(), "sw2-photo-" + Guid.NewGuid().ToString("N") + ".png");
-            using (var bitmap = new SKBitmap(8, 8))
-            {
-                bitmap.Erase(SKColors.Red);
-                using var png = bitmap.Encode(SKEncodedImageFormat.Png, 100);
-                File.WriteAllBytes(photo, png.ToArray());
-            }
-            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", photo);
-            var files = app.Ui(() => Groups(page).First(g => g.groupViewChild.Any(v => v is StackLayout s && s.Children.OfType<InputFileGroupView>().Any())));
+            var photo = AppFixture.Jpeg(SKColors.Red, 8, 8);
+            foreach (var slot in FileSlots(page).Where(l => l.inputData.isRequired))
+                PickPhoto(slot, photo);
+        }
+
+        /// <summary>Opens the report's group that holds a T, as a user does; the T once shown.</summary>
+        private T OpenGroupWith<T>(Sw2ReportInputPage page) where T : View
+        {
+            var group = app.Ui(() => Groups(page).First(g => g.groupViewChild.Any(v => v is T || AppFixture.Find<T>(v).Any())));
+            app.Click(app.Ui(() => group.FindByName<RButton>("btnDisplay")));
+            T found = null;
+            app.WaitUntil(() => (found = AppFixture.Find<T>(group).FirstOrDefault()) != null, "the open group");
+            return found;
+        }
+
+        /// <summary>The slots of the report's first file group, once opened.</summary>
+        private List<InputFileAttachmentLayout> FileSlots(Sw2ReportInputPage page)
+        {
+            var files = OpenGroupWith<InputFileGroupView>(page);
             app.Click(app.Ui(() => files.FindByName<RButton>("btnDisplay")));
-            InputFileGroupView machinePhotos = null;
-            app.WaitUntil(() => (machinePhotos = AppFixture.Find<InputFileGroupView>(files).FirstOrDefault()) != null, "the open group");
-            app.Click(app.Ui(() => machinePhotos.FindByName<RButton>("btnDisplay")));
-            foreach (var slot in app.Ui(() => machinePhotos.GetStackViewFile().Children.OfType<InputFileAttachmentLayout>().Where(l => l.inputData.isRequired).ToList()))
+            return app.Ui(() => files.GetStackViewFile().Children.OfType<InputFileAttachmentLayout>().ToList());
+        }
+
+        /// <summary>Picks the photo into the slot from the gallery (the picker's stand-in returns CYVOBEX_PICK_FILE).</summary>
+        private void PickPhoto(InputFileAttachmentLayout slot, string photo)
+        {
+            var before = Environment.GetEnvironmentVariable("CYVOBEX_PICK_FILE");
+            Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", photo);
+            try
             {
                 app.Click(app.Ui(() => slot.FindByName<RButton>("btnPickPhoto")));
                 app.WaitUntil(() => slot.inputData.isTakenPhoto, "the photo of " + slot.inputData.title);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", before);
             }
         }
 
@@ -405,6 +423,107 @@ namespace CyvoBex.Tests
             // the campaign's own files: its second photo is required
             app.WaitUntil(() => MachinePhotos(page)[1].title == "Controller version screen", "the campaign's files");
             Assert.True(app.Ui(() => MachinePhotos(page)[1].isRequired));
+        }
+
+        private static bool Near(SKColor c, int r, int g, int b) => Math.Abs(c.Red - r) < 60 && Math.Abs(c.Green - g) < 60 && Math.Abs(c.Blue - b) < 60;
+
+        /// <summary>The shown button (its whole branch visible) that matches.</summary>
+        private T Visible<T>(Element root, Func<T, bool> match) where T : View => app.Ui(() => AppFixture.Find<T>(root).First(v =>
+        {
+            for (Element e = v; e != null && e != root; e = e.Parent)
+                if (e is VisualElement ve && !ve.IsVisible)
+                    return false;
+            return match(v);
+        }));
+
+        private void Press(View button) => app.Ui(() => ((IButtonController)button).SendClicked());
+
+        /// <summary>A finger's drag on the editor (view units), as its touch effect reports it.</summary>
+        private void Drag(Grid host, Point from, Point to) => app.Ui(() =>
+        {
+            var effect = host.Effects.OfType<CyvoBex.Commons.TouchTracking.TouchEffect>().Single();
+            foreach (var (type, at) in new[] { (CyvoBex.Commons.TouchTracking.TouchActionType.Pressed, from),
+                (CyvoBex.Commons.TouchTracking.TouchActionType.Moved, to), (CyvoBex.Commons.TouchTracking.TouchActionType.Released, to) })
+                effect.OnTouchAction(host, new CyvoBex.Commons.TouchTracking.TouchActionEventArgs(7, type, at, true));
+        });
+
+        [Fact]
+        public void ImageEditor_PaintAndText_AreSavedAsAnEditedJpeg()
+        {
+            // a photo picked into a slot, larger than the screen, so the editor fits it into the canvas, centred
+            var slot = FileSlots(NewReport("Warranty claim"))[0];
+            PickPhoto(slot, AppFixture.Jpeg(SKColors.White, 2000, 1500));
+            var file = slot.inputData;
+            var original = file.filePath;
+            Press(Visible<ImageButton>(slot, b => (b.Source as FileImageSource)?.File == "image_edit_button"));
+            app.WaitForPage("ImageEditorPage");
+            var page = Page;
+            var host = app.Ui(() => page.FindByName<Grid>("canvasMainViewHost"));
+            var size = app.Ui(() => host.Bounds.Size);
+
+            // a red line (the first colour) across the middle of the photo
+            Press(Visible<RImageButton>(page, b => (string)b.Tag == "paint"));
+            Drag(host, new Point(0, size.Height / 2), new Point(size.Width, size.Height / 2));
+            Press(Visible<Button>(page, b => b.Text == AppFixture.Text("Common_Ok")));
+            // a blue text in the middle
+            Press(Visible<RImageButton>(page, b => (string)b.Tag == "text"));
+            app.Ui(() => page.FindByName<Editor>("textEditor").Text = "AB");
+            Press(Visible<Button>(page, b => b.BackgroundColor == Color.Blue));
+            Press(Visible<Button>(page, b => b.Text == AppFixture.Text("Common_Ok")));
+            Press(Visible<Button>(page, b => b.Text == AppFixture.Text("Common_Save")));
+
+            app.WaitUntil(() => file.filePath != original && MainPage.Shared.CurrentPage != page, "the saved image");
+            Assert.Equal(FileEditAction.EDITED, file.fileEditStatus);
+            using (var edited = SKBitmap.Decode(file.filePath))
+            {
+                // at the editor's output width, in the photo's proportions
+                Assert.Equal(edited.Width * 3, edited.Height * 4);
+                var pixels = Enumerable.Range(0, 200).SelectMany(x => Enumerable.Range(0, 150).Select(y => edited.GetPixel(x * edited.Width / 200, y * edited.Height / 150))).ToList();
+                Assert.Contains(pixels, c => Near(c, 255, 0, 0));
+                Assert.Contains(pixels, c => Near(c, 0, 0, 255));
+                Assert.True(Near(edited.GetPixel(20, 20), 255, 255, 255));
+            }
+        }
+
+        private const string Pen = "sign_paint_icon.png", Eraser = "sign_paint_eraser_icon.png";
+
+        /// <summary>Signs a new ATR on SignViewer: each stroke with its tool (the button of that icon), then Save; the saved file.</summary>
+        private SKBitmap Sign(params (string tool, SKPoint from, SKPoint to)[] strokes)
+        {
+            var sign = OpenGroupWith<InputSignLayout>(NewReport("ATR"));
+            var file = sign.inputData;
+            app.Click(Visible<RButton>(sign, b => (b.ImageSource as FileImageSource)?.File == "report_paint_icon.png"));
+            app.WaitForPage("SignViewer");
+            var page = Page;
+            var canvas = app.LayOut(app.Ui(() => page.FindByName<PaintViewer>("paint")), "canvasDisplay", "canvasDrawing");
+            foreach (var (tool, from, to) in strokes)
+            {
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => (b.ImageSource as FileImageSource)?.File == tool)));
+                app.Stroke(canvas, from, to);
+            }
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(page).Single(b => b.Text == AppFixture.Text("Sw2_Save"))));
+            app.WaitUntil(() => file.fileEditStatus == FileEditAction.EDITED && MainPage.Shared.CurrentPage != page, "the saved signature");
+            return SKBitmap.Decode(file.filePath);
+        }
+
+        [Fact]
+        public void Signature_DrawnAndSaved_TheFileHoldsTheDrawing()
+        {
+            using (var saved = Sign((Pen, new SKPoint(100, 100), new SKPoint(700, 700))))
+            {
+                Assert.True(Near(saved.GetPixel(400, 400), 0, 0, 0));
+                Assert.True(Near(saved.GetPixel(1000, 100), 255, 255, 255));
+            }
+        }
+
+        [Fact]
+        public void Signature_TheEraserPaintsWhiteOverTheDrawing()
+        {
+            using (var saved = Sign((Pen, new SKPoint(100, 400), new SKPoint(900, 400)), (Eraser, new SKPoint(500, 100), new SKPoint(500, 700))))
+            {
+                Assert.True(Near(saved.GetPixel(300, 400), 0, 0, 0));
+                Assert.True(Near(saved.GetPixel(500, 400), 255, 255, 255));
+            }
         }
     }
 }
