@@ -138,11 +138,18 @@ namespace CyvoBex.Tests
         private ReportPhoto PickPhoto(ConstructionInputPage page, int photoNo)
         {
             Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", AppFixture.Jpeg(SKColors.Green, 40, 30));
-            Tab(page, "tab3");
-            var view = app.Ui(() => AppFixture.Find<TakeImageView>(page).Single(v => v.Photo.PhotoNo == photoNo));
-            app.Click(app.Ui(() => AppFixture.Find<RButton>(view).Single(b => (string)b.Tag == "album")));
-            app.WaitUntil(() => view.Photo.HasChanged && view.Photo.HasImage, "the picked photo");
-            return view.Photo;
+            try
+            {
+                Tab(page, "tab3");
+                var view = app.Ui(() => AppFixture.Find<TakeImageView>(page).Single(v => v.Photo.PhotoNo == photoNo));
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(view).Single(b => (string)b.Tag == "album")));
+                app.WaitUntil(() => view.Photo.HasChanged && view.Photo.HasImage, "the picked photo");
+                return view.Photo;
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("CYVOBEX_PICK_FILE", null);
+            }
         }
 
         private byte[] Upload(ConstructionRecord record, int photoNo) =>
