@@ -47,6 +47,8 @@ namespace CyvoBex.Host
             DependencyService.RegisterSingleton<IImageHelper>(new ImageHelper());
             DependencyService.RegisterSingleton<IVideoPicker>(new VideoPicker());
 
+            // The app's documents folder (its logs, saved files) is its private one, as on a phone
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataFolder.Get("Documents"));
             GlobalData.ServiceBaseCyvoBexURL = server + "cyvobex/";
             GlobalData.ServiceBaseSw2URL = server + "sw2/";
             // K-Nav, the DTC guide the DTC history opens in the browser (the app names no address)

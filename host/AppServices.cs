@@ -28,12 +28,12 @@ namespace CyvoBex.Host
         }
     }
 
-    /// <summary>Where the app's bundled web files (terms and conditions) are.</summary>
+    /// <summary>Where the app's bundled web files (terms and conditions) are: host/www, shipped beside the host.</summary>
     public class BaseUrl : IBaseUrl
     {
         public string Get()
         {
-            return DataFolder.Get("www");
+            return Path.Combine(AppContext.BaseDirectory, "www");
         }
     }
 

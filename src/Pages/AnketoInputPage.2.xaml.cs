@@ -136,8 +136,8 @@ namespace CyvoBex.Pages
                                 validError = this.ValidInputPattern(childQuestion, childChoice.ChoiceId);
                                 if (validError.Key != null) return validError;
 
-                                // Only the first grandchild per choice is checked; further
-                                // grandchildren with the same ChoiceId are not validated.
+                                // Only the first grandchild under the choice (its ParentChoiceId) is
+                                // checked; further grandchildren under it are not validated.
                                 QuestionModel grandChildQuestion = childQuestion.ChildList.FirstOrDefault(e => e.ParentChoiceId == childChoice.ChoiceId);
                                 if (grandChildQuestion != null)
                                 {

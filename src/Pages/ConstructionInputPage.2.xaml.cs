@@ -692,8 +692,6 @@ namespace CyvoBex.Pages
             set
             {
                 _DataExtensionScrew = value;
-                // The setter raises change notice under DataExtensionScrewCombobox, not under
-                // DataExtensionScrew.
                 OnPropertyChanged(nameof(DataExtensionScrew));
             }
         }

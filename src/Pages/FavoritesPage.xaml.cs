@@ -348,7 +348,7 @@ namespace CyvoBex.Pages
 
         void Handle_Tapped(object sender,EventArgs e) 
         {
-            // Runs on every checkbox change and updates the save button's visibility to match
+            // Runs on each tap of a row's checkbox and updates the save button's visibility to match
             // whether the marks differ from the snapshot.
             if(!originFav.Equals(getFavString()))
             {

@@ -287,10 +287,9 @@ namespace CyvoBex.Pages
             // These setters only raise property-changed events, so they are safe to call before
             // InitializeComponent creates the controls.
             CurrentDate_Month = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-            // This start comes from the raw DayOfWeek number, where Sunday is 0, so it can land on
-            // a date that isn't Monday. LoadDataFromServer realigns it to Monday before any query
-            // is sent.
-            CurrentDate_Week = DateTime.Now.AddDays(1- (int)DateTime.Now.DayOfWeek);
+            // The current week's Monday: Sunday (DayOfWeek 0) counts as the week's seventh day, so
+            // the first week shown is the one that holds today.
+            CurrentDate_Week = DateTime.Now.AddDays(-(((int)DateTime.Now.DayOfWeek + 6) % 7));
             CurrentDate_Day = DateTime.Now;
             InitializeComponent();
 

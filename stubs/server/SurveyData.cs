@@ -59,6 +59,10 @@ public sealed class SurveyData
     public IEnumerable<SurveyResult> FinalResults(int surveyId) =>
         Results.Where(x => x.SurveyId == surveyId && x.SaveFlg == 1);
 
+    /// <summary>The machine's latest final answer (the Sw2 machine search and report menu name it), or null.</summary>
+    public SurveyResult FinalResultOf(double serialNumber) =>
+        Results.Where(x => x.SerialNumber == serialNumber && x.SaveFlg == 1).OrderBy(x => x.InputDate).LastOrDefault();
+
     public int AchievementFigures(Survey survey, IEnumerable<SurveyResult> finals) =>
         survey.TargetCount <= 0 ? 0 : finals.Count() * 100 / survey.TargetCount;
 

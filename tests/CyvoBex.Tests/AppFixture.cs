@@ -95,9 +95,13 @@ namespace CyvoBex.Tests
                 tap.SendTapped(view);
         });
 
-        /// <summary>The button of the page on top whose text is the resource's text.</summary>
+        /// <summary>The button of the page on top whose text is the resource's text, among those shown.</summary>
         public T ButtonOf<T>(string resourceKey) where T : Button =>
-            Ui(() => Find<T>(MainPage.Shared.CurrentPage).First(b => b.Text == Text(resourceKey)));
+            Ui(() => Find<T>(MainPage.Shared.CurrentPage).First(b => b.Text == Text(resourceKey) && Shown(b)));
+
+        /// <summary>Whether the element and every element it sits in are visible.</summary>
+        public static bool Shown(Element element) =>
+            element == null || element is Page || (!(element is VisualElement visual) || visual.IsVisible) && Shown(element.Parent);
 
         /// <summary>
         /// Logs in from a fresh LoginPage as a user would: types the ID and password and presses Login,

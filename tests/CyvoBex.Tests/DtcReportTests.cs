@@ -154,6 +154,14 @@ namespace CyvoBex.Tests
         }
 
         [Fact]
+        public void PeriodicService_AMachineWithoutParts_ShowsNoData()
+        {
+            var page = OpenMachine<PeriodicServiceDetail>("PeriodicServiceSearch_ScreenTitle", "PeriodicServicePage", "SK200-A003");
+            app.WaitUntil(() => Named<Label>(page, "lblDailyNoData").IsVisible, "the no-data text");
+            Assert.Empty(app.Ui(() => AppFixture.Find<ChartViewControl>(page)));
+        }
+
+        [Fact]
         public void Report_WeekAndMonthCharts_CalendarPrevNext_DailyReport()
         {
             var page = OpenReport();

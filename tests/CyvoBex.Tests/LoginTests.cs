@@ -227,6 +227,7 @@ namespace CyvoBex.Tests
             app.WaitForPage("TermsAndConditionsPage");
             var source = app.Ui(() => MainPage.Shared.CurrentPage.FindByName<WebView>("TermsView").Source as UrlWebViewSource);
             Assert.EndsWith("en_terms_conditions.html", source.Url);
+            Assert.True(System.IO.File.Exists(source.Url), source.Url);
             app.Click(app.ButtonOf<RButton>("Common_Close"));
             app.WaitForPage("LoginPage");
         }

@@ -194,7 +194,7 @@ namespace CyvoBex.Tests
         /// <summary>The Sw2 report search from TopPage; the serial of the machine's row opens its detail.</summary>
         private Sw2MachineDetail OpenSw2Detail(string machineNumber)
         {
-            app.Click(app.ButtonOf<RButton>("Sw2_Title"));
+            app.Click(app.ButtonOf<RButton>("Report_ScreenTitle"));
             app.WaitForPage("Sw2ReportSearchPage");
             app.Click(app.Ui(() => MainPage.Shared.CurrentPage.FindByName<SimpleMachineSearchBox>("SimpleSearchBox").FindByName<RButton>("btnSearch")));
             CyvoBex.Pages.UC.Sw2Report.MachinesListView view = null;
@@ -241,12 +241,40 @@ namespace CyvoBex.Tests
             Confirm("MachineDetail_FavSuccess");
             Assert.Equal("3", app.Ui(() => machine.ManagementStateCode));
 
+            // a second change in the same visit: the state cleared
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(RowView(app.Ui(() => page.FindByName<ListView>("lvData")), 4)).Single()));
+            app.WaitUntil(() => AppFixture.Find<RegisterDialog>(MainPage.Shared).Any(d => d.Parent is VisualElement p && p.Opacity == 1), "the dialog again");
+            dialog = app.Ui(() => AppFixture.Find<RegisterDialog>(MainPage.Shared).Last());
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(dialog).First(b => (b.ImageSource as FileImageSource)?.File == "clear_button.png")));
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(dialog).First(b => b.Text == AppFixture.Text("Sw2_Register"))));
+            Confirm("Sw2_Register_Confirm_Msg");
+            Confirm("MachineDetail_FavSuccess");
+            Assert.Null(app.Ui(() => machine.ManagementStateCode));
+
             // shown again from the server
             app.LogIn("sw2user");
             page = OpenSw2Detail("EX200-10002");
             app.WaitUntil(() => page.Data != null, "the machine's rows");
-            Assert.Equal("Stored", app.Ui(() => page.Machine.scmManagementState));
-            Assert.True(app.Ui(() => page.Machine.favoriteFlg));
+            Assert.Null(app.Ui(() => page.Machine.scmManagementState));
+            // a favourite as loaded: nothing to save
+            Assert.True(app.Ui(() => page.Machine.favoriteFlg && !page.isChangeFavorites));
+        }
+
+        [Fact]
+        public void Favorites_ShowTheNumberTheDisplaySettingPicks_InItsOrder()
+        {
+            var user = app.Store.FindUser("user01");
+            user.KibanSelect = 2;
+            try
+            {
+                var page = Open<FavoritesPage>("Favorites_ScreenTitle");
+                app.WaitUntil(() => page.Favorites.Count == 3, "the favourites");
+                Assert.Equal(new[] { "C-0001", "C-0004", "C-0009" }, app.Ui(() => page.Favorites.Cast<Machine>().Select(m => m.DisplaySerialNumber).ToArray()));
+            }
+            finally
+            {
+                user.KibanSelect = 0;
+            }
         }
 
         [Fact]

@@ -295,6 +295,8 @@ namespace CyvoBex.Tests
             app.WaitUntil(() => ((View)list.Parent.Parent).IsVisible, "the machine list");
             var machine = app.Ui(() => (Machine)page.Machines[0]);
             var texts = app.Ui(() => AppFixture.Find<Label>(((ViewCell)AppFixture.Row(list, 0)).View).Select(l => l.Text).ToList());
+            // the first line names the number the display setting shows (user01's: the manufacturer S/N)
+            Assert.Equal(AppFixture.Text("UC_MapView_ManufacturerSN") + ": " + machine.DisplaySerialNumber, texts[0]);
             Assert.Contains(AppFixture.Text("UC_MapView_Model") + ": " + machine.ScmModel, texts);
             Assert.Contains(AppFixture.Text("UC_MapView_FuelLevel") + ": ", texts);
             Assert.Contains(machine.FuelLevel.ToString(), texts);

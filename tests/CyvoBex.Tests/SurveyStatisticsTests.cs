@@ -190,6 +190,20 @@ namespace CyvoBex.Tests
         }
 
         [Fact]
+        public void PriorityGraph_TheTableUnderTheChart_ShowsEachItemsPriorityAndCsPoint()
+        {
+            var view = (ServiceEvaluationPriorityView)OpenGraph(GlobalData.GraphType.ServiceEvaluationPriority);
+            app.WaitUntil(() => Loaded(view), "the graph's figures");
+            var list = app.Ui(() => view.FindByName<ListView>("lvData"));
+            app.Ui(() =>
+            {
+                var row = view.DataList[0];
+                Assert.Equal(new[] { row.item, row.priority.ToString(), row.csPoint.ToString() },
+                    AppFixture.Find<Label>(((ViewCell)AppFixture.Row(list, 0)).View).Select(l => l.Text));
+            });
+        }
+
+        [Fact]
         public void SearchBox_YearAndOrganisation_NarrowTheFiguresToTheirAnswers()
         {
             var view = OpenGraph(GlobalData.GraphType.EvaluationItem);

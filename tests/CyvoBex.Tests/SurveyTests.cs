@@ -28,10 +28,10 @@ namespace CyvoBex.Tests
 
         private T Current<T>() where T : PageBase => app.Ui(() => (T)MainPage.Shared.CurrentPage);
 
-        /// <summary>Logs in as sw2user, opens the survey machine search from TopPage and searches the keyword.</summary>
+        /// <summary>Logs in as linked (a CyvoBex user with an Sw2 account), opens the survey machine search from TopPage and searches the keyword.</summary>
         private MachinesListView Search(string keyword, Action<AdvMachineSearchBox> advanced = null)
         {
-            app.LogIn("sw2user");
+            app.LogIn("linked");
             app.Click(app.ButtonOf<RButton>("Survey_ScreenTitle"));
             app.WaitForPage("SurveyMachineSearchPage");
             var page = Current<SurveyMachineSearchPage>();
@@ -275,8 +275,10 @@ namespace CyvoBex.Tests
             {
                 page.FindByName<Entry>("entryCompanyName").Text = "Kanto Works";
                 page.FindByName<Entry>("entryAnswerUser").Text = "Jun Ito";
-                page.FindByName<Entry>("entryHourmeter").Text = "800";
             });
+            // the hour meter of the machine's CyvoBex record
+            app.Click(app.Ui(() => page.FindByName<Button>("btnHourmeter")));
+            app.WaitUntil(() => page.inputHourmeter == app.Store.Machines.Find(100012).HourMeter.ToString(), "the machine's hour meter");
             Pick(app.Ui(() => page.FindByName<Button>("btnPosition")), "Owner");
             Missing(page, "Up to how many hours should our service cover the machine?");
             Keypad(page, 12, "7");

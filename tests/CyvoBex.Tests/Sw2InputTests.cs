@@ -36,6 +36,12 @@ namespace CyvoBex.Tests
             if (loginId != "both")
             {
                 app.LogIn(loginId);
+                if (loginId == "linked")
+                {
+                    // a user of both systems turns TopPage to SW2
+                    app.Click(app.Ui(() => Page.FindByName<RButton>("btnSw2")));
+                    app.WaitUntil(() => Page.FindByName<StackLayout>("sw2Stack").IsVisible, "TopPage's SW2 menu");
+                }
                 return;
             }
             // a user of both systems chooses Sw2
@@ -57,7 +63,7 @@ namespace CyvoBex.Tests
         private void OpenFromMachine(string loginId, string machineNumber, int column, string pageName)
         {
             LogIn(loginId);
-            app.Click(app.ButtonOf<RButton>("Sw2_Title"));
+            app.Click(app.ButtonOf<RButton>("Report_ScreenTitle"));
             app.WaitForPage("Sw2ReportSearchPage");
             app.Click(app.Ui(() => Page.FindByName<SimpleMachineSearchBox>("SimpleSearchBox").FindByName<RButton>("btnSearch")));
             MachinesListView view = null;
@@ -155,7 +161,9 @@ namespace CyvoBex.Tests
         /// <summary>Saves with the button of that tag: confirms, writes the workflow comment (but for 0 and 1), and waits for the page to close.</summary>
         private void Save(Sw2ReportInputPage page, string tag, string confirmKey, string commentButtonKey = null)
         {
-            app.Click(SaveButton(page, tag));
+            var button = SaveButton(page, tag);
+            Assert.True(app.Ui(() => AppFixture.Shown(button)), "the save button " + tag + " is shown");
+            app.Click(button);
             Answer(confirmKey);
             if (commentButtonKey != null)
             {
@@ -301,6 +309,8 @@ namespace CyvoBex.Tests
                 Assert.Equal(("YN01V00005F1", "Hydraulic hose", "5200", "2"), (part.partsNumber, part.partsName, part.listPriceItem.data.ToString(), part.entryQtyItem.data.ToString()));
             });
             app.WaitUntil(() => MachinePhotos(page).Count(f => f.isTakenPhoto) == 3, "the photos downloaded");
+            // made on the phone, the draft stays its drafter's to continue: save, transfer and delete are offered
+            Assert.True(app.Ui(() => new[] { "0", "1", "2" }.All(tag => SaveButton(page, tag).IsVisible) && page.FindByName<RButton>("btnDeleteReport").IsVisible));
         }
 
         [Fact]
@@ -311,6 +321,8 @@ namespace CyvoBex.Tests
             Save(page, "1", "Sw2_Report_Input_Save_DraftTransfer_Confirm_Msg");
             var report = app.Store.Sw2.Reports.Last();
             Assert.Equal("03", report.Status);
+            // made on the phone it is outside the system, whose steps alone the phone transfers and approves: the system takes it in
+            report.SystemTargetFlg = 1;
 
             // the service center's step: the drafter's files come back, the transfer registers the edits
             page = StoredReport(report.DocumentNo, "linked");

@@ -102,7 +102,7 @@ namespace CyvoBex.Tests
         {
             app.LogIn("sw2user");
             app.WaitForPage("TopPage");
-            app.Click(app.ButtonOf<RButton>("Sw2_Title"));
+            app.Click(app.ButtonOf<RButton>("Report_ScreenTitle"));
             app.WaitForPage("Sw2ReportSearchPage");
             app.Click(Named<RButton>(Named<SimpleMachineSearchBox>(Page, "SimpleSearchBox"), "btnSearch"));
             MachinesListView view = null;
@@ -174,6 +174,22 @@ namespace CyvoBex.Tests
         }
 
         [Fact]
+        public void Search_SurveyEntered_KeepsTheMachinesWithAFinalAnswer_TheirMenuReopensIt()
+        {
+            var view = SearchMachines();
+            var adv = Named<Sw2AdvMachineSearchBox>(Page, "AdvSearchBox");
+            app.Tap(app.Ui(() => AppFixture.Find<RCheckbox>(adv).First(c => c.Text == AppFixture.Text("Sw2_Survey_Inputed"))));
+            Assert.Equal(new[] { "EX200-10001", "EX350-20001" }, MachineNumbers(Reloaded(view.ListViewController, () => app.Click(Named<RButton>(adv, "btnSearch")))));
+
+            app.Click(RowButton(RowOf(view, "EX200-10001"), 5));
+            app.WaitForPage("Sw2ReportInputMenuPage");
+            var list = Named<RListViewX>(Page, "lvData");
+            app.WaitUntil(() => list.ItemsSource != null, "the menu");
+            var survey = Items<Sw2ReportMenuModel>(list).Single(m => m.surveyId != null);
+            Assert.Equal((AppFixture.Text("Sw2_Survey_Restarting"), (int?)6), (survey.reportName, survey.surveyResultId));
+        }
+
+        [Fact]
         public void Menu_ListsTheMachinesReports_BlockedAtrShowsItsMessage()
         {
             var page = OpenMenu("EX200-10002");
@@ -208,6 +224,8 @@ namespace CyvoBex.Tests
             var list = view.ListViewController;
             app.WaitUntil(() => DocumentNos(list).Count == 6, "all the reports");
             Assert.Equal(new[] { "D000003", "D000002", "D000001", "D000006", "D000005", "D000004" }, DocumentNos(list));
+            // the apply date with its year (D000003's: 2024-06-02)
+            Assert.Contains("2024/06/02 00:00", app.Ui(() => AppFixture.Find<Label>(((ViewCell)AppFixture.Row(list, 0)).View).Select(l => l.Text).ToList()));
             Assert.Equal(AppFixture.Text("WorkList_ScreenTitle") + "(6)", app.Ui(() => Named<TopBar>(Page, "topBar").ScreenTitle));
 
             // sort: the apply date again turns the order round

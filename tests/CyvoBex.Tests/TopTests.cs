@@ -166,6 +166,8 @@ namespace CyvoBex.Tests
             Open("Settings_ScreenTitle", "SettingPage");
             var page = (LogPage)Open("Settings_Logs", "LogPage");
             app.WaitUntil(() => !string.IsNullOrEmpty(page.operLogMsg), "the operation log");
+            // the logs are the app's own, in its documents folder under its data folder
+            Assert.NotEmpty(System.IO.Directory.GetFiles(System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("CYVOBEX_DATA_DIR"), "Documents", "Logs")));
             var before = app.Store.AppLogs.Count;
             app.Click(app.ButtonOf<RButton>("Log_SendLogs"));
             Confirm("Log_send");

@@ -9,16 +9,17 @@ namespace CyvoBex.Server.Handlers;
 public static class MachineFavorites
 {
     /// <summary>
-    /// machineFavoriteList. Fields: userId, sortFlg (0 manufacturer S/N ascending, 1 descending),
-    /// startRecord (1-based). Reply: machineFavoriteCount and one page of machineList.
+    /// machineFavoriteList. Fields: userId, sortFlg (0 ascending, 1 descending by the machine number the user's
+    /// display setting shows), startRecord (1-based). Reply: machineFavoriteCount and one page of machineList.
     /// </summary>
     public static object List(Req r)
     {
         var data = r.Store.Machines;
         var favorites = data.Machines.Where(m => data.IsFavorite(r.Get("userId"), m.SerialNumber));
+        var kibanSelect = r.Store.FindUser(r.Get("userId"))?.KibanSelect ?? 0;
         favorites = r.Int("sortFlg") == 1
-            ? favorites.OrderByDescending(m => m.ManufacturerSerialNumber, StringComparer.Ordinal)
-            : favorites.OrderBy(m => m.ManufacturerSerialNumber, StringComparer.Ordinal);
+            ? favorites.OrderByDescending(m => m.Kiban(kibanSelect), StringComparer.Ordinal)
+            : favorites.OrderBy(m => m.Kiban(kibanSelect), StringComparer.Ordinal);
         var all = favorites.ToList();
 
         var reply = Codes.Reply(Codes.OK);

@@ -30,7 +30,7 @@ public static class PeriodicServices
 
     /// <summary>
     /// periodicServiceDetailList. Fields: userId, deviceLanguage, serialNumber. Reply: the machine's
-    /// header and serviceRequestList, one entry per part with its schedule and replacement history.
+    /// header and serviceRequestList (left out when it has no parts), one entry per part with its schedule and replacement history.
     /// An unknown machine answers 1002.
     /// </summary>
     public static object DetailList(Req r)
@@ -68,6 +68,9 @@ public static class PeriodicServices
             }).ToArray());
             return (JsonNode)part;
         }).ToArray());
+        // a machine without parts has no list (the app reads a missing list as no data)
+        if (m.Parts.Count == 0)
+            reply.Remove("serviceRequestList");
         return reply;
     }
 }

@@ -117,15 +117,19 @@ public static class Sw2Choices
     /// <summary>
     /// cyvobexInfoGetter: machineId, date (yyyy-MM-dd), deviceLanguage -> CyvoBex's record of the machine nearest
     /// that date (its date, hour meter and place) and the gaps in days that warn and refuse. 1706 when CyvoBex has none.
+    /// A CyvoBex machine's id (the survey screens send it) answers with that machine's last received record.
     /// </summary>
     public static object CyvobexInfo(Req r)
     {
         var d = r.Store.Sw2;
         var m = d.Machine(r.Get("machineId"));
         var on = Sw2.ParseDate(r.Get("date"));
-        if (m == null || on == null)
+        var cyvobex = r.Store.Machines.Find(MachineSearch.Number(r, "machineId"));
+        if ((m == null && cyvobex == null) || on == null)
             return Codes.Reply(Sw2.DataNotFound);
-        var record = m.Operations.OrderBy(o => Math.Abs(((Sw2.ParseDate((string)o["date"]) ?? DateTime.MinValue) - on.Value).TotalDays))
+        var record = m == null
+            ? new JsonObject { ["date"] = cyvobex.LastReceived.ToString("yyyy-MM-dd"), ["hourMeter"] = cyvobex.HourMeter, ["address"] = cyvobex.LatestLocation }
+            : m.Operations.OrderBy(o => Math.Abs(((Sw2.ParseDate((string)o["date"]) ?? DateTime.MinValue) - on.Value).TotalDays))
             .FirstOrDefault();
         if (record == null)
             return Codes.Reply(Sw2.DataNotFound);

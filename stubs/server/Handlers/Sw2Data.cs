@@ -208,8 +208,6 @@ public sealed class Sw2Machine
     public int SurveyFlg { get; set; }
     public int ReportFlg { get; set; }
     public int? SurveyId { get; set; }
-    public int? SurveyResultId { get; set; }
-    public string SurveyName { get; set; }
     public int CyvobexLinkFlg { get; set; }
     public List<string> FavoriteOf { get; set; } = new();
     public DateTime LastUpdateDate { get; set; }
@@ -235,7 +233,6 @@ public sealed class Sw2ReportType
     /// <summary>The sw2MachineDetail count this type adds to (deliveryCnt ...), or null.</summary>
     public string CountKey { get; set; }
     public bool Inspection { get; set; }
-    public int SystemTargetFlg { get; set; }
     public JsonArray AppFiles { get; set; }
 }
 

@@ -71,7 +71,8 @@ public static class Sw2Machines
 
     /// <summary>
     /// ｍanagementStateRegister: sw2UserId, machineId, managementStateCode, lastUpdateDate (F6, as sw2MachineDetail
-    /// sent it), deviceLanguage, sw2Token. 1705 when the machine changed since.
+    /// sent it), deviceLanguage, sw2Token. 1705 when the machine changed since. No code clears the state; the state is
+    /// not a change of the machine's data, so its last-update date stays (the detail page sends the one it loaded again).
     /// </summary>
     public static object ManagementStateRegister(Req r)
     {
@@ -82,12 +83,11 @@ public static class Sw2Machines
         if (m == null)
             return Codes.Reply(Sw2.DataNotFound);
         var code = r.Get("managementStateCode");
-        if (d.StateName(code) == null)
+        if (!string.IsNullOrEmpty(code) && d.StateName(code) == null)
             return Codes.Reply(Codes.ServerError);
         if (r.Get("lastUpdateDate") != Sw2.Format(m.LastUpdateDate, Sw2.F6))
             return Codes.Reply(Sw2.DataChanged);
-        m.ManagementStateCode = code;
-        m.LastUpdateDate = Sw2.Now();
+        m.ManagementStateCode = string.IsNullOrEmpty(code) ? null : code;
         return Codes.Reply(Codes.OK);
     }
 
@@ -139,7 +139,7 @@ public static class Sw2Machines
         if (r.Get("atrUnapprovedFlg") == "1")
             rows = rows.Where(m => d.Reports.Any(x => x.MachineId == m.MachineId && x.ReportType == "050" && x.Status != "99"));
         if (r.Get("surveyInput") == "1")
-            rows = rows.Where(m => m.SurveyResultId != null);
+            rows = rows.Where(m => r.Store.Surveys.FinalResultOf(m.MachineId) != null);
 
         var list = Sw2.Sort(rows, r, new Dictionary<int, (Func<Sw2Machine, IComparable>, bool)>
         {

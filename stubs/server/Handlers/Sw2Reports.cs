@@ -35,10 +35,10 @@ public static class Sw2Reports
         reply["surveyFlg"] = Sw2.Flag(m.SurveyFlg == 1);
         if (m.SurveyId != null)
             reply["surveyId"] = m.SurveyId;
-        if (m.SurveyResultId != null)
+        if (r.Store.Surveys.FinalResultOf(m.MachineId) is { } answer)
         {
-            reply["surveyResultId"] = m.SurveyResultId;
-            reply["SurveyName"] = m.SurveyName;
+            reply["surveyResultId"] = answer.SurveyResultId;
+            reply["SurveyName"] = r.Store.Surveys.Find(answer.SurveyId)?.SurveyName;
         }
         return reply;
     }
@@ -244,7 +244,8 @@ public static class Sw2Reports
                 MachineId = m.MachineId,
                 ReportType = type.ReportType,
                 CampaignFlg = r.Get("campaignFlg") == "1" ? 1 : 0,
-                SystemTargetFlg = type.SystemTargetFlg,
+                // made on the phone: outside the system, as the report menu creates it (systemTargetFlg 0)
+                SystemTargetFlg = 0,
                 Status = "00",
                 Drafter = who.Sw2UserId,
             };

@@ -128,8 +128,7 @@ namespace CyvoBex.Pages.UC.MachineSearch
                     Padding = 5,
                     HeightRequest = 30
                 };
-                // CheckChanged is attached before IsChecked is bound, so applying FavoriteFlg to a
-                // row may raise Handle_FavoritesTapped without any tap.
+                // A tap raises Handle_FavoritesTapped; applying FavoriteFlg through the binding does not.
                 rRadioButton.CheckChanged += Handle_FavoritesTapped;
                 rRadioButton.SetBinding(Zenvilix.Libs.Controllers.RCheckbox.IsCheckedProperty, new Xamarin.Forms.Binding() { Path = "FavoriteFlg" });
                 rRadioButton.OffImageSource = "favorites_off.png";

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Zenvilix.Libs.Controllers;
-using CyvoBex.Models.Survey;
 
 namespace CyvoBex.Pages.UC.Survey
 {
@@ -12,6 +11,9 @@ namespace CyvoBex.Pages.UC.Survey
     {
         private sealed partial class pl
         {
+            internal ServiceEvaluationPriorityView root;
+            private object[] parentValues => new object[] { root };
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();

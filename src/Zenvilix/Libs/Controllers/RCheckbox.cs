@@ -5,7 +5,7 @@ namespace Zenvilix.Libs.Controllers
 {
     /// <summary>
     /// A check box drawn as an on/off image beside a label; a tap toggles IsChecked and raises
-    /// CheckChanged.
+    /// CheckChanged (a value set by code or a binding raises nothing).
     /// </summary>
     public class RCheckbox : StackLayout
     {
@@ -44,14 +44,15 @@ namespace Zenvilix.Libs.Controllers
         /// <summary>What a tap does: toggles the box.</summary>
         public virtual void OnTapped()
         {
-            if (IsEnabled)
-                IsChecked = !IsChecked;
+            if (!IsEnabled)
+                return;
+            IsChecked = !IsChecked;
+            CheckChanged?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual void OnCheckedChanged()
         {
             UpdateImage();
-            CheckChanged?.Invoke(this, EventArgs.Empty);
         }
 
         protected void UpdateImage()
