@@ -341,7 +341,8 @@ namespace CyvoBex
             };
             CrossPushNotification.Current.OnNotificationOpened += (s, p) =>
             {
-                // p.Data is enumerated before the null check below, so a null payload throws here.
+                // p.Data is enumerated only when present, so a null payload is skipped here.
+                if (p.Data != null)
                 foreach (var data in p.Data)
                 {
                     System.Diagnostics.Debug.WriteLine($"\t{data.Key} : {data.Value}");
