@@ -41,8 +41,8 @@ namespace CyvoBex.Commons
 		/// <returns></returns>
         public static double AngleWithNorth(double lat1, double lon1, double lat2, double lon2)
         {
-            var y = Math.Sin(lon2 - lon1) * Math.Cos(lat2);
-            var x = Math.Cos(lat1) * Math.Sin(lat2) - Math.Sin(lat1) * Math.Cos(lat2) * Math.Cos(lon2 - lon1);
+            var y = Math.Sin(ToRadian(lon2 - lon1)) * Math.Cos(ToRadian(lat2));
+            var x = Math.Cos(ToRadian(lat1)) * Math.Sin(ToRadian(lat2)) - Math.Sin(ToRadian(lat1)) * Math.Cos(ToRadian(lat2)) * Math.Cos(ToRadian(lon2 - lon1));
             return Math.Atan2(y, x) * 180 / Math.PI;
         }
 
