@@ -34,6 +34,8 @@ namespace CyvoBex.Commons
 
         private int CurrentPositionIndexOfStep;
 
+        private readonly object positionLock = new object();
+
         private Position CurrentPositionInLine;
 
         private RouteData RouteNavigating;
@@ -305,7 +307,10 @@ namespace CyvoBex.Commons
             {
                 if (e.Position.Accuracy < CON_DesiredAccuracy)
                 {
-                    OnPositionChanged(new Position(e.Position.Latitude, e.Position.Longitude), e.Position.Accuracy);
+                    lock (positionLock)
+                    {
+                        OnPositionChanged(new Position(e.Position.Latitude, e.Position.Longitude), e.Position.Accuracy);
+                    }
                 }
             });
         }
@@ -350,7 +355,7 @@ namespace CyvoBex.Commons
                 // The forward search window grows with the time since the last match: 20 m per
                 // second for walking and 100 m otherwise, times 1.3. For example, 5 s by car gives
                 // 650 m.
-                int distanceSearchForword = (TravelMode == RouteType.Walk) ? 100 : 20;
+                int distanceSearchForword = (TravelMode == RouteType.Walk) ? 20 : 100;
                 int maxDistanceSearchForword = (int)(DateTime.Now.Subtract(updateCurrentPositionDateTime.Value).TotalSeconds * distanceSearchForword * 1.3);
                 double distanceMetterFromCurrentPos = 0;
                 for (int stepIndex = CurrentStepIndex;
@@ -405,8 +410,8 @@ namespace CyvoBex.Commons
             {
                 // Off-route thresholds: 50 m and 70 km/h for walking, 200 m and 250 km/h
                 // otherwise.
-                int DistanceDeviateToStartNewDirection = (TravelMode == RouteType.Walk) ? 200 : 50;
-                int SpeedDeviateToStartNewDirection = (TravelMode == RouteType.Walk) ? 250 : 70;
+                int DistanceDeviateToStartNewDirection = (TravelMode == RouteType.Walk) ? 50 : 200;
+                int SpeedDeviateToStartNewDirection = (TravelMode == RouteType.Walk) ? 70 : 250;
                 if (DistanceToCurrentStep > DistanceDeviateToStartNewDirection)
                 {
                     if (indexForDeviateAction == 0)
@@ -513,13 +518,15 @@ namespace CyvoBex.Commons
                 CurrentManeuver = "";
             }
             UpdateRemainDistance();
+            int stepIndex = CurrentStepIndex;
+            int positionIndex = CurrentPositionIndexOfStep;
 
             Device.BeginInvokeOnMainThread(() =>
             {
-                Position p1 = RouteNavigating.Steps[CurrentStepIndex].Positions[CurrentPositionIndexOfStep];
+                Position p1 = RouteNavigating.Steps[stepIndex].Positions[positionIndex];
                 // Needs a point after the current index; this holds because matched indices are
                 // always below Count - 1.
-                Position p2 = RouteNavigating.Steps[CurrentStepIndex].Positions[CurrentPositionIndexOfStep + 1];
+                Position p2 = RouteNavigating.Steps[stepIndex].Positions[positionIndex + 1];
                 double bearing = Maths.Bearing(p1.Latitude, p1.Longitude, p2.Latitude, p2.Longitude);
                 // North mode keeps the camera flat and facing north, and the pin turns to the
                 // travel bearing; heading-up mode tilts the camera 60 degrees and leaves the pin
@@ -595,8 +602,11 @@ namespace CyvoBex.Commons
             }
             double distanceOfCurrentStep = RouteNavigating.Steps[CurrentStepIndex].Disctance - CalculateRemainDistanceToEndStep();
             // The current step's time is prorated by the distance covered; a step with zero
-            // distance produces NaN or Infinity.
-            timeOfPassStep += distanceOfCurrentStep * RouteNavigating.Steps[CurrentStepIndex].Duration / RouteNavigating.Steps[CurrentStepIndex].Disctance;
+            // distance adds nothing.
+            if (RouteNavigating.Steps[CurrentStepIndex].Disctance > 0)
+            {
+                timeOfPassStep += distanceOfCurrentStep * RouteNavigating.Steps[CurrentStepIndex].Duration / RouteNavigating.Steps[CurrentStepIndex].Disctance;
+            }
             distanceOfPassStep += distanceOfCurrentStep;
 
             double remainDistance = RouteNavigating.TotalDistance - distanceOfPassStep;

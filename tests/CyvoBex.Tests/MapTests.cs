@@ -220,13 +220,16 @@ namespace CyvoBex.Tests
         public void Guidance_OffTheRoute_SearchesANewRouteFromThere_AndGuidesOnIt()
         {
             var (view, bar) = SearchRouteFromStart();
-            app.Click(RouteBottom(view).Start);
+            var (start, travelTime) = RouteBottom(view);
+            app.Click(Named<RButton>(bar, "btnWalk"));
+            app.WaitUntil(() => travelTime.Text == "212 m\n3 mins", "the walk");
+            app.Click(start);
             Confirm(string.Format(AppFixture.Text("Route_lock_screen_warning"), 10));
             app.WaitUntil(() => Named<Grid>(bar, "grdRouteGuide").IsVisible, "the guidance");
             var logs = app.Store.MapApiLog.Count;
             var spoken = TextToSpeech.Spoken.Count;
 
-            // 90 m east of the route, standing there
+            // on foot, 90 m east of the route (off it beyond 50 m), standing there
             var off = new Position(35.6600, 139.7480);
             MoveTo(off);
             app.WaitUntil(() => view.GoogleMap.Polylines.Count == 1 && view.GoogleMap.Polylines[0].Positions[0] == off, "the new route", 30000);
