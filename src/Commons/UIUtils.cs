@@ -24,14 +24,14 @@ namespace CyvoBex.Commons
                     absoluteY += parentView.Y;
 
                     // Stops before adding MainPage's own offset. If no MainPage is found, the loop
-                    // ends at the root, whose Parent is null.
+                    // ends at the root, whose Parent is null or not a VisualElement.
                     if (parentView.Parent != null && parentView.Parent.GetType() == typeof(MainPage))
                     {
                         parentView = null;
                     }
                     else
                     {
-                        parentView = (VisualElement)parentView.Parent;
+                        parentView = parentView.Parent as VisualElement;
                     }
                 }
             }
