@@ -54,7 +54,8 @@ public sealed partial class JanelaPrincipal : Window
         if (iniciandoIa || ambiente is null) return;
         if (navegadorIa.CoreWebView2 is not null)
         {
-            navegadorIa.CoreWebView2.Navigate(UrlPainelIa);
+            if (!PainelIaConfiavel(navegadorIa.CoreWebView2.Source) || falhaIa.Visibility == Visibility.Visible)
+                navegadorIa.CoreWebView2.Navigate(UrlPainelIa);
             return;
         }
         iniciandoIa = true;
