@@ -83,6 +83,7 @@ public sealed partial class JanelaPrincipal : Window
                             // entries with new records; the captured record may no longer be in
                             // the list after another change made without refreshing this window.
                             int indice = favoritos.IndexOf(favorito);
+                            if (indice < 0) { Atualizar(); return; }
                             // Records are immutable, so an edit swaps in a copy and keeps Url and
                             // Data.
                             favoritos[indice] = favorito with { Titulo = dados.Titulo, Pasta = dados.Pasta };
