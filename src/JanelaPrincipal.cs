@@ -112,10 +112,10 @@ public sealed partial class JanelaPrincipal : Window
     private void EstilizarBotao(Button botao)
     {
         // Clearing the animation first lets the fade-in started in Card release Opacity, so the
-        // local value of 1 takes effect and the style's opacity triggers are not left under a
+        // local value is cleared and the style's opacity triggers are not left under a
         // running animation.
         botao.BeginAnimation(UIElement.OpacityProperty, null);
-        botao.Opacity = 1;
+        botao.ClearValue(UIElement.OpacityProperty);
         // In Galeria mode the label is swapped for an image whose Tag keeps the original text;
         // restoring that text here lets each restyle start again from a plain string label.
         if (botao.Content is FrameworkElement imagem && imagem.Tag is string alternativo) botao.Content = alternativo;
