@@ -759,7 +759,7 @@ namespace CyvoBex.Models
             {
                 // Only "1" and "2" have icons. "0" and every unlisted value give an empty path, so
                 // no image is shown.
-                switch (PartsStatus.ToString())
+                switch (PartsStatus)
                 {
                     case "0":
                         return "";
@@ -971,7 +971,7 @@ namespace CyvoBex.Models
             {
                 // Levels "1" to "4" each map to their own status icon. Any other text gives an
                 // empty path, so no icon is drawn.
-                switch (AlertLevel.ToString())
+                switch (AlertLevel)
                 {
                     case "1":
                         return "dtc_status_icon_1.png";
