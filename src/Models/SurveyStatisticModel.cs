@@ -149,10 +149,13 @@ namespace CyvoBex.Models
 
 				RaisePropertyChanged("answerPercentage");
 				// choiceColor and displayAnswerPercentage depend on this value, so they are raised
-				// here as well. progressColor and the two bar widths are not raised, so bindings
-				// to them keep stale values until they are read again.
+				// here as well. progressColor and the two bar widths are raised too, so bindings
+				// to them pick up the new values.
 				RaisePropertyChanged("choiceColor");
 				RaisePropertyChanged("displayAnswerPercentage");
+				RaisePropertyChanged("progressColor");
+				RaisePropertyChanged("progessValue1");
+				RaisePropertyChanged("progessValue2");
 			}
 		}
 
