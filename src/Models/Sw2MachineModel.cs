@@ -105,9 +105,9 @@ namespace CyvoBex.Models
                 _surveyFlg = value;
                 RaisePropertyChanged("surveyFlg");
                 // machineDetailSurveyImagePath is computed from surveyFlg, so it is raised here.
-                // SurveyStatusImagePath also depends on surveyFlg but is not raised, so bound
-                // views only refresh it when rebound.
+                // SurveyStatusImagePath also depends on surveyFlg and is raised as well.
                 RaisePropertyChanged("machineDetailSurveyImagePath");
+                RaisePropertyChanged("SurveyStatusImagePath");
             }
         }
 
