@@ -310,7 +310,7 @@ namespace CyvoBex.Pages
             {
                 // Parsing and formatting use the current culture. The value is rounded to at most
                 // one decimal place, e.g. "123.45" becomes "123.5" and "7" stays "7".
-                hourMeterValue = cal.ToString(".#");
+                hourMeterValue = cal.ToString("0.#");
                 inputHourmeter = hourMeterValue;
             }
             else
