@@ -729,10 +729,17 @@ namespace CyvoBex.Pages
             MainPage.Shared.ShowLoadingIndcator();
             double? hourmeter = null;
             // An empty hourmeter is sent as null. Any other text must parse as a double, or
-            // Double.Parse throws before the save starts.
+            // the save stops with a message before it starts.
             if (!string.IsNullOrEmpty(inputHourmeter))
             {
-                hourmeter = Double.Parse(inputHourmeter);
+                double parsedHourmeter;
+                if (!Double.TryParse(inputHourmeter, out parsedHourmeter))
+                {
+                    MainPage.Shared.CloseLoadingIndcator();
+                    MessageBox.Show("", AppResources.Anketo_validate_question + Environment.NewLine + "[ " + AppResources.Sw2_Hours + " ]", MessageBox.ButtonType.OK, null, null, null, null, null, MessageTypes.QuestionDialog);
+                    return;
+                }
+                hourmeter = parsedHourmeter;
             }
             
             // Final saves after an earlier draft send a null result id, so the server creates a
