@@ -184,7 +184,7 @@ namespace CyvoBex.Pages
                            {
                                // With no rows returned, the list is still reset so that rows from
                                // an earlier sort do not stay on screen.
-                               ConstructionHistoryList = new ObservableCollection<object>(svc.listConstruction);
+                               ConstructionHistoryList = new ObservableCollection<object>();
                                this.topBar.ScreenTitle = screenTitle;
                                MessageBox.Show("", AppResources.MachineSearch_No_Machine, MessageBox.ButtonType.OK, null, null, null, null, null, MessageBox.MessageTypes.QuestionDialog);
                            }
