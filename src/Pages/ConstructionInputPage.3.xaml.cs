@@ -510,9 +510,15 @@ namespace CyvoBex.Pages
                     // the saved report. If parsing fails the id becomes 0.
                     ConstructionDetail.ConstructionResultId = ret;
                     // Uploads run and are awaited synchronously before the success message, so the
-                    // page closes only after every changed photo was sent or failed.
-                    UploadImage();
+                    // page closes only after every changed photo was sent; a failed upload keeps
+                    // the page open.
+                    bool uploaded = UploadImage();
                     MainPage.Shared.CloseLoadingIndcator();
+                    if (!uploaded)
+                    {
+                        MessageBox.Show("", AppResources.Common_Error_ExceptionMessage, MessageBox.ButtonType.OK, null, null, null, null, null, MessageBox.MessageTypes.QuestionDialog);
+                        return;
+                    }
                     MessageBox.Show("", AppResources.Construction_Save_Success_Message, MessageBox.ButtonType.OK,
                                 (instance, result) =>
                                 {
@@ -530,9 +536,10 @@ namespace CyvoBex.Pages
             }, registerParam);
         }
 
-        private void UploadImage()
+        private bool UploadImage()
         {
             var img_upload_tasks = new List<Task>();
+            bool uploaded = true;
 
             // Only changed photos are sent, one task each; a changed photo with no bytes is just
             // marked unchanged, which clears it without uploading.
@@ -543,7 +550,13 @@ namespace CyvoBex.Pages
                     if (img.ImageByte != null)
                     {
                         CyvoBex.Services.ImageUploaderService service = new ImageUploaderService();
-                        await service.UploadImageService(2, img.ImageBase64, ConstructionDetail.ConstructionResultId, img.PhotoNo);
+                        // A photo that was not sent stays marked changed, so the next save sends
+                        // it again.
+                        if (!await service.UploadImageService(2, img.ImageBase64, ConstructionDetail.ConstructionResultId, img.PhotoNo))
+                        {
+                            uploaded = false;
+                            return;
+                        }
                     }
                     img.HasChanged = false;
                     if (img.PhotoNo == 0)
@@ -557,12 +570,13 @@ namespace CyvoBex.Pages
                 }));
             }
             var task_all = Task.WhenAll(img_upload_tasks);
-            // Upload failures are swallowed; the save itself has already succeeded.
+            // Upload failures are passed on to the caller, which keeps the page open.
             try
             {
                 task_all.Wait();
             }
-            catch { }
+            catch { uploaded = false; }
+            return uploaded;
         }
 
         /// <summary>
