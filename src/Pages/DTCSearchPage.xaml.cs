@@ -259,7 +259,7 @@ namespace CyvoBex.Pages
                         }
                         else
                         {
-                            DTCList = new ObservableCollection<object>(Machine.DTCList);
+                            DTCList = new ObservableCollection<object>();
                             topBar.ScreenTitle = AppResources.DTCSearch_ScreenTitle;
                             MessageBox.Show("", AppResources.MachineSearch_No_Machine, MessageBox.ButtonType.OK, null, null, null, null, null, MessageBox.MessageTypes.QuestionDialog);
                         }
@@ -383,7 +383,7 @@ namespace CyvoBex.Pages
             Log.WriteAction(Log.ActionName.Method, "GotoMap");
             // A machine whose IDO and Keido are both 0 is treated as having no location, and the
             // map is not opened.
-            if (Machine.IDO != 0 || Machine.Keido != 0)
+            if (Machine != null && (Machine.IDO != 0 || Machine.Keido != 0))
             {
                 MainPage.Shared.Show("MapPage", MainPage.AnimationType.FaceInFaceOut, false, Machine);
             }
