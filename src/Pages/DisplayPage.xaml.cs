@@ -98,6 +98,7 @@ namespace CyvoBex.Pages
                 // numeric parsing, and sent to the server unchanged.
                 _rangeSearchDistance = value;
                 OnPropertyChanged("RangeSearchDistance");
+                OnPropertyChanged("IsDataChange");
             }
         }
 
