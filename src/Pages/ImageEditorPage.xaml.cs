@@ -186,6 +186,7 @@ namespace CyvoBex.Pages
                 // raised here or its bound panel will not update.
                 OnPropertyChanged("CurrentEditType");
                 OnPropertyChanged("CropVisible");
+                OnPropertyChanged("MainVisible");
                 OnPropertyChanged("TextVisible");
                 OnPropertyChanged("StickersVisible");
                 OnPropertyChanged("PaintVisible");
@@ -514,6 +515,8 @@ namespace CyvoBex.Pages
         public ICommand ClearCommand => new Command(() =>
         {
             mainCanvas.Clear();
+            mainCanvas.TextBitmapClicked -= MainCanvas_TextBitmapClicked;
+            canvasMainViewHost.Children.Remove(mainCanvas);
             this.InitEditView(inputData.filePathRoot);
             isEdited = true;
         });
