@@ -68,20 +68,24 @@ namespace CyvoBex.Pages
             this.bottomBar.ResetButtons();
             Task.Factory.StartNew(() =>
             {
-                // This runs on a background task, so the setters raise PropertyChanged off the UI
-                // thread. The untrimmed log is assigned first and replaced after trimming, so the
-                // bound label can briefly receive the full text.
-                errLogMsg = Commons.Log.LoadErrorLog();
-                if (!string.IsNullOrEmpty(errLogMsg))
+                // This runs on a background task. The logs are loaded and trimmed here, and the
+                // properties are assigned on the UI thread so PropertyChanged is raised there.
+                string errLog = Commons.Log.LoadErrorLog();
+                if (!string.IsNullOrEmpty(errLog))
                 {
-                    errLogMsg = getLatestErrorLog(errLogMsg);
+                    errLog = getLatestErrorLog(errLog);
                 }
 
-                operLogMsg = Commons.Log.LoadOperationLog();
-                if (!string.IsNullOrEmpty(operLogMsg))
+                string operLog = Commons.Log.LoadOperationLog();
+                if (!string.IsNullOrEmpty(operLog))
                 {
-                    operLogMsg = getLastestOperationLog(operLogMsg);
+                    operLog = getLastestOperationLog(operLog);
                 }
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    errLogMsg = errLog;
+                    operLogMsg = operLog;
+                });
                 return Task.CompletedTask;
             });
         }
