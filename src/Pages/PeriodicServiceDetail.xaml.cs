@@ -239,7 +239,7 @@ namespace CyvoBex.Pages
             Log.WriteAction(Log.ActionName.Method, "btnMapClicked");
 
             // A latitude and longitude that are both zero are treated as having no location.
-            if (Machine.IDO != 0 || Machine.Keido != 0)
+            if (Machine != null && (Machine.IDO != 0 || Machine.Keido != 0))
             {
                 MainPage.Shared.Show("MapPage", MainPage.AnimationType.FaceInFaceOut, false, Machine);
             }
