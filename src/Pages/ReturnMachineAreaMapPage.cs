@@ -122,8 +122,7 @@ namespace CyvoBex.Pages
                     addressService = null;
                 }
                 addressService = new CustomerAddressService();
-                // When errorCode is not OK nothing is called, so the map is neither moved nor
-                // faded in on that path.
+                // When errorCode is not OK the map falls back to the device location.
                 addressService.GetCustomerAddress(new ServiceCallback((sender, errorCode, returnObject) => {
                 if (errorCode == ErrorCode.OK) {
                         string addr = returnObject.ToString();
@@ -156,6 +155,9 @@ namespace CyvoBex.Pages
                             MoveToMyLocation();
                         }
                     }
+                    else {
+                        MoveToMyLocation();
+                    }
                 }), addressService.BuildParameter(GlobalData.UserID, CommonArea.CustomerArea.CustomerAreaName));
             }
             else
@@ -180,8 +182,8 @@ namespace CyvoBex.Pages
                     if (position != null)
                     {
                         AreaMap.MoveToPos(position.Latitude, position.Longitude);
-                        await AreaMap.FadeTo(1, fadeTime, Easing.SinIn);
                     }
+                    await AreaMap.FadeTo(1, fadeTime, Easing.SinIn);
                 }
                 catch
                 {
