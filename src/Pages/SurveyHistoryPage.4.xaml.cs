@@ -48,12 +48,11 @@ namespace CyvoBex.Pages
             //data cell rows  
 
             int dataRows;
-            // Only the row count decides how many rows show. With several rows the last one is
-            // left out; a single row is shown. For example, 5 rows give 4 cells, 1 row gives 1
-            // cell and 0 rows give none.
+            // Only the row count decides how many rows show. Every row is shown. For example,
+            // 5 rows give 5 cells, 1 row gives 1 cell and 0 rows give none.
             if (someTable.Rows.Count > 1)
             {
-                dataRows = someTable.Rows.Count - 1;
+                dataRows = someTable.Rows.Count;
             }
             else if (someTable.Rows.Count == 1)
             {
