@@ -266,7 +266,7 @@ namespace CyvoBex.Pages
                             }
                             else
                             {
-                                this.SurveyList = new ObservableCollection<object>(Machine.SurveyList);
+                                this.SurveyList = new ObservableCollection<object>();
                                 topBar.ScreenTitle = AppResources.Survey_History_ScreenTitle;
                                 MessageBox.Show("", AppResources.MachineSearch_No_Machine);
                             }
