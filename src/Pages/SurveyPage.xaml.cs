@@ -224,9 +224,8 @@ namespace CyvoBex.Pages
                                                 else
                                                 {
                                                     // This branch also runs when Machine.SurveyList is
-                                                    // null, in which case constructing the collection
-                                                    // from it throws.
-                                                    SurveyList = new ObservableCollection<object>(Machine.SurveyList);
+                                                    // null; the list is emptied either way.
+                                                    SurveyList = new ObservableCollection<object>();
                                                     topBar.ScreenTitle = CyvoBex.Resources.AppResources.Survey_ScreenTitle;
                                                     CyvoBex.Pages.UC.MessageBox.
                                                         Show("", CyvoBex.Resources.AppResources.MachineSearch_No_Machine,
