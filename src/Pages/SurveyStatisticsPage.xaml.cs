@@ -192,7 +192,7 @@ namespace CyvoBex.Pages
                             {
                                 // An empty first page clears the list, shows the title without a
                                 // count, and informs the user with a message box.
-                                this.SurveyList = new ObservableCollection<object>(this.Machine.SurveyList);
+                                this.SurveyList = new ObservableCollection<object>();
                                 this.topBar.ScreenTitle =AppResources.Survey_Statistics_ScreenTitle;
                                 UC.MessageBox.Show("", AppResources.MachineSearch_No_Machine,
                                     UC.MessageBox.ButtonType.OK, null, null, null, null, null,
