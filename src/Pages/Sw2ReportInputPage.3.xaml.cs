@@ -974,11 +974,11 @@ namespace CyvoBex.Pages
                 if (pattern[0] > 0)
                 {
                     // When the report has no machine photos, ten empty slots are made, with
-                    // fileIndex formatted to two digits: 0 becomes "00" and 9 becomes "09".
+                    // fileIndex formatted to two digits: 1 becomes "01" and 10 becomes "10".
                     if (lisMachinePhoto == null || lisMachinePhoto.Count == 0)
                     {
                         lisMachinePhoto = new List<FileAttachmentModel>();
-                        for (int i = 0; i < 10; i++)
+                        for (int i = 1; i < 11; i++)
                         {
                             lisMachinePhoto.Add(new FileAttachmentModel
                             {
