@@ -47,7 +47,7 @@ namespace CyvoBex.Pages
                 hours = newHours.ToString(ci);
             }
             // Diff rule for hours: a cleared entry becomes "@NULL@" and an equal value becomes
-            // null. When the stored hours were null, hours are always null in this mode.
+            // null. When the stored hours were null, an entered value is sent as it is.
             if (saveFlg == "5")
             {
                 if (reportDetail.hours != null)
@@ -67,7 +67,7 @@ namespace CyvoBex.Pages
                         }
                     }
                 }
-                else
+                else if (string.IsNullOrEmpty(hours))
                 {
                     hours = null;
                 }
@@ -686,14 +686,13 @@ namespace CyvoBex.Pages
                     {
                         if (saveFlg == "5")
                         {
-                            // The diff compares the hour and minute of the picked DateTime item,
-                            // not those from timeModel.
+                            // The diff compares the hour and minute from timeModel.
                             if (this.reportDetail.failureOccurDate != null
                                 && this.reportDetail.failureOccurDate.Value.Year == failureOccurDateCp.Value.Year
                                 && this.reportDetail.failureOccurDate.Value.Month == failureOccurDateCp.Value.Month
                                 && this.reportDetail.failureOccurDate.Value.Day == failureOccurDateCp.Value.Day
-                                && this.reportDetail.failureOccurDate.Value.Hour == failureOccurDateCp.Value.Hour
-                                && this.reportDetail.failureOccurDate.Value.Minute == failureOccurDateCp.Value.Minute)
+                                && this.reportDetail.failureOccurDate.Value.Hour == timeModel.hour.Value
+                                && this.reportDetail.failureOccurDate.Value.Minute == timeModel.minute.Value)
                             {
                                 failureOccurDateTime = null;
                             }
@@ -796,8 +795,8 @@ namespace CyvoBex.Pages
                                 && this.reportDetail.repairDate.Value.Year == repairDateCp.Value.Year
                                 && this.reportDetail.repairDate.Value.Month == repairDateCp.Value.Month
                                 && this.reportDetail.repairDate.Value.Day == repairDateCp.Value.Day
-                                && this.reportDetail.repairDate.Value.Hour == repairDateCp.Value.Hour
-                                && this.reportDetail.repairDate.Value.Minute == repairDateCp.Value.Minute)
+                                && this.reportDetail.repairDate.Value.Hour == timeModel.hour.Value
+                                && this.reportDetail.repairDate.Value.Minute == timeModel.minute.Value)
                             {
                                 repairDateTime = null;
                             }
@@ -1006,9 +1005,9 @@ namespace CyvoBex.Pages
                                 && this.reportDetail.contactDate.Value.Year == contactDateCp.Value.Year
                                 && this.reportDetail.contactDate.Value.Month == contactDateCp.Value.Month
                                 && this.reportDetail.contactDate.Value.Day == contactDateCp.Value.Day
-                                && this.reportDetail.contactDate.Value.Hour == contactDateCp.Value.Hour
-                                && this.reportDetail.contactDate.Value.Minute == contactDateCp.Value.Minute
-                                && this.reportDetail.contactDate.Value.Second == contactDateCp.Value.Second)
+                                && this.reportDetail.contactDate.Value.Hour == timeModel.hour.Value
+                                && this.reportDetail.contactDate.Value.Minute == timeModel.minute.Value
+                                && this.reportDetail.contactDate.Value.Second == timeModel.second.Value)
                             {
                                 contactDateResult = null;
                             }
@@ -1091,9 +1090,9 @@ namespace CyvoBex.Pages
                                 && this.reportDetail.siteArrivalTime.Value.Year == siteArrivalTimeCp.Value.Year
                                 && this.reportDetail.siteArrivalTime.Value.Month == siteArrivalTimeCp.Value.Month
                                 && this.reportDetail.siteArrivalTime.Value.Day == siteArrivalTimeCp.Value.Day
-                                && this.reportDetail.siteArrivalTime.Value.Hour == siteArrivalTimeCp.Value.Hour
-                                && this.reportDetail.siteArrivalTime.Value.Minute == siteArrivalTimeCp.Value.Minute
-                                && this.reportDetail.siteArrivalTime.Value.Second == siteArrivalTimeCp.Value.Second)
+                                && this.reportDetail.siteArrivalTime.Value.Hour == timeModel.hour.Value
+                                && this.reportDetail.siteArrivalTime.Value.Minute == timeModel.minute.Value
+                                && this.reportDetail.siteArrivalTime.Value.Second == timeModel.second.Value)
                             {
                                 siteArrivalTimeResult = null;
                             }
@@ -2203,9 +2202,9 @@ namespace CyvoBex.Pages
                             }
                             else if (wkFileAttachmentModel.fileEditStatus == FileEditAction.EDITED)
                             {
-                                // Outside diff mode, an edited file is always labelled as new
-                                // ("1"), because there is no stored entry to replace.
-                                logisticsSynchronizationInformationFlg = "1";
+                                // An edited file is labelled as a replace ("2") when a stored
+                                // file exists, and as new ("1") otherwise.
+                                logisticsSynchronizationInformationFlg = wkReportDetailB != null && !string.IsNullOrEmpty(wkReportDetailB.appFilePath) ? "2" : "1";
                             }
                             else
                             {
