@@ -30,8 +30,8 @@ namespace CyvoBex.Pages
         /// </summary>
         private void UploadFile(string documentNo, List<FileUploadModel> files, Action<bool> uploadFinishCallback)
         {
-            // The value is overwritten by each batch, so the callback receives the result of the
-            // final batch only. When the list is null or empty, nothing is uploaded and the
+            // Each batch's result is combined, so the callback receives true only when every
+            // batch succeeded. When the list is null or empty, nothing is uploaded and the
             // callback receives true.
             bool retVal = true;
             // A full blocking collection runs before, between and after batches, so memory from
@@ -65,7 +65,7 @@ namespace CyvoBex.Pages
                             fileUploaderService = null;
                             fileUploaderService = new FileUploaderService();
                         }
-                        retVal = fileUploaderService.UploadFileService(GlobalData.UserID, (int)GlobalData.DeviceLanguage, tempFiles);
+                        retVal &= fileUploaderService.UploadFileService(GlobalData.UserID, (int)GlobalData.DeviceLanguage, tempFiles);
                         // The file that found the batch full starts the next batch, so no file is
                         // skipped.
                         tempFiles = new List<FileUploadModel> { fileUploadModel };
@@ -83,7 +83,7 @@ namespace CyvoBex.Pages
                         fileUploaderService = null;
                         fileUploaderService = new FileUploaderService();
                     }
-                    retVal = fileUploaderService.UploadFileService(GlobalData.UserID, (int)GlobalData.DeviceLanguage, tempFiles);
+                    retVal &= fileUploaderService.UploadFileService(GlobalData.UserID, (int)GlobalData.DeviceLanguage, tempFiles);
                 }
                 System.GC.Collect(2, System.GCCollectionMode.Forced);
             }
@@ -218,8 +218,8 @@ namespace CyvoBex.Pages
                                 }
                             }
                             break;
-                        // For any other area id, only the first matching combobox in each group
-                        // view is reset. The break leaves the inner loop only, so later group
+                        // For any other area id, only the combobox at the fourth position of the
+                        // group is reset. The break leaves the inner loop only, so later group
                         // views are still scanned.
                         default:
                             foreach (var item in stackContentView.Children)
@@ -232,7 +232,7 @@ namespace CyvoBex.Pages
                                         InputComboboxLayout cbx = view as InputComboboxLayout;
                                         if (cbx != null)
                                         {
-                                            if (tpIdList.Contains(cbx.inputData.id))
+                                            if (cbx.inputData.id == tpIdList[3])
                                             {
                                                 cbx.selectedItem = null;
                                                 cbx.inputData.itemSource = null;
@@ -384,13 +384,15 @@ namespace CyvoBex.Pages
                     Sw2ReportInputModel newItem = CreateInputData(PartsAddViewGroupId, 164, AppResources.Sw2_Warranty_Name, ReportTypes.TEXT_BUTTON, pattern[1] == 2, null, reportChoiceList.warrantyList, pattern[1] == 2, false, AppResources.Sw2_Select, mode != EditMode.View);
                     if (isLoadDataFromReportDetail && reportChoiceList.warrantyList != null && reportChoiceList.warrantyList.Count > 0 && !string.IsNullOrEmpty(reportDetail.addWarrantyTypeId))
                     {
-                        // This throws if the stored id is not numeric. It also assumes the
-                        // warranty list contains that id, because selectedItem is read without a
-                        // null check.
+                        // This throws if the stored id is not numeric. When the warranty list
+                        // does not contain that id, no value is loaded.
                         int elapsedId = int.Parse(reportDetail.addWarrantyTypeId);
                         var selectedItem = reportChoiceList.warrantyList.FirstOrDefault(o => o.warrantyId == elapsedId);
-                        newItem.data = selectedItem.warrantyName;
-                        newItem.code = selectedItem.warrantyId;
+                        if (selectedItem != null)
+                        {
+                            newItem.data = selectedItem.warrantyName;
+                            newItem.code = selectedItem.warrantyId;
+                        }
                     }
                     partAddInputList.Add(newItem);
                     InputTextButtonLayout addElapsedLayout = new InputTextButtonLayout(newItem);
