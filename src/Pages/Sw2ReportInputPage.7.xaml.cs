@@ -151,14 +151,18 @@ namespace CyvoBex.Pages
 
                             // The two checks run one after the other, so a leading "11" followed
                             // by "12" is passed over in a single pass. After each skip the index
-                            // is not checked against the list length again.
+                            // is checked against the list length again.
                             if (detailData.appFileList[itemIndex].fileNo == "11")
                             {
                                 itemIndex++;
                             }
-                            if (detailData.appFileList[itemIndex].fileNo == "12")
+                            if (itemIndex < detailData.appFileList.Count() && detailData.appFileList[itemIndex].fileNo == "12")
                             {
                                 itemIndex++;
+                            }
+                            if (itemIndex >= detailData.appFileList.Count())
+                            {
+                                break;
                             }
 
                             var appFileModel = detailData.appFileList[itemIndex];
@@ -472,10 +476,9 @@ namespace CyvoBex.Pages
                                         }
                                         else
                                         {
-                                            // FirstOrDefault is dereferenced directly, so the
-                                            // returned countryCd must be in countryList, or this
-                                            // line throws.
-                                            object prefectureList = reportChoiceList.countryList.FirstOrDefault(o => o.code.Equals(cyvobexInfo.countryCd)).childList;
+                                            // A countryCd that is not in countryList leaves the
+                                            // prefecture list empty.
+                                            object prefectureList = reportChoiceList.countryList.FirstOrDefault(o => o.code.Equals(cyvobexInfo.countryCd))?.childList;
                                             comboboxLayout.inputData.itemSource = prefectureList;
 
                                             comboboxLayout.selectedItem = prefectureList == null ? null : (prefectureList as List<RComboboxModel>).FirstOrDefault(o => o.code.Equals(cyvobexInfo.prefectureCd));
