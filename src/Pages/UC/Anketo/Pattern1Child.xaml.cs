@@ -235,10 +235,21 @@ namespace CyvoBex.Pages.UC.Anketo
                     if (item.ChoiceId == record.ChoiceId)
                     {
                         Question.AnswerChoiceList.Remove(item);
-                        // Only the tapped button is reset here. Its twin in the other layout keeps
-                        // its highlight until the next tap recolours all buttons.
+                        // The tapped button and its twin in the other layout are both reset here.
                         choice.TextColor = Blue;
                         choice.BackgroundColor = White;
+                        foreach (var grdTwin in new[] { Grid1Row, Grid2Row })
+                        {
+                            if (grdTwin == null) continue;
+                            foreach (var child in grdTwin.Children)
+                            {
+                                if (child is RButton twin && Equals(twin.Tag, choice.Tag))
+                                {
+                                    twin.TextColor = Blue;
+                                    twin.BackgroundColor = White;
+                                }
+                            }
+                        }
                         selectedId = -1;
                         return;
                     }
@@ -254,8 +265,8 @@ namespace CyvoBex.Pages.UC.Anketo
                 return;
             }
 
-            // All buttons in both layouts are reset before highlighting, because the previous
-            // selection may be in either grid.
+            // All buttons in both layouts are recoloured, because the previous selection may be
+            // in either grid and the tapped choice has a twin in the other grid.
             foreach (var item1 in grdMain.Children)
             {
                 if (item1 is Grid grd)
@@ -267,8 +278,9 @@ namespace CyvoBex.Pages.UC.Anketo
                         {
                             if (item2 is RButton rbutton)
                             {
-                                rbutton.TextColor = Blue;
-                                rbutton.BackgroundColor = White;
+                                bool sel = Equals(rbutton.Tag, choice.Tag);
+                                rbutton.TextColor = sel ? White : Blue;
+                                rbutton.BackgroundColor = sel ? Blue : White;
                             }
                         }
                     }
