@@ -268,8 +268,7 @@ namespace CyvoBex.Pages.UC.Anketo
 
                         if (!Question.AnswerChoiceList.Any(o => o.ChoiceId == item.ChoiceId))
                         {
-                            QuestionModel childquestion = Question.ChildList.Where(o=>o.ParentChoiceId == item.ChoiceId).FirstOrDefault();
-                            if(childquestion != null)
+                            foreach (QuestionModel childquestion in Question.ChildList.Where(o=>o.ParentChoiceId == item.ChoiceId))
                             {
                                 ResetQuestionDataAnswer(childquestion);
                             }
