@@ -102,6 +102,7 @@ namespace CyvoBex.Pages.UC.Construction
                     // bytes are stored.
                     var per = Utility.GetCompresstionQuality(imageBytes.Length);
                     photo.ImageByte = MediaUtility.ImageReCompresstionQuality(imageBytes, per).imageBytes;
+                    photo.PhotoDate = DateTime.Today;
 				}
 			}
 			btnTakePhoto.IsEnabled = true;
@@ -119,8 +120,7 @@ namespace CyvoBex.Pages.UC.Construction
 					hasChanged = true;
 					var per = Utility.GetCompresstionQuality(imageBytes.Length);
 					photo.ImageByte = MediaUtility.ImageReCompresstionQuality(imageBytes, per).imageBytes;
-					// A gallery pick stamps today's date; a camera shot keeps the previous
-					// PhotoDate.
+					// A gallery pick stamps today's date, as a camera shot does.
 					photo.PhotoDate = DateTime.Today;
 				}
 			}
