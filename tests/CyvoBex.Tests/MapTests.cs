@@ -242,6 +242,20 @@ namespace CyvoBex.Tests
         }
 
         [Fact]
+        public void Guidance_WithTheSpeakerOff_StillEndsOnArrival()
+        {
+            var (view, bar) = SearchRouteFromStart();
+            app.Click(RouteBottom(view).Start);
+            Confirm(string.Format(AppFixture.Text("Route_lock_screen_warning"), 10));
+            app.WaitUntil(() => Named<Grid>(bar, "grdRouteGuide").IsVisible, "the guidance");
+            app.Click(app.Ui(() => AppFixture.Find<RButton>(view).First(b => (b.ImageSource as FileImageSource)?.File == "speaker_on.png" && AppFixture.Shown(b))));
+
+            Drive(Start, Before(Start, Corner, 2), 15);
+            Drive(Corner, Before(Corner, Machine2, 5), 15);
+            app.WaitUntil(() => !Named<Grid>(bar, "grdRouteGuide").IsVisible, "the end of the guidance");
+        }
+
+        [Fact]
         public void MapSimple_ATappedPointIsTheRangeCentre_ShownWithItsCircle()
         {
             var page = OpenSearch();

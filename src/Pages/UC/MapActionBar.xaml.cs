@@ -74,6 +74,10 @@ namespace CyvoBex.Pages.UC
             // off also silences current speech.
             if (!isEnableSpeak)
             {
+                if (isArrived && ArrivedEvent != null)
+                {
+                    ArrivedEvent();
+                }
                 return;
             }
             cts = new System.Threading.CancellationTokenSource();
