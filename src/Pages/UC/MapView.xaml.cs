@@ -100,10 +100,9 @@ namespace CyvoBex.Pages.UC
 
                     DrawCircle();
 
-                    // Throws if the new value is null, since only the subscription above is
-                    // guarded; every item is cast to Machine, and a non-Machine item fails on the
-                    // next line.
-                    foreach (object item in _Machines)
+                    // A null value yields no pins; every item is cast to Machine, and a
+                    // non-Machine item fails on the next line.
+                    foreach (object item in _Machines ?? Enumerable.Empty<object>())
                     {
                         Machine machine = item as Machine;
                         Stream streamImage = Utility.GetMachineIconWithAlertByLevel(machine.IconType, machine.AlertLevelM);
