@@ -230,6 +230,7 @@ namespace CyvoBex.Pages.UC
                 double maxHeight = Math.Min(height, heightExpect);
                 var rec = new Rectangle(p.X - left - ScrollPositionX, top - ScrollPositionY, elementRoot.Width + ScrollPositionX, maxHeight);
                 AbsoluteLayout.SetLayoutBounds(this, rec);
+                this.IsVisible = true;
             }
         }
         public void UpdateHeightUpCombobox(VisualElement elementRoot, double ScrollPositionX, double ScrollPositionY,int? AddWidth=null)
