@@ -633,11 +633,11 @@ namespace CyvoBex.Pages.UC.PeriodicService
             }
             public float ValuePos(float value, SKRectI region)
             {
-                // The offset is divided by MaxValue, not by MaxValue - MinValue, so the scale only
-                // spans the region exactly when MinValue is 0. A MaxValue of 0 gives a division by
-                // zero, which yields Infinity or NaN rather than an exception. Example: Min 0, Max
-                // 1000, value 250 and width 800 give Left + 200.
-                float width = (((value - MinValue) * 1.0f) / (MaxValue * 1.0f)) * region.Width;
+                // The offset is divided by MaxValue - MinValue, so the scale spans the region for
+                // any range. Equal MaxValue and MinValue give a division by zero, which yields
+                // Infinity or NaN rather than an exception. Example: Min 0, Max 1000, value 250
+                // and width 800 give Left + 200.
+                float width = (((value - MinValue) * 1.0f) / ((MaxValue - MinValue) * 1.0f)) * region.Width;
                 return region.Left + width;
             }
         }
