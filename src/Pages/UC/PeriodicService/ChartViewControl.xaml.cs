@@ -347,9 +347,9 @@ namespace CyvoBex.Pages.UC.PeriodicService
                     {
                         if (item.ReplacementHour != null)
                         {
-                            // A null ReplacementNo falls back to 1. Dictionary.Add throws if two
-                            // entries end up with the same number.
-                            chartData.lstHistory.Add(item.ReplacementNo ?? 1, item.ReplacementHour.Value);
+                            // A null ReplacementNo falls back to 1. If two entries end up with the
+                            // same number, the later one is kept.
+                            chartData.lstHistory[item.ReplacementNo ?? 1] = item.ReplacementHour.Value;
                         }
                     }
                 }
@@ -460,7 +460,7 @@ namespace CyvoBex.Pages.UC.PeriodicService
                         {
                             // The same duplicate-key rule as the hour branch applies here: a
                             // missing ReplacementNo is stored under 1.
-                            chartData.lstHistory.Add(item.ReplacementNo ?? 1, item.ReplacementDate.Value.Subtract(minDate.Value).Days);
+                            chartData.lstHistory[item.ReplacementNo ?? 1] = item.ReplacementDate.Value.Subtract(minDate.Value).Days;
                         }
                     }
                 }
