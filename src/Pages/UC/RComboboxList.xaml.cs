@@ -139,7 +139,7 @@ namespace CyvoBex.Pages.UC
             {
                 // Descendants are found by the id prefix "selectedId;". This relies on child ids
                 // being built from their parent's id path.
-                if (item.id.Contains(selectedItem.id + ";"))
+                if (item.id.StartsWith(selectedItem.id + ";", StringComparison.Ordinal))
                 {
                     if (hideChild && item.itemLevel > currentLevel)
                     {
