@@ -404,8 +404,8 @@ namespace CyvoBex.Pages.UC.Survey
                                     textLine.Add(new Line { Value = sb.ToString(), Width = lenSb });
 
                                     var item3 = item.Substring(i, j - i);
-                                    sb = new StringBuilder(item3);
-                                    lenSb = GetWidthTextContent(item3, paint.TextSize);
+                                    sb = new StringBuilder(item3 + spaceBylanguage);
+                                    lenSb = GetWidthTextContent(item3, paint.TextSize) + spaceWidth;
                                     break;
                                 }
                             }
