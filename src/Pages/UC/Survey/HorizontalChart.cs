@@ -735,7 +735,7 @@ namespace CyvoBex.Pages.UC.Survey
                                         unitWidth = paintText1.MeasureText(axis.Unit);
                                     }
 
-                                    DrawTextWithDetectEncode(canvas, axis.Unit, info.Width / 2 + (nräw.Width / 2) + unitWidth / 2, info.Height / 2 + info.Width / 2 - ConvertToDevicePixel(4, AxisTag.Y), paintText, Align.Center, Align.Bottom);
+                                    DrawTextWithDetectEncode(canvas, axis.Unit, info.Width / 2 + (nräw.Width / 2) + unitWidth / 2, (float)(-(info.Width - info.Height) / 2 + ConvertToDevicePixel((float)InnerChart.Left, AxisTag.X) / 2 - ConvertToDevicePixel(4, AxisTag.Y) + paintText.TextSize / 2), paintText, Align.Center, Align.Bottom);
 
                                     canvas.Restore();
                                 }
