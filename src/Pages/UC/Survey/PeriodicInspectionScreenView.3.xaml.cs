@@ -2,6 +2,7 @@ using Zenvilix.Libs;
 using Zenvilix.Libs.Controllers;
 using SkiaSharp;
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -26,6 +27,8 @@ namespace CyvoBex.Pages.UC.Survey
 
 		}
 		#endregion
+
+		private readonly List<View> yearLabels = new List<View>();
 
 		#region Constructor
 		/// <summary>
@@ -150,6 +153,10 @@ namespace CyvoBex.Pages.UC.Survey
 
             DrawPeriodicInspectionChart(canvas, radius, COLORS_GRAPH_SEGMENTS_CHART, chartPoints);
 
+            foreach (View oldLabel in yearLabels)
+                grdDescrip.Children.Remove(oldLabel);
+            yearLabels.Clear();
+
             foreach (PeriodicInspectionAudit.Year year in test.Years)
             {
                 //draw years circles
@@ -171,7 +178,7 @@ namespace CyvoBex.Pages.UC.Survey
                 else if (year.angle > 182 && year.angle < 359)
                 {
                     year.loc.X = (int)(radius2 * Math.Cos(angle) * 1 - RADIUS);
-                    year.loc.Y = (int)(radius2 * Math.Sin(angle) * 1 - 1.5 * RADIUS);
+                    year.loc.Y = (int)(radius2 * Math.Sin(angle) * (-1) - 1.5 * RADIUS);
                 }
                 else
                 {
@@ -188,10 +195,12 @@ namespace CyvoBex.Pages.UC.Survey
                 valuelabel.HorizontalOptions = LayoutOptions.Center;
                 valuelabel.FontSize = 12;
                 valuelabel.TextColor = new Color(255, 255, 255);
-                // Labels are added on every draw and never removed, so each redraw adds another
-                // set to grdDescrip.
-                grdDescrip.Children.Add(label, year.loc.X, year.loc.Y+ 30);
-                grdDescrip.Children.Add(valuelabel, xAxis, yAxis+ 30);
+                // Labels are added on every draw; the previous set is removed from grdDescrip
+                // before the loop.
+                grdDescrip.Children.Add(label, Math.Max(0, year.loc.X + info.Width / 2), Math.Max(0, year.loc.Y + 30 + info.Height / 2));
+                grdDescrip.Children.Add(valuelabel, Math.Max(0, xAxis + info.Width / 2), Math.Max(0, yAxis + 30 + info.Height / 2));
+                yearLabels.Add(label);
+                yearLabels.Add(valuelabel);
             }
 
             // The list below the chart is bound to the same year objects used for the segments.
