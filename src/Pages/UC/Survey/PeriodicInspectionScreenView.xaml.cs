@@ -203,10 +203,14 @@ namespace CyvoBex.Pages.UC.Survey
         /// Marks items with an answer rate of 10 or less. Only the first six positions in DataList
         /// have a slot, so a low item at index 6 or later is never shown, and the slot number
         /// follows the item's position, not its rank among low items. Titles and stacks set by an
-        /// earlier load are never cleared here.
+        /// earlier load are cleared first.
         /// </summary>
         private void InitDescription()
         {
+            grdDescrip.IsVisible = false;
+            title1 = title2 = title3 = title4 = title5 = title6 = null;
+            stack1.IsVisible = stack2.IsVisible = stack3.IsVisible = false;
+            stack4.IsVisible = stack5.IsVisible = stack6.IsVisible = false;
             if (DataList == null || DataList.Count == 0)
             {
                 return;
