@@ -323,9 +323,9 @@ namespace CyvoBex.Pages.UC.Survey
                         break;
 
                     case Chart.ChartType.Line:
-                        // Points are hit inside a square 1.5 stroke widths across, centred on the
-                        // point. This matches the outer marker radius drawn in DrawLineChart.
-                        float strock_width2 = ConvertToDevicePixel(chart.StrockWidth, AxisTag.X) * 1.5f;
+                        // Points are hit inside a square 3 stroke widths across, centred on the
+                        // point. Its half-width matches the outer marker radius drawn in DrawLineChart.
+                        float strock_width2 = ConvertToDevicePixel(chart.StrockWidth, AxisTag.X) * 3f;
                         for (int i = 0; i < chart.Values.Count; i++)
                         {
                             float y = chart.YAxis.ValueToPos(chart.Values[i], GraphRegion);
