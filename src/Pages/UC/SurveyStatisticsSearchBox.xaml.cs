@@ -129,14 +129,13 @@ namespace CyvoBex.Pages.UC
                     machineTypeListData = new List<RComboboxModel>();
                     // The loop reads allDataMachineTypeList, which InitData's callback fills only
                     // after a successful response with a non-empty list. Choosing machine types
-                    // before that data arrives means this loop runs over an unset list.
-                    foreach (var item in allDataMachineTypeList)
+                    // before that data arrives means no model candidates are offered.
+                    foreach (var item in allDataMachineTypeList ?? new List<RComboboxModel>())
                     {
                         // A model row belongs to a selected machine type when its id equals the
-                        // type id or contains the type id followed by ";". For type "3", the ids
-                        // "3" and "3;7" match but "13" does not, since "13" is not equal to "3"
-                        // and has no "3;" in it.
-                        if (machineTypeId.Any(o => item.id.Equals(o) || item.id.Contains(o + ";")))
+                        // type id or starts with the type id followed by ";". For type "3", the
+                        // ids "3" and "3;7" match but "13" and "13;7" do not.
+                        if (machineTypeId.Any(o => item.id.Equals(o) || item.id.StartsWith(o + ";", StringComparison.Ordinal)))
                         {
                             machineTypeListData.Add(item);
                         }
@@ -148,11 +147,11 @@ namespace CyvoBex.Pages.UC
                         List<RComboboxModel> newModelSelectedList = new List<RComboboxModel>();
                         foreach (var item in selectedModelList)
                         {
-                            // Unlike the filter above, this test needs the type id followed by
-                            // ";". A kept model whose id equals a type id exactly, with no ";", is
-                            // dropped from the selection here even though that type is still
-                            // selected.
-                            if (machineTypeId.Any(o => item.id.Contains(o + ";")))
+                            // Unlike the filter above, this test needs the id to start with the
+                            // type id followed by ";". A kept model whose id equals a type id
+                            // exactly, with no ";", is dropped from the selection here even though
+                            // that type is still selected.
+                            if (machineTypeId.Any(o => item.id.StartsWith(o + ";", StringComparison.Ordinal)))
                             {
                                 newModelSelectedList.Add(item);
                             }
