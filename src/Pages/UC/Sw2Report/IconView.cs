@@ -56,8 +56,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                     //workflow status
                     int? currentSteps = data.previousStep;
                     // Any status not listed here adds no base icon. The step icons then begin at
-                    // column 0, and the slot targetPosition + 1 below no longer lines up with its
-                    // step.
+                    // column 0.
                     switch (data.status)
                     {
                         case "01":
@@ -109,6 +108,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                         // and no step icons.
                         if (data.status != "99" && data.status != "00" && data.status != "98")
                         {
+                            int baseCount = imageList.Count;
                             //test all steps after + 1
                             for (int s = 0; s < data.maxStepNumber; s++)
                             {
@@ -155,13 +155,13 @@ namespace CyvoBex.Pages.UC.Sw2Report
                                                 
                                 }
                             }
-                            if(targetPosition >= 0)
+                            if(targetPosition >= 0 && baseCount + targetPosition < imageList.Count)
                             {
-                                // The + 1 skips the base icon in slot 0. This assumes list index t
-                                // lines up with step icon t. Example: with t = 2 the icon goes in
-                                // slot 3. If t is at or beyond maxStepNumber + 1, the assignment
-                                // throws.
-                                imageList[targetPosition + 1] = color;
+                                // The baseCount offset skips the base icon, if any. This assumes
+                                // list index t lines up with step icon t. Example: with a base icon
+                                // and t = 2 the icon goes in slot 3. An entry beyond the shown step
+                                // icons is not highlighted.
+                                imageList[baseCount + targetPosition] = color;
                             }
                         }
                     }
