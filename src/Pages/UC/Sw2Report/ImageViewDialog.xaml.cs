@@ -27,7 +27,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
                 // with it.
                 OnPropertyChanged("inputData");
 
-                OnPropertyChanged("isTakePhoto");
+                OnPropertyChanged("isTakenPhoto");
                 OnPropertyChanged("isTakenVideo");
 
                 OnPropertyChanged("takeFileIcon");
