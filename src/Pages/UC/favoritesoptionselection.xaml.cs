@@ -70,7 +70,7 @@ namespace CyvoBex.Pages.UC
 
             //We need fill to sw2MachineModel when machine is sw2
             Sw2MachineModel sw2Machine = null;
-            if (GlobalData.SystemFlg == GlobalData.SystemFlgs.SW2)
+            if (GlobalData.SystemFlg == GlobalData.SystemFlgs.SW2 && m != null)
             {
                 sw2Machine = new Sw2MachineModel()
                 {
