@@ -262,9 +262,8 @@ namespace CyvoBex.Services
 			}
 			if (searchRangeDistance.HasValue)
 			{
-				// Distance and unit use the current culture via ToString, unlike the coordinates
-				// above.
-				param.Add("searchRangeDistance", searchRangeDistance.ToString());
+				// Distance uses en-US like the coordinates above.
+				param.Add("searchRangeDistance", searchRangeDistance.GetValueOrDefault().ToString(cultureinfo));
 			}
 			if (constructionInput)
 			{
