@@ -266,9 +266,8 @@ namespace CyvoBex.Services
 			{
 				parameters.Add("agcUse", param.AgcUse);
 			}
-			// AgcUse is dereferenced without a null check, so a null AgcUse throws here even
-			// though the check above tolerates it.
-			if (!param.AgcUse.Equals("0") && !string.IsNullOrEmpty(param.AgcType) && !param.AgcType.Equals("-1"))
+			// A null AgcUse is treated like an empty one here, as in the check above.
+			if (!"0".Equals(param.AgcUse) && !string.IsNullOrEmpty(param.AgcType) && !param.AgcType.Equals("-1"))
 			{
 				parameters.Add("agcType", param.AgcType);
 			}
