@@ -291,9 +291,8 @@ namespace CyvoBex.Services
             }
             if (searchRangeDistance != null)
             {
-                // Distance uses the current culture, so on a comma-decimal device 1.5 is sent as
-                // "1,5".
-                parameters.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Distance uses the same en-US formatting as the coordinates.
+                parameters.Add("searchRangeDistance", searchRangeDistance.Value.ToString(cultureInfo));
             }
             if (searchRangeUnit != null)
             {
