@@ -140,7 +140,7 @@ namespace CyvoBex.Services
             Paramenters.Add("serialNumber", serialNumber.ToString());
             // The search date uses the same DATE_FORMAT that the response timestamps are parsed
             // with.
-            Paramenters.Add("searchDate", searchDate.ToString(DATE_FORMAT));
+            Paramenters.Add("searchDate", searchDate.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             Paramenters.Add("deviceLanguage", deviceLanguge.ToString());
 
             Path = CON_PATH_MACHINELIST;
