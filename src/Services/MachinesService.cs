@@ -338,7 +338,7 @@ namespace CyvoBex.Services
             if (searchRangeDistance != null)
             {
                 //機械情報検索範囲入力距離
-                parameters.Add("searchRangeDistance", searchRangeDistance.ToString());
+                parameters.Add("searchRangeDistance", searchRangeDistance.GetValueOrDefault().ToString(iaEnUs));
             }
             if (searchRangeUnit != null)
             {
