@@ -387,8 +387,8 @@ namespace CyvoBex.Services
 
             if(searchRangeDistance != null)
             {
-                // Distance is formatted with the current culture, not en-US.
-                param.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Distance is formatted with en-US, like the coordinates above.
+                param.Add("searchRangeDistance", searchRangeDistance.Value.ToString(csEnUS));
             }
 
             if(searchRangeUnit!=null)
