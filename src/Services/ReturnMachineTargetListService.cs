@@ -110,17 +110,17 @@ namespace CyvoBex.Services
                         }
                         if (j["ido"] != null)
                         {
-                            // Coordinates are converted with the current culture, so a decimal
-                            // point in the string depends on the device's locale.
-                            machine.IDO = Convert.ToDouble(j["ido"].Value<String>());    //緯度
+                            // Coordinates are converted with the invariant culture, so a decimal
+                            // point in the string does not depend on the device's locale.
+                            machine.IDO = Convert.ToDouble(j["ido"].Value<String>(), CultureInfo.InvariantCulture);    //緯度
                         }
                         if (j["keido"] != null)
                         {
-                            machine.Keido = Convert.ToDouble(j["keido"].Value<String>()); //経度
+                            machine.Keido = Convert.ToDouble(j["keido"].Value<String>(), CultureInfo.InvariantCulture); //経度
                         }
                         if (j["hourMeter"] != null)
                         {
-                            machine.HourMeter = Convert.ToDouble(j["hourMeter"].Value<String>()); //ＴＭ稼働
+                            machine.HourMeter = Convert.ToDouble(j["hourMeter"].Value<String>(), CultureInfo.InvariantCulture); //ＴＭ稼働
                         }
 
                         if (j["latestUtcCommonDateTime"] != null)
