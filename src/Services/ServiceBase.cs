@@ -217,6 +217,10 @@ namespace CyvoBex.Services
             }
 
             LastErrorCode = ErrorCode.OK;
+            if (tokenSource.IsCancellationRequested)
+            {
+                tokenSource = new CancellationTokenSource();
+            }
             OnPreSendRequest();
 
 
@@ -227,22 +231,31 @@ namespace CyvoBex.Services
                 object result = await ExecuseHttp().ConfigureAwait(false);
 
                 // OnParse and OnFileDownloaded run on a background thread. They run only while the
-                // code is still OK, and they may set LastErrorCode themselves.
-                if (DataType == DataTypes.StringResult)
+                // code is still OK, and they may set LastErrorCode themselves; an exception from
+                // either counts as JSONInvalid, so the callback still runs.
+                try
                 {
-                    LastJsonString = result != null ? result as string : null;
-                    if (LastErrorCode == ErrorCode.OK)
+                    if (DataType == DataTypes.StringResult)
                     {
-                        LastParsedObject = OnParse(LastJsonString);
+                        LastJsonString = result != null ? result as string : null;
+                        if (LastErrorCode == ErrorCode.OK)
+                        {
+                            LastParsedObject = OnParse(LastJsonString);
+                        }
+                    }
+                    else
+                    {
+                        HttpResponseMessage httpResponse = result != null ? result as HttpResponseMessage : null;
+                        if (LastErrorCode == ErrorCode.OK)
+                        {
+                            LastParsedObject = OnFileDownloaded(httpResponse);
+                        }
                     }
                 }
-                else
+                catch (Exception e)
                 {
-                    HttpResponseMessage httpResponse = result != null ? result as HttpResponseMessage : null;
-                    if (LastErrorCode == ErrorCode.OK)
-                    {
-                        LastParsedObject = OnFileDownloaded(httpResponse);
-                    }
+                    LastErrorCode = ErrorCode.JSONInvalid;
+                    Log.WriteError(e.Message, e);
                 }
 
                 // The callback and OnPostSendRequest run on the main thread so they can touch UI.
@@ -271,14 +284,14 @@ namespace CyvoBex.Services
         }
 
         /// <summary>
-        /// Keys and values are joined without URL encoding, so {a:1, b:2} becomes "a=1&amp;b=2". An
+        /// Keys and values are URL encoded and joined, so {a:1, b:2} becomes "a=1&amp;b=2". An
         /// empty dictionary gives "", which leaves a trailing "?" on the URL.
         /// </summary>
         private static string QueryString(IDictionary<string, string> dict)
         {
             var items = new List<string>();
             foreach (var kvp in dict)
-                items.Add(kvp.Key + "=" + kvp.Value);
+                items.Add(Uri.EscapeDataString(kvp.Key) + "=" + Uri.EscapeDataString(kvp.Value ?? ""));
             return String.Join("&", items);
         }
 
@@ -363,6 +376,10 @@ namespace CyvoBex.Services
                 }
                 catch (TaskCanceledException) //Task is cancelled, no result returned
                 {
+                    if (LastErrorCode == ErrorCode.OK)
+                    {
+                        LastErrorCode = ErrorCode.ConnectingFailed;
+                    }
                     return null;
                 }
             }
