@@ -70,7 +70,7 @@ namespace CyvoBex.Services
                 }
                 if((object)jsonObject["hourMeter"] != null)
                 {
-                    HourMeter = jsonObject["hourMeter"].Value<double>();
+                    HourMeter = jsonObject["hourMeter"].Value<double?>();
                 }
                 if ((object)jsonObject["surveyDate"] != null)
                 {

@@ -267,6 +267,27 @@ namespace CyvoBex.Tests
         }
     
         [Fact]
+        public void TemporarySave_WithoutAnHourMeter_ReopensFromHistory()
+        {
+            var page = OpenSurvey("SK75", 100008);
+            app.Ui(() => page.FindByName<Entry>("entryCompanyName").Text = "Kanto Works");
+            Save(page, "btnTempRegister", "Sw2_Survey_Input_Save_Temp_Confirm_Msg", "Anketo_temp_save_success");
+            app.WaitForPage("SurveyPage");
+            Assert.Null(Stored(100008).HourMeter);
+
+            app.Ui(() => MainPage.Shared.GoBack());
+            app.WaitForPage("SurveyMachineSearchPage");
+            RowButton(app.Ui(() => AppFixture.Find<MachinesListView>(MainPage.Shared.CurrentPage).Single()), 100008, false);
+            var history = Current<SurveyHistoryPage>();
+            app.WaitUntil(() => history.SurveyList.Count > 0, "the history");
+            app.Ui(() => AppFixture.Find<RListViewX>(history).Single().SelectedItem = Rows(history.SurveyList).Single());
+            app.WaitForPage("AnketoInputPage");
+            page = Current<AnketoInputPage>();
+            app.WaitUntil(() => page.CompanyName == "Kanto Works", "the answers");
+            Assert.Equal("", app.Ui(() => page.inputHourmeter));
+        }
+
+        [Fact]
         public void FinalSave_StopsAtTheFirstRequiredAnswerLeftEmpty()
         {
             var page = OpenSurvey("SK75", 100012);
