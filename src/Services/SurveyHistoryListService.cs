@@ -144,12 +144,12 @@ namespace CyvoBex.Services
 			{
 				// Dates are sent as text in DATE_FORMAT, the same format the replies are parsed
 				// with.
-				buf.Add("InputDateFrom", inputDateFrom.Value.ToString(DATE_FORMAT));
+				buf.Add("InputDateFrom", inputDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 			}
 
 			if (inputDateTo != null)
 			{
-				buf.Add("InputDateTo", inputDateTo.Value.ToString(DATE_FORMAT));
+				buf.Add("InputDateTo", inputDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 			}
 
 			buf.Add("deviceLanguage", deviceLanguage.ToString());
