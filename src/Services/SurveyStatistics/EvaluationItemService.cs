@@ -97,13 +97,13 @@ namespace CyvoBex.Services.SurveyStatistics
 
                 // コンキュレントリスト
                 JArray competitorArr = (JArray)jsonObj["competitorList"];
+                this.competitorList = new List<SurveyCompetitorModel>();
                 if (competitorArr != null)
                 {
                     foreach (JObject obj in competitorArr)
                     {
-                        // competitorList is created once with the instance and is never cleared in
-                        // this method, so each successful parse on the same instance appends to
-                        // it.
+                        // competitorList is replaced before this loop, so each successful parse on
+                        // the same instance holds only the competitors of its own reply.
                         this.competitorList.Add(new SurveyCompetitorModel()
                         {
                             competitorId = obj["competitorId"].Value<int>(),
