@@ -23,9 +23,10 @@ namespace CyvoBex.Services.SurveyStatistics
         {
             try
             {
-                // Reset so that repeated parses do not pile up rows; NoDataDisplay keeps any
-                // earlier true value.
+                // Reset so that repeated parses do not pile up rows or keep an earlier
+                // no-data view.
                 surveyServices = new List<SurveyStatisticModel>();
+                NoDataDisplay = false;
 
                 JObject rss = JObject.Parse(jsonString);
                 //ステータスコード
