@@ -27,6 +27,7 @@ namespace CyvoBex.Services.SurveyStatistics
             {
                 // Cleared on each parse so the chart shows only the latest reply.
                 surveyStatistic = new List<SurveyStatisticModel>();
+                NoDataDisplay = false;
 
                 JObject rss = JObject.Parse(jsonString);
                 //ステータスコード
