@@ -111,6 +111,7 @@ namespace CyvoBex.Services.Sw2
                 }
             }
 
+            this.request = WebRequest.Create(postUrl) as HttpWebRequest;
             FormUpload formUpload = new FormUpload(this.request);
             string userAgent = "Mozilla/5.0 (Macintosh; U; Intel Mac OS X 10_6_3; en-US) AppleWebKit/533.4 (KHTML, like Gecko) Chrome/5.0.375.70 Safari/533.4";
             HttpWebResponse webResponse = formUpload.MultipartFormDataPost(postUrl, userAgent, postParameters);
@@ -130,6 +131,7 @@ namespace CyvoBex.Services.Sw2
         {
             if (request != null)
             {
+                request.Abort();
                 request = null;
             }
         }
@@ -171,7 +173,7 @@ namespace CyvoBex.Services.Sw2
              */
             private HttpWebResponse PostForm(string postUrl, string userAgent, string contentType, byte[] formData, HttpWebRequest request)
             {
-                request = WebRequest.Create(postUrl) as HttpWebRequest;
+                request = request ?? WebRequest.Create(postUrl) as HttpWebRequest;
                 request.AllowWriteStreamBuffering = false;
 
                 if (request == null)
