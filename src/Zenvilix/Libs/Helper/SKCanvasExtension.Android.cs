@@ -163,6 +163,7 @@ namespace Zenvilix.Libs.Helper
                 paint.StrokeJoin = SKStrokeJoin.Round;
                 paint.IsAntialias = true;
                 paint.Color = SKColors.Transparent;
+                paint.BlendMode = SKBlendMode.Clear;
 
                 if (completedEarserPaths != null)
                 {
