@@ -381,11 +381,10 @@ namespace CyvoBex.Services
             {
                 parameters.Add("searchKibanInput", searchKibanInput);
             }
-            // Distance and unit are formatted with the current culture rather than en-US, so their
-            // decimal separator can differ from the coordinates.
+            // Distance uses the same en-US formatting as the coordinates.
             if (searchRangeDistance != null)
             {
-                parameters.Add("searchRangeDistance", searchRangeDistance.ToString());
+                parameters.Add("searchRangeDistance", searchRangeDistance.Value.ToString(ci));
             }
             if (searchRangeUnit != null)
             {

@@ -402,8 +402,8 @@ namespace CyvoBex.Services
 
             if (searchRangeDistance != null)
             {
-                // Unlike the coordinates, distance and unit use the current culture's ToString.
-                dic.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Distance uses the same en-US formatting as the coordinates.
+                dic.Add("searchRangeDistance", searchRangeDistance.Value.ToString(ci));
 
             }
 

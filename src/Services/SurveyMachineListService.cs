@@ -351,9 +351,8 @@ namespace CyvoBex.Services
             }
             if (searchRangeDistance != null)
             {
-                // Unlike the coordinates this uses the current culture, so the decimal mark
-                // follows the device.
-                parameter.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Like the coordinates, this is written with en-US.
+                parameter.Add("searchRangeDistance", searchRangeDistance.Value.ToString(new CultureInfo("en-US")));
             }
             if (isSurveyFlg)
             {
