@@ -197,11 +197,11 @@ namespace CyvoBex.Services
 			}
 			if (warningDateFrom.HasValue)
 			{
-				param.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+				param.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 			}
 			if (warningDateTo.HasValue)
 			{
-				param.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+				param.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 			}
 			if (!string.IsNullOrEmpty(hourMeterFrom))
 			{

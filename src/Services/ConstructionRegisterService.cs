@@ -352,7 +352,7 @@ namespace CyvoBex.Services
 						};
 						if (photo.PhotoDate.HasValue)
 						{
-							photoData.Add("photoDate", photo.PhotoDate.Value.ToString(DATE_FORMAT));
+							photoData.Add("photoDate", photo.PhotoDate.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 						}
 						photoList.Add(photoData);
 					}

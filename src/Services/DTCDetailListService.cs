@@ -193,11 +193,11 @@ namespace CyvoBex.Services
             parameters.Add("userId", GlobalData.UserID);
             if (warningDateFrom != null)
             {
-                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (!string.IsNullOrEmpty(warningCd))
             {

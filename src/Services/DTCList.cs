@@ -223,11 +223,11 @@ namespace CyvoBex.Services
             }
             if (warningDateFrom != null)
             {
-                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (dtcCode != null)
             {

@@ -448,8 +448,8 @@ namespace CyvoBex.Services
 			// This must be the same date format OnParse reads back through parameters, or
 			// ParseExact fails there.
 			parameters.Add("serialNumber", serialNumber.ToString());
-			parameters.Add("searchDateFrom", fromDate.ToString(DATE_FORMAT));
-			parameters.Add("searchDateTo", toDate.ToString(DATE_FORMAT));
+			parameters.Add("searchDateFrom", fromDate.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
+			parameters.Add("searchDateTo", toDate.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 
 			//Make API real path
 			Path = CON_PATH_MACHINELIST;

@@ -258,12 +258,12 @@ namespace CyvoBex.Services
             if (warningDateFrom != null)
             {
                 ////警報期間FROM
-                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
                 ////警報期間TO
-                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (favoriteFlg)
             {

@@ -283,11 +283,11 @@ namespace CyvoBex.Services
             {
                 // Warning dates use the same DATE_FORMAT the parsers read back, formatted with the
                 // current culture.
-                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture));
             }
 
             // favoriteFlg is sent under the key favoriteSearchFlg.

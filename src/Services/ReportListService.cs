@@ -309,12 +309,12 @@ namespace CyvoBex.Services
             {
                 // Dates use DATE_FORMAT with the current culture, unlike the coordinates below
                 // that are forced to en-US.
-                param.Add("warningDateFrom", warningDateFrom.Value.ToString(ReportListService.DATE_FORMAT));
+                param.Add("warningDateFrom", warningDateFrom.Value.ToString(ReportListService.DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (warningDateTo != null)
             {
-                param.Add("warningDateTo", warningDateTo.Value.ToString(ReportListService.DATE_FORMAT));
+                param.Add("warningDateTo", warningDateTo.Value.ToString(ReportListService.DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (favoriteFlg)

@@ -111,12 +111,12 @@ namespace CyvoBex.Services
             {
                 // Filter dates use DATE_FORMAT, while the reply's returnDate is parsed with
                 // DATETIME_FORMAT.
-                param.Add("returnDateFrom", DateFrom.Value.ToString(ReturnMachineAlertServices.DATE_FORMAT));
+                param.Add("returnDateFrom", DateFrom.Value.ToString(ReturnMachineAlertServices.DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (DateTo != null)
             {
-                param.Add("returnDateTo", DateTo.Value.ToString(ReturnMachineAlertServices.DATE_FORMAT));
+                param.Add("returnDateTo", DateTo.Value.ToString(ReturnMachineAlertServices.DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             // An empty customer name is left out, the same as null.

@@ -328,11 +328,11 @@ namespace CyvoBex.Services
             {
                 // Dates use the shared DATE_FORMAT, the same pattern the parsers use for server
                 // dates.
-                dic.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                dic.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                dic.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                dic.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             // お気に入りフラグ

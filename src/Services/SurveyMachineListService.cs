@@ -287,11 +287,11 @@ namespace CyvoBex.Services
             }
             if (warningDateFrom != null)
             {
-                parameter.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameter.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameter.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameter.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (favoriteFlg)
             {
@@ -365,12 +365,12 @@ namespace CyvoBex.Services
 
             if (inputDateFrom != null)
             {
-                parameter.Add("inputDateFrom", inputDateFrom.Value.ToString(DATE_FORMAT));
+                parameter.Add("inputDateFrom", inputDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (inputDateTo != null)
             {
-                parameter.Add("inputDateTo", inputDateTo.Value.ToString(DATE_FORMAT));
+                parameter.Add("inputDateTo", inputDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
 

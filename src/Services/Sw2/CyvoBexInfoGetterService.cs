@@ -69,7 +69,7 @@ namespace CyvoBex.Services.Sw2
         {
             return new Dictionary<string, string> {
                 {"machineId", machineId.ToString()},
-                {"date", date.ToString(DATE_FORMAT)},
+                {"date", date.ToString(DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture)},
                 {"deviceLanguage", deviceLanguage.ToString()}
             };
         }

@@ -37,7 +37,7 @@ namespace CyvoBex.Services.Sw2
                 {"sw2Token", sw2Token},
                 {"machineId", machineId.ToString()},
                 {"partsNo", partsNo},
-                {"failureOccurDate", failureOccurDate.Value.ToString(SW2_DATE_FORMAT)},
+                {"failureOccurDate", failureOccurDate.Value.ToString(SW2_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture)},
                 {"deviceLanguage", deviceLanguage.ToString()}
             };
         }

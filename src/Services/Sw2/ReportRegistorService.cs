@@ -3,6 +3,7 @@ using CyvoBex.Models;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CyvoBex.Services.Sw2
 {
@@ -118,7 +119,7 @@ namespace CyvoBex.Services.Sw2
                     {
                         // Dates use the shared SW2_DATE_FORMAT so every date in the part rows has
                         // one layout.
-                        json.Add("shipmentDate", d1.shipmentDate.Value.ToString(SW2_DATE_FORMAT));
+                        json.Add("shipmentDate", d1.shipmentDate.Value.ToString(SW2_DATE_FORMAT, CultureInfo.InvariantCulture));
                     }
                     if (d1.entryQty != null)
                     {
@@ -130,7 +131,7 @@ namespace CyvoBex.Services.Sw2
                     }
                     if (d1.orderDate != null)
                     {
-                        json.Add("orderDate", d1.orderDate.Value.ToString(SW2_DATE_FORMAT));
+                        json.Add("orderDate", d1.orderDate.Value.ToString(SW2_DATE_FORMAT, CultureInfo.InvariantCulture));
                     }
                     if (!string.IsNullOrEmpty(d1.brandNewSerialNo))
                     {
@@ -138,7 +139,7 @@ namespace CyvoBex.Services.Sw2
                     }
                     if (d1.arrivalDate != null)
                     {
-                        json.Add("arrivalDate", d1.arrivalDate.Value.ToString(SW2_DATE_FORMAT));
+                        json.Add("arrivalDate", d1.arrivalDate.Value.ToString(SW2_DATE_FORMAT, CultureInfo.InvariantCulture));
                     }
                     if (!string.IsNullOrEmpty(d1.inspectionItem))
                     {
@@ -365,7 +366,7 @@ namespace CyvoBex.Services.Sw2
             {
                 // Sent with the fractional-second format, so the full sub-second value of
                 // lastUpdateDate is part of what the server receives.
-                parameters.Add("lastUpdateDate", lastUpdateDate.Value.ToString(SW2_DATETIME_SECOND_FORMAT_FFFFFF));
+                parameters.Add("lastUpdateDate", lastUpdateDate.Value.ToString(SW2_DATETIME_SECOND_FORMAT_FFFFFF, CultureInfo.InvariantCulture));
             }
             //PARAM12  :  HOURS
             if (!string.IsNullOrEmpty(hours))

@@ -68,7 +68,7 @@ namespace CyvoBex.Services.Sw2
             // 管理状態コード
             builder.Add("managementStateCode", managementStateCode);
             // 更新時の最終更新日時
-            builder.Add("lastUpdateDate", lastUpdateDate.ToString(SW2_DATETIME_SECOND_FORMAT_FFFFFF));
+            builder.Add("lastUpdateDate", lastUpdateDate.ToString(SW2_DATETIME_SECOND_FORMAT_FFFFFF, System.Globalization.CultureInfo.InvariantCulture));
             // デバイスの言語種別
             builder.Add("deviceLanguage", deviceLanguage.ToString());
             // スワロー認証トークン

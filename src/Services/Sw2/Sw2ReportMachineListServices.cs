@@ -154,12 +154,12 @@ namespace CyvoBex.Services.Sw2
             {
                 // No culture is passed to ToString, so the date text follows SW2_DATE_FORMAT under
                 // the current culture.
-                parameters.Add("deliveryDateFrom", deliveryDateFrom.Value.ToString(SW2_DATE_FORMAT));
+                parameters.Add("deliveryDateFrom", deliveryDateFrom.Value.ToString(SW2_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture));
             }
 
             if (deliveryDateTo != null)
             {
-                parameters.Add("deliveryDateTo", deliveryDateTo.Value.ToString(SW2_DATE_FORMAT));
+                parameters.Add("deliveryDateTo", deliveryDateTo.Value.ToString(SW2_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture));
             }
 
             if (!string.IsNullOrEmpty(dealerId))
