@@ -197,11 +197,11 @@ namespace CyvoBex.Services
 			}
 			if (warningDateFrom.HasValue)
 			{
-				param.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+				param.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 			}
 			if (warningDateTo.HasValue)
 			{
-				param.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+				param.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
 			}
 			if (!string.IsNullOrEmpty(hourMeterFrom))
 			{
@@ -262,9 +262,8 @@ namespace CyvoBex.Services
 			}
 			if (searchRangeDistance.HasValue)
 			{
-				// Distance and unit use the current culture via ToString, unlike the coordinates
-				// above.
-				param.Add("searchRangeDistance", searchRangeDistance.ToString());
+				// Distance uses en-US like the coordinates above.
+				param.Add("searchRangeDistance", searchRangeDistance.GetValueOrDefault().ToString(cultureinfo));
 			}
 			if (constructionInput)
 			{

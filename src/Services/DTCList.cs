@@ -223,11 +223,11 @@ namespace CyvoBex.Services
             }
             if (warningDateFrom != null)
             {
-                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (dtcCode != null)
             {
@@ -291,9 +291,8 @@ namespace CyvoBex.Services
             }
             if (searchRangeDistance != null)
             {
-                // Distance uses the current culture, so on a comma-decimal device 1.5 is sent as
-                // "1,5".
-                parameters.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Distance uses the same en-US formatting as the coordinates.
+                parameters.Add("searchRangeDistance", searchRangeDistance.Value.ToString(cultureInfo));
             }
             if (searchRangeUnit != null)
             {

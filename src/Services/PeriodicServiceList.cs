@@ -283,11 +283,11 @@ namespace CyvoBex.Services
             {
                 // Warning dates use the same DATE_FORMAT the parsers read back, formatted with the
                 // current culture.
-                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameters.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture));
             }
 
             // favoriteFlg is sent under the key favoriteSearchFlg.
@@ -381,11 +381,10 @@ namespace CyvoBex.Services
             {
                 parameters.Add("searchKibanInput", searchKibanInput);
             }
-            // Distance and unit are formatted with the current culture rather than en-US, so their
-            // decimal separator can differ from the coordinates.
+            // Distance uses the same en-US formatting as the coordinates.
             if (searchRangeDistance != null)
             {
-                parameters.Add("searchRangeDistance", searchRangeDistance.ToString());
+                parameters.Add("searchRangeDistance", searchRangeDistance.Value.ToString(ci));
             }
             if (searchRangeUnit != null)
             {

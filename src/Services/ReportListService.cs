@@ -309,12 +309,12 @@ namespace CyvoBex.Services
             {
                 // Dates use DATE_FORMAT with the current culture, unlike the coordinates below
                 // that are forced to en-US.
-                param.Add("warningDateFrom", warningDateFrom.Value.ToString(ReportListService.DATE_FORMAT));
+                param.Add("warningDateFrom", warningDateFrom.Value.ToString(ReportListService.DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (warningDateTo != null)
             {
-                param.Add("warningDateTo", warningDateTo.Value.ToString(ReportListService.DATE_FORMAT));
+                param.Add("warningDateTo", warningDateTo.Value.ToString(ReportListService.DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (favoriteFlg)
@@ -387,8 +387,8 @@ namespace CyvoBex.Services
 
             if(searchRangeDistance != null)
             {
-                // Distance is formatted with the current culture, not en-US.
-                param.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Distance is formatted with en-US, like the coordinates above.
+                param.Add("searchRangeDistance", searchRangeDistance.Value.ToString(csEnUS));
             }
 
             if(searchRangeUnit!=null)

@@ -328,11 +328,11 @@ namespace CyvoBex.Services
             {
                 // Dates use the shared DATE_FORMAT, the same pattern the parsers use for server
                 // dates.
-                dic.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                dic.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                dic.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                dic.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             // お気に入りフラグ
@@ -402,8 +402,8 @@ namespace CyvoBex.Services
 
             if (searchRangeDistance != null)
             {
-                // Unlike the coordinates, distance and unit use the current culture's ToString.
-                dic.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Distance uses the same en-US formatting as the coordinates.
+                dic.Add("searchRangeDistance", searchRangeDistance.Value.ToString(ci));
 
             }
 

@@ -287,11 +287,11 @@ namespace CyvoBex.Services
             }
             if (warningDateFrom != null)
             {
-                parameter.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT));
+                parameter.Add("warningDateFrom", warningDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (warningDateTo != null)
             {
-                parameter.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT));
+                parameter.Add("warningDateTo", warningDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
             if (favoriteFlg)
             {
@@ -351,9 +351,8 @@ namespace CyvoBex.Services
             }
             if (searchRangeDistance != null)
             {
-                // Unlike the coordinates this uses the current culture, so the decimal mark
-                // follows the device.
-                parameter.Add("searchRangeDistance", searchRangeDistance.ToString());
+                // Like the coordinates, this is written with en-US.
+                parameter.Add("searchRangeDistance", searchRangeDistance.Value.ToString(new CultureInfo("en-US")));
             }
             if (isSurveyFlg)
             {
@@ -366,12 +365,12 @@ namespace CyvoBex.Services
 
             if (inputDateFrom != null)
             {
-                parameter.Add("inputDateFrom", inputDateFrom.Value.ToString(DATE_FORMAT));
+                parameter.Add("inputDateFrom", inputDateFrom.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
             if (inputDateTo != null)
             {
-                parameter.Add("inputDateTo", inputDateTo.Value.ToString(DATE_FORMAT));
+                parameter.Add("inputDateTo", inputDateTo.Value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture));
             }
 
 
