@@ -1,5 +1,5 @@
 // SurveyHistoryPage's hand-built layout: its named fields, InitializeComponent and the sort header helpers
-// (moved from SurveyHistoryPage.2.xaml.cs) and the row template (moved from SurveyHistoryPage.4.xaml.cs).
+// (moved from SurveyHistoryPage.InspectionHistory.cs) and the row template (moved from SurveyHistoryPage.HistoryTable.cs).
 using CyvoBex.Commons;
 using Xamarin.Forms;
 using Zenvilix.Libs.Controllers;

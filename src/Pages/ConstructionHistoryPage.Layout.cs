@@ -222,7 +222,7 @@ namespace CyvoBex.Pages
         }
 
         //-------------------------------------------------------------------
-        // The row template (moved from .3, another program's page): date, researcher, location
+        // The row template (moved from ConstructionHistoryPage.RepositoryVersion.cs, another program's page): date, researcher, location
         private object LoadDataTemplate()
         {
             var layout = new Grid();

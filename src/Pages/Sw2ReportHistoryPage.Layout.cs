@@ -20,7 +20,7 @@ namespace CyvoBex.Pages
 
         /// <summary>
         /// The list's DataTemplate as XamlC compiles it: each row is built by the row template
-        /// (InitLoadDataTemplate, .4), made once.
+        /// (InitLoadDataTemplate, Sw2ReportHistoryPage.RowTemplate.cs), made once.
         /// </summary>
         private sealed class ItemTemplateLoader
         {

@@ -19,7 +19,7 @@ namespace CyvoBex.Pages.UC.Sw2Report {
 
         /// <summary>
         /// The list's DataTemplate as XamlC compiles it: each row is built by the row template
-        /// (CreateItemTemplate, .4), made once.
+        /// (CreateItemTemplate, WorkListView.ItemTemplate.cs), made once.
         /// </summary>
         private sealed class ItemTemplateLoader {
             public object[] parentValues;

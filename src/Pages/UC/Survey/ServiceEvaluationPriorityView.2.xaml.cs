@@ -1,6 +1,0 @@
-namespace CyvoBex.Pages.UC.Survey
-{
-    public partial class ServiceEvaluationPriorityView : UCBase
-    {
-    }
-}
