@@ -23,7 +23,7 @@ namespace CyvoBex.Pages
         /// true. Operation, fuel and construction follow in that order, and nothing runs before the
         /// delay ends.
         /// </summary>
-        async System.Threading.Tasks.Task asr()
+        async System.Threading.Tasks.Task ReadyCharts()
         {
             await Task.Delay(400);
             // The background and chart of one report call Ready with opposite arguments, so a

@@ -18,10 +18,10 @@ namespace CyvoBex.Pages
     public partial class ReportDetailPage : PageBase
     {
         /// <summary>
-        /// Same steps as asr: a 400 ms delay, then each background gets Ready(false) and its chart
+        /// Same steps as ReportDetailPage.ChartReady.cs's ReadyCharts: a 400 ms delay, then each background gets Ready(false) and its chart
         /// Ready(true).
         /// </summary>
-        async System.Threading.Tasks.Task ass()
+        async System.Threading.Tasks.Task ReadyCharts()
         {
             await Task.Delay(400);
             // Each background and its chart take opposite Ready arguments. Keep the pairs matched

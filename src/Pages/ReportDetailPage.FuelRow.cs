@@ -12,7 +12,7 @@ namespace CyvoBex.Pages
 			InitializeComponent();
 		}
 
-		private sealed partial class fw
+		private sealed partial class ItemTemplateLoader
 		{
 			/// <summary>
 			/// Builds one list row as a ViewCell over a six-column grid: period, engine time, fuel

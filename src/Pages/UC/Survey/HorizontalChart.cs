@@ -723,9 +723,9 @@ namespace CyvoBex.Pages.UC.Survey
                                     DrawTextWithDetectEncode(canvas, axis.Name,  info.Width / 2, (float)(-(info.Width - info.Height) / 2 + ConvertToDevicePixel((float)InnerChart.Left, AxisTag.X) / 2 -  ConvertToDevicePixel(4, AxisTag.Y)+ paintText.TextSize /2), paintText, Align.Center, Align.Bottom);
                                  
 
-                                    SKRect nräw = new SKRect();
+                                    SKRect nameBounds = new SKRect();
 
-                                    paintText.MeasureText(axis.Name, ref nräw);
+                                    paintText.MeasureText(axis.Name, ref nameBounds);
 
                                     // The unit is measured with a default paint of the same size,
                                     // so that the unit text is placed just after the centred name.
@@ -735,7 +735,7 @@ namespace CyvoBex.Pages.UC.Survey
                                         unitWidth = paintText1.MeasureText(axis.Unit);
                                     }
 
-                                    DrawTextWithDetectEncode(canvas, axis.Unit, info.Width / 2 + (nräw.Width / 2) + unitWidth / 2, (float)(-(info.Width - info.Height) / 2 + ConvertToDevicePixel((float)InnerChart.Left, AxisTag.X) / 2 - ConvertToDevicePixel(4, AxisTag.Y) + paintText.TextSize / 2), paintText, Align.Center, Align.Bottom);
+                                    DrawTextWithDetectEncode(canvas, axis.Unit, info.Width / 2 + (nameBounds.Width / 2) + unitWidth / 2, (float)(-(info.Width - info.Height) / 2 + ConvertToDevicePixel((float)InnerChart.Left, AxisTag.X) / 2 - ConvertToDevicePixel(4, AxisTag.Y) + paintText.TextSize / 2), paintText, Align.Center, Align.Bottom);
 
                                     canvas.Restore();
                                 }
@@ -776,12 +776,12 @@ namespace CyvoBex.Pages.UC.Survey
                                         if (this.windowInfoType != WindowInfoTypes.ServiceEvaluationPriority)
                                         {
 
-                                            SKRect nräw = new SKRect();
-                                            paintText.MeasureText(axis.Name, ref nräw);
+                                            SKRect nameBounds = new SKRect();
+                                            paintText.MeasureText(axis.Name, ref nameBounds);
 
                                             DrawTextWithDetectEncode(canvas, axis.Name, info.Width / 2, (info.Height + firstLineLebelY) / 2 + paintText.TextSize / 2, paintText, Align.Center, Align.Bottom);
 
-                                            var x = info.Width / 2 - nräw.Width / 2 - ConvertToDevicePixel(2, AxisTag.X);
+                                            var x = info.Width / 2 - nameBounds.Width / 2 - ConvertToDevicePixel(2, AxisTag.X);
                                             var y = (info.Height + firstLineLebelY) / 2;
 
                                             using (SKPaint paintNamline = new SKPaint())
@@ -823,15 +823,15 @@ namespace CyvoBex.Pages.UC.Survey
                                     if (windowInfoType != WindowInfoTypes.ServiceEvaluationPriority)
                                     {
 
-                                        SKRect nräw = new SKRect();
-                                        paintText.MeasureText(axis.Name, ref nräw);
+                                        SKRect nameBounds = new SKRect();
+                                        paintText.MeasureText(axis.Name, ref nameBounds);
 
                                         // The top axis name is centred above the labels at half of
                                         // secondLabelY, with a legend stroke placed the same way
                                         // as on the bottom axis.
                                         DrawTextWithDetectEncode(canvas, axis.Name, info.Width / 2, secondLabelY / 2, paintText, Align.Center, Align.Bottom);
 
-                                        var x = info.Width / 2 - nräw.Width / 2 - ConvertToDevicePixel(2, AxisTag.X);
+                                        var x = info.Width / 2 - nameBounds.Width / 2 - ConvertToDevicePixel(2, AxisTag.X);
                                         var y = (secondLabelY - paintText.TextSize) / 2;
 
                                         using (SKPaint paintNamline = new SKPaint())

@@ -6,7 +6,7 @@ namespace CyvoBex.Pages.UC.Survey
 {
     public partial class ServiceCoverHrChartScreenView : UCBase
     {
-        private sealed partial class pj
+        private sealed partial class ItemTemplateLoader
         {
             internal ServiceCoverHrChartScreenView root;
             private object[] parentValues => new object[] { root };

@@ -315,7 +315,7 @@ namespace CyvoBex.Pages.UC.Survey
             lvData2.SetValue(RListView.AllowsSelectionProperty, false);
             lvData2.SetValue(RListView.EnableScrollingProperty, false);
             lvData2.SetBinding(ListView.ItemsSourceProperty, "DataList");
-            lvData2.ItemTemplate = new DataTemplate(new pj { root = this }.LoadDataTemplate);
+            lvData2.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this }.LoadDataTemplate);
             ContentChart3.Children.Add(lvData2);
 
             root.Children.Add(ContentChart3);

@@ -7,7 +7,7 @@ namespace CyvoBex.Pages.UC.Survey
 {
     public partial class ServiceCoverHrChartScreenView : UCBase
     {
-        private async System.Threading.Tasks.Task cfn()
+        private async System.Threading.Tasks.Task ReadyChart()
         {
             await System.Threading.Tasks.Task.Delay(400);
             ChartBackground.Ready(false);

@@ -11,7 +11,7 @@ namespace CyvoBex.Pages.UC.Survey
     public partial class ServiceEvaluationPriorityView : UCBase
     {
 
-        async Task cft()
+        async Task ReadyChart()
         {
             // Short pause before the chart parts are made ready; the background first without
             // animation, then the bars with animation.

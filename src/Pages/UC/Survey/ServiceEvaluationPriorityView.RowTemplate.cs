@@ -9,7 +9,7 @@ namespace CyvoBex.Pages.UC.Survey
 {
     public partial class ServiceEvaluationPriorityView : UCBase
     {
-        private sealed partial class pl
+        private sealed partial class ItemTemplateLoader
         {
             internal ServiceEvaluationPriorityView root;
             private object[] parentValues => new object[] { root };

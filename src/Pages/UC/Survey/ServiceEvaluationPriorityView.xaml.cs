@@ -88,7 +88,7 @@ namespace CyvoBex.Pages.UC.Survey
             // view.
             BindingContext = this;
             InitializeComponent();
-            lvData.ItemTemplate = new DataTemplate(new pl { root = this }.LoadDataTemplate);
+            lvData.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this }.LoadDataTemplate);
 
             // The view starts with the notice and the chart hidden until data arrives.
             NoDataDisplay = false;

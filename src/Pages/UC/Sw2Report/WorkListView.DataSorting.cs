@@ -11,11 +11,11 @@ namespace CyvoBex.Pages.UC.Sw2Report
     {
         /// <summary>
         /// Plain auto-property: setting it raises no change notice; bindings see a new value only
-        /// after cck runs.
+        /// after RaiseDataSortingChanged runs.
         /// </summary>
         public DataSorting DataSorting { get; set; }
 
-        private void cck()
+        private void RaiseDataSortingChanged()
         {
             // Name must match the property exactly, or bound views never refresh.
             OnPropertyChanged("DataSorting");
