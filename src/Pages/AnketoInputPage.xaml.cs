@@ -288,7 +288,7 @@ namespace CyvoBex.Pages
             if (Device.RuntimePlatform == "iOS")
             {
                 ScrollToLastScrollPosition();
-                if (y == 0) //#3600 when scroll have ScrollY and ScrollX = 0, then dropdown of pattern3 will be zero position
+                if (y == 0) // when scroll have ScrollY and ScrollX = 0, then dropdown of pattern3 will be zero position
                 {
                     UpdateComboboxPosition();
                 }
@@ -340,7 +340,7 @@ namespace CyvoBex.Pages
         }
 
         /// <summary>
-        /// Update Combobox position after change size allocated (#3541, #3538)
+        /// Update Combobox position after change size allocated
         /// </summary>
         private bool UpdateComboboxPosition()
         {
@@ -477,7 +477,7 @@ namespace CyvoBex.Pages
                     }
                     CompanyName = srvDetail.KigyoName;
                     AnswerUser = srvDetail.AnswerUser;
-                    //#2777 : SW2専用:アワーメーター記入欄（その他）の取り扱い
+                    // SW2専用:アワーメーター記入欄（その他）の取り扱い
 
                     if (srvDetail.HourMeter != null)
                     {
@@ -597,8 +597,6 @@ namespace CyvoBex.Pages
             return listLv1;
         }
 
-        //#1147 TL-No.6
-        //#1200 TL-No.6
         void SaveClicked(object sender, EventArgs e)
         {
             RButton btn = sender as RButton;
@@ -609,7 +607,7 @@ namespace CyvoBex.Pages
             // questions left empty.
             if (!isTempSave)
             {
-                KeyValuePair<int?, string> notInputData = ValidateQuestion();//Bug #2368
+                KeyValuePair<int?, string> notInputData = ValidateQuestion();
                 // Either part of the pair being set means a required answer is missing; both empty
                 // means the form passed.
                 if (notInputData.Key.HasValue || !string.IsNullOrEmpty(notInputData.Value))
@@ -618,9 +616,6 @@ namespace CyvoBex.Pages
                     return;
                 };
             }
-            //#1241
-            //#1265
-            //#1246 TL-No.23
             string msg = isTempSave ?AppResources.Sw2_Survey_Input_Save_Temp_Confirm_Msg : AppResources.Anketo_save_confirm;
             MessageBox.Show("", msg, MessageBox.ButtonType.OkCancel, async (MessageBox instance, MessageBox.MessageResult result) =>
             {
@@ -780,7 +775,7 @@ namespace CyvoBex.Pages
                         }
                         // Images are uploaded after the register call succeeds because each upload
                         // needs the new result id.
-                        await UploadImgAsync();//#2262
+                        await UploadImgAsync();
                         MainPage.Shared.CloseLoadingIndcator();
                         MessageBox.Show("", isTempSave ? AppResources.Anketo_temp_save_success : AppResources.Anketo_save_success, MessageBox.ButtonType.OK, (instance, result) =>
                         {
@@ -801,7 +796,6 @@ namespace CyvoBex.Pages
 
         #region pattern 3 - question validation process
 
-        // Bugfix #2368
         /// <summary>
         /// Validate Question Type 3:Selection pattern and return the QuestionNo and the Question message.  
         /// </summary>

@@ -191,7 +191,6 @@ namespace CyvoBex.Pages
 				iDecimalLength = 1;
 			}
 
-			// issue884対応
 			if (iDecimalCursorPosition != -1)
 			{
 				dcField.CursorPosition = iDecimalCursorPosition;
@@ -213,7 +212,6 @@ namespace CyvoBex.Pages
 					// 4 integer digits and 1 decimal allow 1234.5, but 12345 or 1.23 are rejected.
 					if (intValuePart.ToString().Length > iLength || decValuePart.ToString().Length > iDecimalLength + 2)
 					{
-						// issue884対応
 						iDecimalCursorPosition = dcField.CursorPosition;
 						dcField.DecimalCursorIndex = iDecimalCursorPosition;
 
@@ -224,7 +222,6 @@ namespace CyvoBex.Pages
 				}
 				else if(!value.Equals(".") && !value.Equals(","))
 				{
-					// issue884対応
 					iDecimalCursorPosition = dcField.CursorPosition;
 					dcField.DecimalCursorIndex = iDecimalCursorPosition;
 

@@ -582,7 +582,7 @@ namespace CyvoBex.Pages
                 }
                 else
                 {
-                    //FIX#491卡幅エラー時と位置情報不存在エラー時と、ケースはKeep SearchBoxになる
+                    //卡幅エラー時と位置情報不存在エラー時と、ケースはKeep SearchBoxになる
                     if ((errorCode == ErrorCode.Data_Big_Error || errorCode == ErrorCode.Center_Location_Not_Found) && _keepSearchBox == true)
                     {
                         topBar.SearchState = TopBar.SearchStateValues.Openning;

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace CyvoBex.Tests
 {
-    /// <summary>DTC lists and histories, periodic service, operation reports and their charts (issue 11).</summary>
+    /// <summary>DTC lists and histories, periodic service, operation reports and their charts.</summary>
     [Collection("app")]
     public class DtcReportTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CyvoBex.Tests
 {
-    /// <summary>Returned machines: the alert list, return areas and return targets (issue 12).</summary>
+    /// <summary>Returned machines: the alert list, return areas and return targets.</summary>
     [Collection("app")]
     public class ReturnTests
     {

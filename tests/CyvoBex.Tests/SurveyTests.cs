@@ -15,7 +15,7 @@ using Xunit;
 
 namespace CyvoBex.Tests
 {
-    /// <summary>Survey input (issue 14): the survey machine search, a machine's surveys and answer history, answering a survey.</summary>
+    /// <summary>Survey input: the survey machine search, a machine's surveys and answer history, answering a survey.</summary>
     [Collection("app")]
     public class SurveyTests
     {

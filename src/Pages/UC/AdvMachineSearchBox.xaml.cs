@@ -26,17 +26,16 @@ namespace CyvoBex.Pages.UC
         DateTime? _SurveyInputDateTo;
         string _WarningCode;
         bool _IsFavorite;
-        bool _IsCompletedSurvey; //Edit issue158
-        bool _ConstructionInput;  //Edit issue158
-        bool _ExcavatorChecked; //Edit issue158
-        bool _RoadMachineChecked; //Edit issue158
+        bool _IsCompletedSurvey;
+        bool _ConstructionInput;
+        bool _ExcavatorChecked;
+        bool _RoadMachineChecked;
         bool _CustomerInfoOpened;
         bool _RangeAreaOpened;
         string _customerName;
         string _ScmModel;
         ModelComboboxSearchBox _ScmModelComboboxView;
         ObservableCollection<object> _DataScmModel;
-        //Edit issue158
         bool _cbxChecked;
         ComboboxModel _ToukatsubuSelected;
         ModelComboboxSearchBox _ToukatsubuComboboxView;
@@ -55,7 +54,6 @@ namespace CyvoBex.Pages.UC
         ObservableCollection<object> _DataServiceKoujyouFilter;
         List<ComboboxModel> _DataServiceKoujyou;
         bool _cbxServiceKoujyouChecked;
-        //Edit issue158
         public event EventHandler SearchClicked;
         public event EventHandler ResetSearchClicked;
         public event EventHandler SetDataCustomerManagementName;
@@ -231,7 +229,7 @@ namespace CyvoBex.Pages.UC
             }
         }
 
-        public bool IsCompletedSurvey //Edit issue158
+        public bool IsCompletedSurvey
         {
             get { return _IsCompletedSurvey; }
             set
@@ -240,7 +238,7 @@ namespace CyvoBex.Pages.UC
                 OnPropertyChanged();
             }
         }
-        public bool ConstructionInput  //Edit issue158
+        public bool ConstructionInput
         {
             get { return _ConstructionInput; }
             set
@@ -249,7 +247,7 @@ namespace CyvoBex.Pages.UC
                 OnPropertyChanged();
             }
         }
-        public bool ExcavatorChecked //Edit issue158
+        public bool ExcavatorChecked
         {
             get { return _ExcavatorChecked; }
             set
@@ -258,7 +256,7 @@ namespace CyvoBex.Pages.UC
                 OnPropertyChanged();
             }
         }
-        public bool RoadMachineChecked //Edit issue158
+        public bool RoadMachineChecked
         {
             get { return _RoadMachineChecked; }
             set
@@ -361,7 +359,7 @@ namespace CyvoBex.Pages.UC
                     _ScmModelComboboxView = new ModelComboboxSearchBox();
                     // Model search allows several selections, up to the limit of 500.
                     _ScmModelComboboxView.EnableMultipleSelect = true;
-                    _ScmModelComboboxView.MaxlenghtSelected = 500; //Edit issue158
+                    _ScmModelComboboxView.MaxlenghtSelected = 500;
                     _ScmModelComboboxView.ModelOptions = DataScmModel;
                     //event ItemSelectionChanged
                     _ScmModelComboboxView.modelSelectedEvent += (object sender, List<object> itemSelected) =>

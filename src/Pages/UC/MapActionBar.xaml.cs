@@ -54,7 +54,7 @@ namespace CyvoBex.Pages.UC
 
         #region TTS
 
-        //step1 default values for pitch and volume
+        // default values for pitch and volume
         Slider sliderPitch = new Slider(0, 2, 1);
         Slider sliderVolume = new Slider(0, 1, 1);
         Switch useDefaults = new Switch { IsToggled = true };
@@ -65,7 +65,7 @@ namespace CyvoBex.Pages.UC
         public bool arried = false;
         public Action ArrivedEvent;
 
-        //step 3 method of speech
+        // method of speech
         public async System.Threading.Tasks.Task SpeakNow(string text, bool isArrived = false)
         {
             //cancel current voice
