@@ -15,7 +15,7 @@ namespace CyvoBex.Services
                 // A status code of 1000 counts as success and that code is returned; any other
                 // code is stored in LastErrorCode and null is returned.
                 int errorCode = JObject.Parse(jsonString)["statusCode"].Value<int>();
-                if (errorCode != 1000)
+                if (errorCode != (int)ErrorCode.OK)
                 {
                     this.LastErrorCode = (ErrorCode)errorCode;
                     return null;

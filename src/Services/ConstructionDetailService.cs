@@ -55,7 +55,7 @@ namespace CyvoBex.Services
                 // 1000 is the only status treated as success. Any other value is cast straight to
                 // ErrorCode, even if ErrorCode has no member with that number, and the caller gets
                 // null.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -30,7 +30,7 @@ namespace CyvoBex.Services
 
 				// Any status other than 1000 is surfaced as an ErrorCode by direct cast and the
 				// call yields null instead of a list.
-				if(statusCode != 1000)
+				if(statusCode != (int)ErrorCode.OK)
 				{
 					this.LastErrorCode = (ErrorCode)statusCode;
 					return null;

@@ -23,7 +23,7 @@ namespace CyvoBex.Services
 			{
 				JObject jsonResult = JObject.Parse(jsonString);
 				int statusCode = jsonResult["statusCode"].Value<int>();
-				if(statusCode != 1000)
+				if(statusCode != (int)ErrorCode.OK)
 				{
 					this.LastErrorCode = (ErrorCode)statusCode;
 					return null;

@@ -32,7 +32,7 @@ namespace CyvoBex.Services
                 // Any status other than 1000 is stored as LastErrorCode and yields null, so
                 // callers must treat null as failure, not as an empty list.
                 int statusCode = (int)json["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -29,7 +29,7 @@ namespace CyvoBex.Services
                 var statusCode = (int)machineObject["statusCode"];
                 // Status 1401 is recorded in LastErrorCode but still falls through, so the machine
                 // header is parsed and returned without a fault list.
-                if (statusCode != 1000) // 正常
+                if (statusCode != (int)ErrorCode.OK) // 正常
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     if (statusCode != 1401)

@@ -32,7 +32,7 @@ namespace CyvoBex.Services
                 List<Machine> list = new List< Machine>();
                 JObject machineListObject = JObject.Parse(jsonString);
                 var statusCode = (int)machineListObject["statusCode"];
-                if (statusCode != 1000) // 正常
+                if (statusCode != (int)ErrorCode.OK) // 正常
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     // Unlike the detail call, no status other than 1000 yields data here.

@@ -30,7 +30,7 @@ namespace CyvoBex.Services
                 // Parse to Json object
                 JObject jsonData = JObject.Parse(jsonString);
                 int statusCode = jsonData["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -20,7 +20,7 @@ namespace CyvoBex.Services
                 //Parse text to Json object
                 JObject json = JObject.Parse(jsonString);
                 int statusCode = (int)json["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -18,7 +18,7 @@ namespace CyvoBex.Services
             {
                 JObject jo = JObject.Parse(jsonString);
                 var statusCode = (int)jo["statusCode"];
-                if (statusCode != 1000) // 正常
+                if (statusCode != (int)ErrorCode.OK) // 正常
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -46,7 +46,7 @@ namespace CyvoBex.Services
                 var statusCode = obj["statusCode"].Value<int>();
                 // Any status other than 1000 leaves CarRoutes and WalkRoutes as they were from the
                 // previous call and returns null rather than false.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     this.LastErrorCode = (ErrorCode)statusCode;
                     return null;

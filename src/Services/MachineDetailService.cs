@@ -40,7 +40,7 @@ namespace CyvoBex.Services
 
                 // 1000 is the only status treated as success; any other value is cast straight to
                 // ErrorCode and the caller gets null with LastErrorCode set.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     this.LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -29,7 +29,7 @@ namespace CyvoBex.Services
 
                 int statusCode = (int)jsonObject["statusCode"];
 
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     this.LastErrorCode = (ErrorCode)statusCode;
                     return null;

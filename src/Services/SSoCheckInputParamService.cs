@@ -30,7 +30,7 @@ namespace CyvoBex.Services
                 // server codes must match the enum values.
                 int statusCode = jsonObject["statusCode"].Value<int>();
                 LastErrorCode = ErrorCode.OK;
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

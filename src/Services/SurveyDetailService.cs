@@ -40,7 +40,7 @@ namespace CyvoBex.Services
                 QuestionModel questionModel = new QuestionModel();
                 JObject jsonObject = JObject.Parse(jsonString);
                 int statusCode = jsonObject["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

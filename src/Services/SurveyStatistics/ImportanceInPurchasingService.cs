@@ -34,7 +34,7 @@ namespace CyvoBex.Services.SurveyStatistics
                 int statusCode = rss["statusCode"].Value<int>();
                 // Any status other than 1000 is taken as a server error code, and no fields are
                 // filled.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -31,7 +31,7 @@ namespace CyvoBex.Services.SurveyStatistics
                 JObject rss = JObject.Parse(jsonString);
                 //ステータスコード
                 int statusCode = rss["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -30,7 +30,7 @@ namespace CyvoBex.Services.SurveyStatistics
                 int statusCode = (int)jObject["statusCode"];
                 // For any status other than 1000, the status is recorded as the error code and
                 // nothing is parsed, so a renewed token in that response is not stored.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -42,7 +42,7 @@ namespace CyvoBex.Services.Sw2
                 // 1000 is the only status treated as success here. Any other value is cast
                 // straight to ErrorCode, so a server status that has no named member still becomes
                 // the stored error code.
-                if(statusCode != 1000)
+                if(statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -31,7 +31,7 @@ namespace CyvoBex.Services.Sw2
                 var statusCode = obj["statusCode"].Value<int>();
                 // Only status 1000 counts as success. Any other code is stored as the error code
                 // and the method returns null without reading the rest of the reply.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     //エラーがあれば、ここで処理を終了
                     LastErrorCode = (ErrorCode)statusCode;

@@ -28,7 +28,7 @@ namespace CyvoBex.Services.Sw2
                 var statusCode = jObject["statusCode"].Value<int>();
                 // 1000 is the only success code. Any other value is stored as-is as the ErrorCode,
                 // so server codes must match that enum's values.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     this.LastErrorCode = (ErrorCode)statusCode;
                     return null;

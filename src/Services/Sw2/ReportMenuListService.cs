@@ -26,7 +26,7 @@ namespace CyvoBex.Services.Sw2
             {
                 var jObject = JObject.Parse(jsonString);
                 var statusCode = jObject["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

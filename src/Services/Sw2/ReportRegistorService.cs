@@ -34,7 +34,7 @@ namespace CyvoBex.Services.Sw2
                 int statusCode = (int)obj["statusCode"];
                 // 1000 is the only status treated as success; any other value is cast straight
                 // into ErrorCode, so codes the enum does not name still come back as their number.
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     //エラー
                     LastErrorCode = (ErrorCode)statusCode;

@@ -31,7 +31,7 @@ namespace CyvoBex.Services.Sw2
                 // Any statusCode other than 1000 is cast straight into ErrorCode and parsing
                 // stops, so the lists keep whatever they held before this call.
                 long statusCode = jSonObject["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

@@ -25,7 +25,7 @@ namespace CyvoBex.Services.Sw2
                 // Status 1000 means success; any other code is stored as the error and null is
                 // returned before the token or count are touched.
                 long statusCode = jSonObject["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;

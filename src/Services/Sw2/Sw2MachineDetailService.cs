@@ -30,7 +30,7 @@ namespace CyvoBex.Services.Sw2
                 // JSONInvalid by the catch, so this method never throws.
                 JObject data = JObject.Parse(jsonString);
                 int statusCode = data["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     // Any status other than 1000 is cast straight to ErrorCode and no model is
                     // returned; callers must check LastErrorCode when they get null.

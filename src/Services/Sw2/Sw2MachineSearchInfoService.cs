@@ -44,7 +44,7 @@ namespace CyvoBex.Services.Sw2
             {
                 JObject data = JObject.Parse(jsonString);
                 int statusCode = data["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     // A failed status returns before any list is touched, so the lists keep
                     // whatever they held before.

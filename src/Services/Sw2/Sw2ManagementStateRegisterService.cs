@@ -27,7 +27,7 @@ namespace CyvoBex.Services.Sw2
             {
                 JObject data = JObject.Parse(jsonString);
                 int statusCode = data["statusCode"].Value<int>();
-                if (statusCode != 1000)
+                if (statusCode != (int)ErrorCode.OK)
                 {
                     LastErrorCode = (ErrorCode)statusCode;
                     return null;
