@@ -195,7 +195,7 @@ namespace CyvoBex.Models
 				{
 					return 0;
 				}
-				return new GridLength((double)1 - (double)Choice.choicePercentage / 100d, GridUnitType.Star);
+				return new GridLength(1 - Choice.choicePercentage / 100d, GridUnitType.Star);
 			}
 		}
 

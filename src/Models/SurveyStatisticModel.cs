@@ -201,7 +201,7 @@ namespace CyvoBex.Models
 			{
 				// Same split as the display row: 62.5 gives 0.625* and 0.375*. It assumes a value
 				// from 0 to 100, since above 100 the second width is negative.
-				return new GridLength((double)answerPercentage / 100d, GridUnitType.Star);
+				return new GridLength(answerPercentage / 100d, GridUnitType.Star);
 			}
 		}
 
@@ -212,7 +212,7 @@ namespace CyvoBex.Models
 		{
 			get
 			{
-				return new GridLength((double)1 - (double)answerPercentage / 100d, GridUnitType.Star);
+				return new GridLength(1 - answerPercentage / 100d, GridUnitType.Star);
 			}
 		}
 

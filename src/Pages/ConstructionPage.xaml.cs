@@ -383,7 +383,7 @@ namespace CyvoBex.Pages
                         /*条件決定方法が指定されている場合検索条件1*/
                         searchConditionFlg,
                         /*建機検索*/
-                        (int)1,
+                        1,
                         (int)GlobalData.DeviceLanguage
                     );
             }

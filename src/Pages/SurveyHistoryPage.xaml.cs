@@ -239,7 +239,7 @@ namespace CyvoBex.Pages
                         {
                             // Appends on the UI thread. SurveyCount is left unchanged because the
                             // total comes from the first page.
-                            Device.BeginInvokeOnMainThread((System.Action)(() =>
+                            Device.BeginInvokeOnMainThread(() =>
                             {
                                 if (Machine != null && Machine.SurveyList != null && Machine.SurveyList.Count > 0)
                                 {
@@ -249,20 +249,20 @@ namespace CyvoBex.Pages
                                     }
                                     lvData.ReloadData();
                                 }
-                            }));
+                            });
                         }
                         else
                         {
                             if (Machine != null && Machine.SurveyList != null && Machine.SurveyList.Count > 0)
                             {
-                                Device.BeginInvokeOnMainThread((System.Action)(() =>
+                                Device.BeginInvokeOnMainThread(() =>
                                 {
                                     SurveyList = new ObservableCollection<object>(Machine.SurveyList);
                                     // The total is stored only on a fresh load. Load-more requests
                                     // rely on it to stop.
                                     SurveyCount = svc.SurveyCount;
                                     topBar.ScreenTitle = string.Format("{0}({1})", AppResources.Survey_History_ScreenTitle, svc.SurveyCount);
-                                }));
+                                });
                             }
                             else
                             {

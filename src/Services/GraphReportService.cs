@@ -293,10 +293,10 @@ namespace CyvoBex.Services
 					// The first partial week runs from searchDateFrom to the next Sunday.
 					// DayOfWeek counts Sunday as 7 here, so a Sunday start gives a one-day week.
 					// Example: a Wednesday (3) start adds 4 days.
-					DateTime searchDate = searchDateFrom.AddDays((int)7 - (int)(searchDateFrom.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)searchDateFrom.DayOfWeek));
+					DateTime searchDate = searchDateFrom.AddDays(7 - (searchDateFrom.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)searchDateFrom.DayOfWeek));
 					// The last partial week starts on the Monday on or before searchDateTo.
 					// Example: a Thursday (4) end moves back 3 days.
-					DateTime searchDate2 = searchDateTo.AddDays((int)1 - (int)(searchDateTo.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)searchDateTo.DayOfWeek));
+					DateTime searchDate2 = searchDateTo.AddDays(1 - (searchDateTo.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)searchDateTo.DayOfWeek));
 					// Div counts the days strictly between the first Sunday and the last Monday,
 					// so div / 7 is the number of whole Monday-to-Sunday weeks between them.
 					// Example: Sunday the 5th to Monday the 27th gives 21, so 3 full weeks.

@@ -62,7 +62,7 @@ namespace CyvoBex.Pages.UC
         /// updates.
         /// </summary>
         public static BindableProperty ScrollPosXProperty =
-            BindableProperty.CreateAttached("ScrollPosX", typeof(double), typeof(PaintView), (double)0.0,
+            BindableProperty.CreateAttached("ScrollPosX", typeof(double), typeof(PaintView), 0.0,
                 propertyChanged: ScrollPosXPropertyChanged, defaultBindingMode: BindingMode.OneWay);
 
         static void ScrollPosXPropertyChanged(BindableObject bindable, object oldValue, object newValue)
@@ -77,7 +77,7 @@ namespace CyvoBex.Pages.UC
         }
 
         public static BindableProperty ScrollPosYProperty =
-            BindableProperty.CreateAttached("ScrollPosY", typeof(double), typeof(PaintView), (double)0.0,
+            BindableProperty.CreateAttached("ScrollPosY", typeof(double), typeof(PaintView), 0.0,
                 propertyChanged: ScrollPosYPropertyChanged, defaultBindingMode: BindingMode.OneWay);
 
         static void ScrollPosYPropertyChanged(BindableObject bindable, object oldValue, object newValue)

@@ -50,7 +50,7 @@ namespace CyvoBex.Pages.UC.Sw2Report
             // and the stored value is a bool.
             if (inputData.data is null) inputData.data = (bool)false;
             InitializeComponent();
-            margin = new Thickness(inputData.isEnableShowMark ? (int)20 : (int)10, 0, 0, 0);
+            margin = new Thickness(inputData.isEnableShowMark ? 20 : 10, 0, 0, 0);
             // Collapses the mark column when no mark is shown.
             maskCol.Width = inputData.isEnableShowMark ? 20 : 0;
         }
