@@ -139,7 +139,6 @@ namespace CyvoBex.Pages.UC.Survey
             if ((x + info_width) < MaxWidth)
             {
                 bitMapPos = Chart.WindowInfoLayoutType.right;
-                x = x;
                 // For side bubbles, the point sits at the vertical middle of the bubble.
                 y = y - info_height * 0.5f;
 
