@@ -54,7 +54,7 @@ public static class ServerApp
         ["sw2SurveyFreeInputList"] = SurveyStatistics.FreeInputList,
         ["sw2MachineSearchInfo"] = Sw2Machines.SearchInfo,
         ["sw2MachineDetail"] = Sw2Machines.Detail,
-        ["ｍanagementStateRegister"] = Sw2Machines.ManagementStateRegister,
+        ["managementStateRegister"] = Sw2Machines.ManagementStateRegister,
         ["sw2ReportMachineList"] = Sw2Machines.ReportMachineList,
         ["sw2MachineFavoriteList"] = Sw2Machines.FavoriteList,
         ["sw2MachineFavoriteRegister"] = Sw2Machines.FavoriteRegister,

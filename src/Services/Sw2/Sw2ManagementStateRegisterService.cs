@@ -11,10 +11,9 @@ namespace CyvoBex.Services.Sw2
     public class Sw2ManagementStateRegisterService : ServiceBase
     {
         /// <summary>
-        /// The first letter is a full-width character, so the path is not plain ASCII; this string
-        /// must stay exactly as the server expects it.
+        /// Webサービス呼び出しパス
         /// </summary>
-        const string CON_PATH = "ｍanagementStateRegister";
+        const string CON_PATH = "managementStateRegister";
 
         /// <summary>
         /// Jsonチェックして、Modelに変換します

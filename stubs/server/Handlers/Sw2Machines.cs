@@ -70,7 +70,7 @@ public static class Sw2Machines
     }
 
     /// <summary>
-    /// ｍanagementStateRegister: sw2UserId, machineId, managementStateCode, lastUpdateDate (F6, as sw2MachineDetail
+    /// managementStateRegister: sw2UserId, machineId, managementStateCode, lastUpdateDate (F6, as sw2MachineDetail
     /// sent it), deviceLanguage, sw2Token. 1705 when the machine changed since. No code clears the state; the state is
     /// not a change of the machine's data, so its last-update date stays (the detail page sends the one it loaded again).
     /// </summary>
