@@ -80,12 +80,12 @@ namespace CyvoBex.Pages
             lvNotices.ItemTemplate = new DataTemplate(LoadDataTemplate);
             newList.ItemTemplate = CreateNewsItemTemplate();
             LoadDocumentTemplate();
-            // Raising this change forces the SystemSelectorShowFlg getter to run. When SW2 is
-            // disabled, that getter can switch CurrentSystemType to CyvoBex.
-            OnPropertyChanged("SystemSelectorShowFlg");
             // Any SystemFlg other than CyvoBex starts the page on SW2. The CurrentSystemType setter
             // then writes the same value back to GlobalData.SystemFlg.
             CurrentSystemType = GlobalData.SystemFlg == GlobalData.SystemFlgs.CyvoBex ? SystemTypes.CyvoBex : SystemTypes.SW2;
+            // Raising this change forces the SystemSelectorShowFlg getter to run. When SW2 is
+            // disabled, that getter switches the SW2 just set to CyvoBex.
+            OnPropertyChanged("SystemSelectorShowFlg");
             this.CurrentTopMenuType = TopMenuType.searchMachine;
             this.CurrentNotificationMenuType = NotificationMenuType.favoritesRecentDtc;
             lvNotices.LoadMoreEvent += LvNotices_LoadMoreEvent;
@@ -254,7 +254,9 @@ namespace CyvoBex.Pages
                 OnPropertyChanged("CurrentNotificationMenuType");
             }
         }
-        private SystemTypes _CurrentSystemType;
+        // CyvoBex until the constructor sets the type: the XAML binding reads SystemSelectorShowFlg
+        // inside InitializeComponent, before the named controls that its SW2 fallback sets exist.
+        private SystemTypes _CurrentSystemType = SystemTypes.CyvoBex;
         /// <summary>
         /// This setter raises no PropertyChanged. Bindings to CurrentSystemType never refresh, and
         /// only the controls set here change.

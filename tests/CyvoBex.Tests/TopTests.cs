@@ -103,6 +103,14 @@ namespace CyvoBex.Tests
             Assert.True(app.Ui(() => Named<StackLayout>(page, "sw2Stack").IsVisible && !Named<StackLayout>(page, "cyvobexStack").IsVisible));
             app.Click(Named<RButton>(page, "btnCyvobex"));
             Assert.Equal(GlobalData.SystemFlgs.CyvoBex, GlobalData.SystemFlg);
+
+            // Sw2 stopped while it is chosen: the app's disable process opens a new TopPage, on CyvoBex
+            app.Click(Named<RButton>(page, "btnSw2"));
+            app.Ui(() => MainPage.Shared.AppDisableProcess(CyvoBex.Services.ErrorCode.Sw2AppUseError));
+            app.WaitUntil(() => MainPage.Shared.CurrentPage is TopPage top && top != page && top.Notices.Count > 0, "the new TopPage");
+            page = app.Ui(() => (TopPage)MainPage.Shared.CurrentPage);
+            Assert.Equal(GlobalData.SystemFlgs.CyvoBex, GlobalData.SystemFlg);
+            Assert.True(app.Ui(() => Named<StackLayout>(page, "cyvobexStack").IsVisible && !Named<StackLayout>(page, "sw2Stack").IsVisible));
         }
 
         [Fact]
