@@ -288,6 +288,29 @@ namespace CyvoBex.Tests
         }
 
         [Fact]
+        public void Choices_WithIdsPast32767_ArePicked()
+        {
+            var choices = app.Ui(() => new[] { (21, 215), (50, 502), (80, 804) }
+                .Select(x => app.Store.Surveys.Find(1).Questions.Single(q => q.QuestionId == x.Item1).Choices.Single(c => c.ChoiceId == x.Item2)).ToList());
+            lock (app.Store)
+                choices.ForEach(c => c.ChoiceId += 40000);
+            try
+            {
+                var page = OpenSurvey("SK75", 100012);
+                app.Click(app.Ui(() => AppFixture.Find<RButton>(View<Pattern1Child>(page, 21)).Single(b => (string)b.Tag == "40215")));
+                Pick(app.Ui(() => View<PatternComboBox>(page, 50).FindByName<View>("CboxArea")), "Alpha Machinery");
+                Pick(app.Ui(() => View<PatternComboBox>(page, 80).FindByName<View>("CboxArea")), "Remote monitoring", "Rental during repair");
+                Assert.Equal(new[] { 40215, 40502, 801, 40804 }, app.Ui(() => new[] { View<Pattern1Child>(page, 21).Question, View<PatternComboBox>(page, 50).Question,
+                    View<PatternComboBox>(page, 80).Question }.SelectMany(q => q.AnswerChoiceList.Select(c => c.ChoiceId)).ToArray()));
+            }
+            finally
+            {
+                lock (app.Store)
+                    choices.ForEach(c => c.ChoiceId -= 40000);
+            }
+        }
+
+        [Fact]
         public void FinalSave_StopsAtTheFirstRequiredAnswerLeftEmpty()
         {
             var page = OpenSurvey("SK75", 100012);

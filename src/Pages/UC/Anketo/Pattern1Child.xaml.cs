@@ -216,9 +216,8 @@ namespace CyvoBex.Pages.UC.Anketo
         {
             ChoiceModel record = new ChoiceModel();
             RButton choice = sender as RButton;
-            // The Tag holds the choice id as text, so the id is read back from it here; it must
-            // fit in a 16-bit value.
-            record.ChoiceId = Convert.ToInt16(choice.Tag);      // 選択肢ID
+            // The Tag holds the choice id as text, so the id is read back from it here.
+            record.ChoiceId = Convert.ToInt32(choice.Tag);      // 選択肢ID
 
             if (Question.AnswerChoiceList.Count == 0)
             {

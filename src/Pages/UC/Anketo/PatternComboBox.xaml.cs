@@ -219,9 +219,9 @@ namespace CyvoBex.Pages.UC.Anketo
 
                         SelectedList = new List<ComboboxModel>() { (ComboboxModel)itemSelected.FirstOrDefault() };
 
-                        // The choice id goes back to Int16, so InfoId must hold a number that fits
-                        // in a short or Convert throws.
-                        Question.AnswerChoiceList = new List<ChoiceModel>() { new ChoiceModel() { ChoiceId = Convert.ToInt16(SelectedList[0].InfoId), Choice = SelectedList[0].InfoName } };
+                        // The choice id goes back to an int, so InfoId must hold a number or
+                        // Convert throws.
+                        Question.AnswerChoiceList = new List<ChoiceModel>() { new ChoiceModel() { ChoiceId = Convert.ToInt32(SelectedList[0].InfoId), Choice = SelectedList[0].InfoName } };
 
                         MainPage.Shared.CloseModal(MainPage.AnimationType.FaceInFaceOut, () =>
                         {
@@ -254,7 +254,7 @@ namespace CyvoBex.Pages.UC.Anketo
                     foreach(var item in itemSelected)
                     {
                         lstCBModel.Add((ComboboxModel)item);
-                        Question.AnswerChoiceList.Add(new ChoiceModel() { ChoiceId = Convert.ToInt16(((ComboboxModel)item).InfoId), Choice = ((ComboboxModel)item).InfoName });
+                        Question.AnswerChoiceList.Add(new ChoiceModel() { ChoiceId = Convert.ToInt32(((ComboboxModel)item).InfoId), Choice = ((ComboboxModel)item).InfoName });
                     }
 
                    
@@ -344,7 +344,7 @@ namespace CyvoBex.Pages.UC.Anketo
 
             foreach (var ans in SelectedList)
             {
-                var choiceid = Convert.ToInt16(ans.InfoId);
+                var choiceid = Convert.ToInt32(ans.InfoId);
                 if (Question.FreeInputFlg)
                 {
                     if (Question.FreeInputChoiceId != null)
