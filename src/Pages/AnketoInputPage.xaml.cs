@@ -689,7 +689,7 @@ namespace CyvoBex.Pages
             }, null, null, null, null, MessageTypes.QuestionDialog);
         }
 
-        Task UploadImgAsync()
+        Task<bool> UploadImgAsync()
         {
             fleUploaderService = new FileUploaderService();
             List<FileUploadModel> list = new List<FileUploadModel>();
@@ -704,17 +704,30 @@ namespace CyvoBex.Pages
                     // code1 is the result id returned by the register call, so this must run only
                     // after a successful save.
                     list.Add(new FileUploadModel { imageType = 1, code1 = surverResultId.ToString(), code2 = item.ID.ToString(), file = item.AnswerFreeInput });
-                    // The changed flag is cleared before the upload runs, and nothing here waits
-                    // for the upload to finish or checks whether it failed.
+                }
+            }
+            bool uploaded = true;
+            if (list.Count != 0)
+            {
+                // The upload runs to its end before this returns. A failed one leaves the answers
+                // marked changed, so the next save sends them again.
+                try
+                {
+                    uploaded = fleUploaderService.UploadFileService(GlobalData.Sw2UserId, (int)GlobalData.DeviceLanguage, list);
+                }
+                catch (Exception)
+                {
+                    uploaded = false;
+                }
+            }
+            if (uploaded)
+            {
+                foreach (var item in images)
+                {
                     item.ImageAnswerChanged = false;
                 }
             }
-            if (list.Count != 0)
-            {
-                // This call is not awaited, and the method returns a finished task at once.
-                fleUploaderService.UploadFileService(GlobalData.Sw2UserId, (int)GlobalData.DeviceLanguage, list);
-            }
-            return Task.CompletedTask;
+            return Task.FromResult(uploaded);
         }
 
         void SaveSurvey(bool isTempSave)
@@ -774,9 +787,14 @@ namespace CyvoBex.Pages
                             }
                         }
                         // Images are uploaded after the register call succeeds because each upload
-                        // needs the new result id.
-                        await UploadImgAsync();
+                        // needs the new result id. A failed upload keeps the page open.
+                        bool uploaded = await UploadImgAsync();
                         MainPage.Shared.CloseLoadingIndcator();
+                        if (!uploaded)
+                        {
+                            MessageBox.Show("", AppResources.Common_Error_ExceptionMessage, MessageBox.ButtonType.OK, null, null, null, null, null, MessageTypes.QuestionDialog);
+                            return;
+                        }
                         MessageBox.Show("", isTempSave ? AppResources.Anketo_temp_save_success : AppResources.Anketo_save_success, MessageBox.ButtonType.OK, (instance, result) =>
                         {
                             if (result == MessageBox.MessageResult.OK)
