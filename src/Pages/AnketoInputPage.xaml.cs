@@ -711,14 +711,7 @@ namespace CyvoBex.Pages
             {
                 // The upload runs to its end before this returns. A failed one leaves the answers
                 // marked changed, so the next save sends them again.
-                try
-                {
-                    uploaded = fleUploaderService.UploadFileService(GlobalData.Sw2UserId, (int)GlobalData.DeviceLanguage, list);
-                }
-                catch (Exception)
-                {
-                    uploaded = false;
-                }
+                uploaded = fleUploaderService.UploadFileService(GlobalData.Sw2UserId, (int)GlobalData.DeviceLanguage, list);
             }
             if (uploaded)
             {

@@ -114,10 +114,19 @@ namespace CyvoBex.Services.Sw2
             this.request = WebRequest.Create(postUrl) as HttpWebRequest;
             FormUpload formUpload = new FormUpload(this.request);
             string userAgent = "Mozilla/5.0 (Macintosh; U; Intel Mac OS X 10_6_3; en-US) AppleWebKit/533.4 (KHTML, like Gecko) Chrome/5.0.375.70 Safari/533.4";
-            HttpWebResponse webResponse = formUpload.MultipartFormDataPost(postUrl, userAgent, postParameters);
+            HttpWebResponse webResponse;
+            try
+            {
+                webResponse = formUpload.MultipartFormDataPost(postUrl, userAgent, postParameters);
+            }
+            catch (Exception)
+            {
+                // An error status, a timeout or a lost connection throws here; the callers read
+                // false as a failed upload.
+                return false;
+            }
 
-            // Only 200 counts as success. HttpWebRequest throws WebException on error statuses, so
-            // those surface as exceptions rather than false.
+            // Only 200 counts as success.
             bool result = (webResponse.StatusCode == HttpStatusCode.OK);
             webResponse.Close();
 
