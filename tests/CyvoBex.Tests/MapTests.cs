@@ -234,8 +234,9 @@ namespace CyvoBex.Tests
             MoveTo(off);
             app.WaitUntil(() => view.GoogleMap.Polylines.Count == 1 && view.GoogleMap.Polylines[0].Positions[0] == off, "the new route", 30000);
             app.WaitUntil(() => TextToSpeech.Spoken.Count > spoken && Named<Grid>(bar, "grdRouteGuide").IsVisible, "the guidance on the new route");
-            // the new search (0) and the new guidance (1)
-            Assert.Equal(new[] { 0, 1 }, app.Store.MapApiLog.Skip(logs).Select(r => r.OperatingStatus));
+            // the new search (0) and the new guidance (1), logged by two requests that may arrive in either order
+            app.WaitUntil(() => app.Store.MapApiLog.Count >= logs + 2, "the two logs");
+            Assert.Equal(new[] { 0, 1 }, app.Store.MapApiLog.Skip(logs).Select(r => r.OperatingStatus).OrderBy(s => s));
 
             app.Click(app.Ui(() => AppFixture.Find<RButton>(view).First(b => b.IsVisible && b.Text == AppFixture.Text("Route_exit_button"))));
             app.WaitUntil(() => !Named<Grid>(bar, "grdRouteGuide").IsVisible, "the end of the guidance");
